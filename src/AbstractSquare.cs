@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[AddComponentMenu( "Valuables/AbstractSquare" )]
+public abstract class AbstractSquare : MonoBehaviour {
+}

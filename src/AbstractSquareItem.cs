@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[AddComponentMenu( "Valuables/AbstractSquareItem" )]
+public class AbstractSquareItem : MonoBehaviour {
+	public bool collectible;
+}
