@@ -420,6 +420,119 @@ public partial class Grid : MonoBehaviour {
 		writer.WriteEndElement();
 	}
 
+	/// <summary>
+	/// Reads what SaveToXml writes, from the squares element through its end tag. Every square
+	/// takes the saved type and tile type and only the saved item, turned as saved; the depot lists
+	/// are refilled from the items that carry a StockedLocation. A square off the grid or of an
+	/// unknown type is logged and skipped.
+	/// </summary>
+	public static void LoadFromXml(XmlReader reader) {
+		int xLen = int.Parse(reader.GetAttribute("lenx"));
+		int yLen = int.Parse(reader.GetAttribute("leny"));
+		if (xLen != squares.GetLength(0) || yLen != squares.GetLength(1)) {
+			Debug.LogError("Saved grid is " + xLen + "x" + yLen + " but this grid is " + squares.GetLength(0) + "x" + squares.GetLength(1));
+		}
+
+		structureDepotList.Clear();
+		flowerDepotList.Clear();
+		headstoneDepotList.Clear();
+
+		if (reader.IsEmptyElement) {
+			reader.Read();
+			return;
+		}
+		reader.ReadStartElement("squares");
+		while (reader.IsStartElement("square")) {
+			LoadSquareFromXml(reader);
+		}
+		reader.ReadEndElement();
+	}
+
+	private static void LoadSquareFromXml(XmlReader reader) {
+		string typeName = reader.GetAttribute("type");
+		string tileName = reader.GetAttribute("tileType");
+		reader.ReadStartElement("square");
+		IntVector2 location = SaveLoad.LoadLocation(reader);
+
+		SquareItemType itemType = null;
+		string itemName = null;
+		Quaternion rotation = Quaternion.identity;
+		if (reader.IsStartElement("squareitem")) {
+			itemName = reader.GetAttribute("type");
+			itemType = GetSquareItemTypeFromName(itemName);
+			rotation = new Quaternion(
+				float.Parse(reader.GetAttribute("rx"), System.Globalization.CultureInfo.InvariantCulture),
+				float.Parse(reader.GetAttribute("ry"), System.Globalization.CultureInfo.InvariantCulture),
+				float.Parse(reader.GetAttribute("rz"), System.Globalization.CultureInfo.InvariantCulture),
+				float.Parse(reader.GetAttribute("rw"), System.Globalization.CultureInfo.InvariantCulture));
+			reader.Skip();
+		}
+		reader.ReadEndElement();
+
+		SquareType type = GetSquareTypeFromName(typeName);
+		if (!InBounds(location) || type == null) {
+			Debug.LogError("Could not load square " + typeName + " at " + location);
+			return;
+		}
+		if (itemName != null && itemType == null) {
+			Debug.LogError("Could not load item " + itemName + " at " + location);
+		}
+
+		if (squares[location.x, location.y].type != type) {
+			ReplaceSquare(location, type);
+			squares[location.x, location.y].transform.parent = gridParent;
+		}
+		Square square = squares[location.x, location.y];
+		square.tileType = tileName == null ? TileType.None : (TileType)Enum.Parse(typeof(TileType), tileName);
+
+		if (itemType == null) {
+			DestroyItem(location);
+			square.item = null;
+			return;
+		}
+		SquareItem item = PlaceItem(location, itemType);
+		item.transform.rotation = rotation;
+
+		StockedLocation depot = (StockedLocation)item.GetComponent(typeof(StockedLocation));
+		if (depot) {
+			if (depot.category == StockCategory.Headstone) headstoneDepotList.Add(location);
+			if (depot.category == StockCategory.Structure) structureDepotList.Add(location);
+			if (depot.category == StockCategory.Flower) flowerDepotList.Add(location);
+		}
+	}
+
+	/// <summary>
+	/// A square of the normal type in every cell, under gridParent.
+	/// </summary>
+	private static void FillSquares() {
+		for (int i = 0; i < squares.GetLength(0); i++) {
+			for (int j = 0; j < squares.GetLength(1); j++) {
+				Square square = normalType.CreateInstance(new Vector3(i * squareSize.x, 0, j * squareSize.y), Quaternion.identity);
+				square.transform.parent = gridParent;
+				square.Init(new IntVector2(i, j));
+				squares[i, j] = square;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Every location of the grid once, shuffled, for GetRandomSquare to walk through.
+	/// </summary>
+	private static void FillRandom() {
+		int yLen = squares.GetLength(1);
+		randomLocations = new IntVector2[squares.Length];
+		for (int i = 0; i < randomLocations.Length; i++) {
+			randomLocations[i] = new IntVector2(i / yLen, i % yLen);
+		}
+		for (int i = randomLocations.Length - 1; i > 0; i--) {
+			int j = Randomx.Index(i + 1);
+			IntVector2 temp = randomLocations[i];
+			randomLocations[i] = randomLocations[j];
+			randomLocations[j] = temp;
+		}
+		randomIndex = 0;
+	}
+
 	private static IntVector2[] offsets = new IntVector2[] {
 		new IntVector2(-1, 0),
 		new IntVector2(0, -1),

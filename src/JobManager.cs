@@ -759,8 +759,8 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
                     {
                         GUILayout.FlexibleSpace();
                         bool defeated = false;
-                        // Defeated and every later state show the filled lithode icon.
-                        if (GetBossJob(bossJobIndex).state >= BossState.Defeated) {
+                        // Unlocked (lithodes paid) and every later state show the filled lithode icon.
+                        if (GetBossJob(bossJobIndex).state >= BossState.Unlocked) {
                             defeated = true;
                         }
 

@@ -130,7 +130,7 @@ public class JobScheduler : MonoBehaviour, IEvent
         job = JobManager.GenerateJob ();
 
       if (job != null) {
-        CarType type = Car.RandomCar (job.type);
+        CarController type = Car.RandomCar (job.type);
         // During tutorials the first NPC in the list is always used so the scripted visitor looks
         // the same each time.
         curCar = Car.SpawnCar (type, carPath, jobNPCs [Tutorials.instance.ShowTutorials () ? 0 : Randomx.Index (jobNPCs)], (IntVector2)jobNPCLocation);

@@ -33,7 +33,7 @@ public class Square : AbstractSquare, ITooltipped, IValuable, INamed {
 	public bool ConnectedPath {
 		// Both a tile and a current-pass connection stamp are required; a tiled square left over
 		// from an older pass reads as unconnected.
-		get { return tileType != TileType.NONE && connected == Path.lastConnected; }
+		get { return tileType != TileType.None && connected == Path.lastConnected; }
 	}
 	public bool HasGrave {
 		get { return grave != null; }
@@ -206,7 +206,7 @@ public class Square : AbstractSquare, ITooltipped, IValuable, INamed {
 
 		// Tile type is written only when set, so a square without one carries no tileType
 		// attribute.
-		if (tileType != TileType.NONE) {
+		if (tileType != TileType.None) {
 			writer.WriteStartAttribute("tileType");
 			writer.WriteValue(tileType.ToString());
 			writer.WriteEndAttribute();

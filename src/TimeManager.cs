@@ -43,6 +43,15 @@ public class TimeManager : MonoBehaviour {
 
 	private Rect windowRect;
 
+	void Awake()
+	{
+		if( !instance ) {
+			instance = this;
+		} else {
+			Debug.LogError( "Two TimeManager objects: one on " + name, this );
+		}
+	}
+
 	[ContextMenu( "End Day" )]
 	void DayEndDriver()
 	{

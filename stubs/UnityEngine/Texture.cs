@@ -1,0 +1,316 @@
+// Stand-in for the Unity engine: Texture, Texture2D (pixels, PNG/JPEG loading, PNG encoding), TextureFormat, RenderTexture.
+using System;
+
+namespace UnityEngine
+{
+	public enum TextureFormat
+	{
+		Alpha8 = 1,
+		ARGB4444 = 2,
+		RGB24 = 3,
+		RGBA32 = 4,
+		ARGB32 = 5,
+		RGB565 = 7,
+		DXT1 = 10,
+		DXT5 = 12
+	}
+
+	/// <summary>Base of all textures: a named image of a size. Nothing is uploaded or drawn.</summary>
+	public class Texture : Object
+	{
+		[SerializeField] internal int m_Width;
+		[SerializeField] internal int m_Height;
+
+		public virtual int width {
+			get { return m_Width; }
+			set { throw new Exception("Texture.width can not be set"); }
+		}
+
+		public virtual int height {
+			get { return m_Height; }
+			set { throw new Exception("Texture.height can not be set"); }
+		}
+	}
+
+	/// <summary>A texture with readable pixels, stored bottom row first as Unity does.</summary>
+	public class Texture2D : Texture
+	{
+		[SerializeField] private Color[] m_Pixels;
+		[SerializeField] private TextureFormat m_Format;
+		[SerializeField] private bool m_MipMap;
+
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+		{
+		}
+
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			m_Format = format;
+			m_MipMap = mipmap;
+			Allocate(width, height, Color.clear);
+		}
+
+		public TextureFormat format {
+			get { return m_Format; }
+		}
+
+		public int mipmapCount {
+			get {
+				if (!m_MipMap)
+					return 1;
+				int n = 1;
+				int s = Math.Max(m_Width, m_Height);
+				while (s > 1) {
+					s >>= 1;
+					n++;
+				}
+				return n;
+			}
+		}
+
+		private void Allocate(int w, int h, Color fill)
+		{
+			if (w < 0 || h < 0)
+				throw new ArgumentException("Texture size can not be negative");
+			m_Width = w;
+			m_Height = h;
+			m_Pixels = new Color[w * h];
+			Color q = Quantize(fill);
+			for (int i = 0; i < m_Pixels.Length; i++)
+				m_Pixels[i] = q;
+		}
+
+		private bool IsEightBit {
+			get { return m_Format == TextureFormat.RGBA32 || m_Format == TextureFormat.ARGB32 || m_Format == TextureFormat.RGB24 || m_Format == TextureFormat.Alpha8; }
+		}
+
+		private static float Clamp01(float v)
+		{
+			return v < 0f ? 0f : (v > 1f ? 1f : v);
+		}
+
+		private static float Byte(float v)
+		{
+			return (float)Math.Round(Clamp01(v) * 255f) / 255f;
+		}
+
+		/// <summary>Keeps what the texture's format can hold (8-bit channels, no alpha for RGB24, alpha only for Alpha8).</summary>
+		private Color Quantize(Color c)
+		{
+			switch (m_Format) {
+				case TextureFormat.RGB24:
+					return new Color(Byte(c.r), Byte(c.g), Byte(c.b), 1f);
+				case TextureFormat.Alpha8:
+					return new Color(1f, 1f, 1f, Byte(c.a));
+				default:
+					if (IsEightBit)
+						return new Color(Byte(c.r), Byte(c.g), Byte(c.b), Byte(c.a));
+					return new Color(Clamp01(c.r), Clamp01(c.g), Clamp01(c.b), Clamp01(c.a));
+			}
+		}
+
+		private static int Wrap(int v, int size)
+		{
+			v %= size;
+			return v < 0 ? v + size : v;
+		}
+
+		public Color GetPixel(int x, int y)
+		{
+			if (m_Width == 0 || m_Height == 0)
+				return Color.clear;
+			return m_Pixels[Wrap(y, m_Height) * m_Width + Wrap(x, m_Width)];
+		}
+
+		public void SetPixel(int x, int y, Color color)
+		{
+			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height)
+				return;
+			m_Pixels[y * m_Width + x] = Quantize(color);
+		}
+
+		public Color[] GetPixels()
+		{
+			return (Color[])m_Pixels.Clone();
+		}
+
+		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+		{
+			if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > m_Width || y + blockHeight > m_Height)
+				throw new ArgumentException("Texture2D.GetPixels: the block is outside the texture");
+			Color[] result = new Color[blockWidth * blockHeight];
+			for (int row = 0; row < blockHeight; row++)
+				Array.Copy(m_Pixels, (y + row) * m_Width + x, result, row * blockWidth, blockWidth);
+			return result;
+		}
+
+		public void SetPixels(Color[] colors)
+		{
+			SetPixels(0, 0, m_Width, m_Height, colors);
+		}
+
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		{
+			if (colors == null)
+				throw new ArgumentNullException("colors");
+			if (colors.Length < blockWidth * blockHeight)
+				throw new ArgumentException("Texture2D.SetPixels: the array is smaller than the block");
+			if (x < 0 || y < 0 || x + blockWidth > m_Width || y + blockHeight > m_Height)
+				throw new ArgumentException("Texture2D.SetPixels: the block is outside the texture");
+			for (int row = 0; row < blockHeight; row++)
+				for (int col = 0; col < blockWidth; col++)
+					m_Pixels[(y + row) * m_Width + x + col] = Quantize(colors[row * blockWidth + col]);
+		}
+
+		/// <summary>Uploads to the graphics card in Unity; pixels are already current here.</summary>
+		public void Apply()
+		{
+		}
+
+		public void Apply(bool updateMipmaps)
+		{
+		}
+
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
+		{
+		}
+
+		/// <summary>Resizes the texture; as in Unity the pixels become undefined (here: clear).</summary>
+		public bool Resize(int width, int height)
+		{
+			Allocate(width, height, Color.clear);
+			return true;
+		}
+
+		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
+		{
+			m_Format = format;
+			m_MipMap = hasMipMap;
+			return Resize(width, height);
+		}
+
+		/// <summary>
+		/// Copies a block of the active render target into the texture. Cameras draw nothing, so
+		/// the active RenderTexture (or the screen) holds a blank image.
+		/// </summary>
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			ReadPixels(source, destX, destY, true);
+		}
+
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+		{
+			RenderTexture rt = RenderTexture.active;
+			int w = (int)source.width;
+			int h = (int)source.height;
+			for (int row = 0; row < h; row++) {
+				for (int col = 0; col < w; col++) {
+					Color c = rt != null ? rt.GetPixel((int)source.x + col, (int)source.y + row) : Color.black;
+					SetPixel(destX + col, destY + row, c);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Replaces the texture with a PNG or JPEG image. PNG data is decoded; for JPEG data only
+		/// the size is read and the image is filled with black. Returns false for other data.
+		/// </summary>
+		public bool LoadImage(byte[] data)
+		{
+			if (data == null)
+				return false;
+			int w, h;
+			Color[] pixels;
+			bool alpha;
+			if (ImageCodec.IsPng(data)) {
+				if (!ImageCodec.DecodePng(data, out w, out h, out pixels, out alpha))
+					return false;
+				m_Format = alpha ? TextureFormat.ARGB32 : TextureFormat.RGB24;
+				m_Width = w;
+				m_Height = h;
+				m_Pixels = new Color[w * h];
+				for (int i = 0; i < pixels.Length; i++)
+					m_Pixels[i] = Quantize(pixels[i]);
+				return true;
+			}
+			if (ImageCodec.IsJpeg(data)) {
+				if (!ImageCodec.JpegSize(data, out w, out h))
+					return false;
+				m_Format = TextureFormat.RGB24;
+				Allocate(w, h, Color.black);
+				return true;
+			}
+			return false;
+		}
+
+		/// <summary>Encodes the pixels as a PNG file (RGBA, or RGB for textures without alpha).</summary>
+		public byte[] EncodeToPNG()
+		{
+			return ImageCodec.EncodePng(m_Width, m_Height, m_Pixels, m_Format != TextureFormat.RGB24);
+		}
+	}
+
+	/// <summary>A texture that cameras render into. Nothing is drawn, so it holds a blank image.</summary>
+	public class RenderTexture : Texture
+	{
+		[SerializeField] private int m_Depth;
+		private Color[] blank;
+
+		public static RenderTexture active { get; set; }
+
+		public RenderTexture(int width, int height, int depth)
+		{
+			m_Width = width;
+			m_Height = height;
+			m_Depth = depth;
+		}
+
+		public override int width {
+			get { return m_Width; }
+			set { m_Width = value; blank = null; }
+		}
+
+		public override int height {
+			get { return m_Height; }
+			set { m_Height = value; blank = null; }
+		}
+
+		public int depth {
+			get { return m_Depth; }
+			set { m_Depth = value; }
+		}
+
+		public bool Create()
+		{
+			blank = null;
+			return true;
+		}
+
+		public void Release()
+		{
+			blank = null;
+		}
+
+		public bool IsCreated()
+		{
+			return true;
+		}
+
+		/// <summary>What a camera leaves in the texture: its clear colour, or black.</summary>
+		internal void Clear(Color color)
+		{
+			int n = Math.Max(0, m_Width * m_Height);
+			if (blank == null || blank.Length != n)
+				blank = new Color[n];
+			for (int i = 0; i < n; i++)
+				blank[i] = color;
+		}
+
+		internal Color GetPixel(int x, int y)
+		{
+			if (blank == null || x < 0 || y < 0 || x >= m_Width || y >= m_Height || blank.Length != m_Width * m_Height)
+				return Color.black;
+			return blank[y * m_Width + x];
+		}
+	}
+}
