@@ -15,7 +15,7 @@ public static class Program {
 		Start();
 		TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
 		string line;
-		while ((line = input.ReadLine()) != null && !Engine.QuitRequested) {
+		while ((line = input.ReadLine()) != null) {
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			if (!Run(line, Console.Out)) break;

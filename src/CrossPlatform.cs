@@ -17,7 +17,7 @@ public class CrossPlatform {
 				if(Application.platform == RuntimePlatform.WindowsPlayer) {
 					dataPrefix = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
 				} else {
-					dataPrefix = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Library/Application Support";
+					dataPrefix = System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile) + "/Library/Application Support";
 				}
 				dataPrefix += "/GraveyardShift";
 			}

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Fades a GUITexture or a renderer through timed windows counted from the start of the scene:
-/// during each window the alpha goes from its fromAlpha to its toAlpha, and holds between windows.
+/// Fades the GUITexture beside it through time windows counted, like the start button's unskippable
+/// time, from the start of the game: in each window the alpha goes from fromAlpha to toAlpha, and
+/// holds between windows.
 /// </summary>
 [AddComponentMenu("Effects/Fade Alpha")]
 public class FadeAlpha : MonoBehaviour {
@@ -15,49 +16,21 @@ public class FadeAlpha : MonoBehaviour {
 	}
 
 	public AlphaTime[] alphaTimes;
-	public GUITexture guiTextureTarget;
-	public Renderer rendererTarget;
-
-	private float sceneStart;
-
-	protected void Start() {
-		sceneStart = Time.time;
-		UpdateAlpha();
-	}
 
 	protected void Update() {
-		UpdateAlpha();
-	}
-
-	void UpdateAlpha() {
-		if (alphaTimes == null || alphaTimes.Length == 0) {
-			return;
-		}
-		float time = Time.time - sceneStart;
 		float alpha = alphaTimes[0].fromAlpha;
 		foreach (AlphaTime window in alphaTimes) {
-			if (time >= window.endTime) {
-				alpha = window.toAlpha;
-			} else {
-				if (time > window.startTime) {
-					alpha = Mathf.Lerp(window.fromAlpha, window.toAlpha, Mathf.InverseLerp(window.startTime, window.endTime, time));
-				}
+			if (Time.time < window.startTime) {
 				break;
 			}
+			alpha = Mathf.Lerp(window.fromAlpha, window.toAlpha, Mathf.InverseLerp(window.startTime, window.endTime, Time.time));
 		}
 		SetAlpha(alpha);
 	}
 
 	protected virtual void SetAlpha(float alpha) {
-		if (guiTextureTarget) {
-			Color color = guiTextureTarget.color;
-			color.a = alpha;
-			guiTextureTarget.color = color;
-		}
-		if (rendererTarget && rendererTarget.material) {
-			Color color = rendererTarget.material.color;
-			color.a = alpha;
-			rendererTarget.material.color = color;
-		}
+		Color color = guiTexture.color;
+		color.a = alpha;
+		guiTexture.color = color;
 	}
 }

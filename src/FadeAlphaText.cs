@@ -1,20 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// FadeAlpha for a GUIText, such as the copyright line on the splash screen.
+/// FadeAlpha for the GUIText beside it, such as the copyright line on the splash screen.
 /// </summary>
 [AddComponentMenu("Effects/Fade Alpha Text")]
 public class FadeAlphaText : FadeAlpha {
-	public GUIText text;
-
 	protected override void SetAlpha(float alpha) {
-		if (!text) {
-			text = guiText;
-		}
-		if (text && text.material) {
-			Color color = text.material.color;
-			color.a = alpha;
-			text.material.color = color;
-		}
+		Color color = guiText.material.color;
+		color.a = alpha;
+		guiText.material.color = color;
 	}
 }

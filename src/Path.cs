@@ -274,6 +274,30 @@ public class Path : Tool, IMouseMover, ICursorOccluding {
 		}
 	}
 	
+	/// <summary>
+	/// While queued tiles wait for confirmation, a panel at the top of the screen shows their cost
+	/// (removing is free) with OK and Cancel. Once confirmed the queue is no longer shown as temporary
+	/// tiles, and the panel hides while they are laid.
+	/// </summary>
+	protected void OnGUI() {
+		if(!(tools && tools.CurrentTool == this) || targets == null || targets.Count == 0 || (tempTiler && tempTiler.squareList != targets)
+			|| !InterfaceStates.AllowedAction(InterfaceAction.SHOWGAMEGUI)) {
+			guiRect = new Rect(0, 0, 0, 0);
+			return;
+		}
+		guiRect = new Rect((Screen.width - pathGUI.width) / 2, 10, pathGUI.width, pathGUI.height);
+		GUI.BeginGroup(guiRect);
+		GUI.Label(new Rect(0, 0, guiRect.width, guiRect.height), pathGUI);
+		GUI.Label(costLabel, "$" + GraveyardGUI.Cash(drawing == TileType.None ? 0 : targets.Count * PathCost), costStyle);
+		if(GUI.Button(okButton, "", okButtonStyle)) {
+			ConfirmedPath();
+		}
+		if(GUI.Button(cancelButton, "", cancelButtonStyle)) {
+			ClearPath();
+		}
+		GUI.EndGroup();
+	}
+	
 	public bool OccludesPosition(Vector2 position)
 	{
 		int guiMargin = 20;

@@ -479,6 +479,30 @@ public class Shovel : Tool, IMouseMover
 		return CanUseOn( square ) ? Color.white : Color.red;
 	}
 	
+	/// <summary>
+	/// While a dig is dragged, the grave runs from the pressed square to its diggable neighbour
+	/// lying most toward the mouse; over a grave, the selection is the whole grave.
+	/// </summary>
+	public override Square ShowSelection( Vector3 worldPosition ) {
+		Square square = base.ShowSelection( worldPosition );
+		if( placing ) {
+			mouseVector = worldPosition - placing.transform.position;
+			float best = float.MinValue;
+			for( int i = 0; i < 4; i++ ) {
+				float along = mouseVector.x * adjacentOffsets[i].x + mouseVector.z * adjacentOffsets[i].y;
+				if( adjacentDiggables[i] && along > best ) {
+					best = along;
+					adjacentIndex = i;
+				}
+			}
+			selectionRect = GridSelection.GetSelection( placing.transform.position, new Vector3( adjacentOffsets[adjacentIndex].x, 0, adjacentOffsets[adjacentIndex].y ), 2 );
+			GridSelection.ShowSelection( GridSelection.Layer.Third, selectionRect, Color.white );
+		} else if( square && square.HasGrave ) {
+			selectionRect = square.grave.GetRect();
+		}
+		return square;
+	}
+	
 	public override void MouseDown( Square square ) {
 		if( !square ) {
 			return;

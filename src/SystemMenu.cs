@@ -250,8 +250,8 @@ public class SystemMenu : MonoBehaviour, ICursorOccluding
 			// Seconds left in the 15-second revert window, counted from startedSwitchingRes.
 			// Example: 4.3 seconds after a switch the timer is 10.7 and shows as "11".
 			float timer = 15 - (Time.time - startedSwitchingRes);
-			if (timer > 1) GUILayout.Label(String.Format(Localization.Translate(OptionsStrings.I.revertString),(timer+0.5f).ToString("f0")));
-			else GUILayout.Label(String.Format(Localization.Translate(OptionsStrings.I.revertStringPlural),(timer+0.5f).ToString("f0")));
+			if (timer > 1) GUILayout.Label(String.Format(Localization.Translate(OptionsStrings.I.revertStringPlural),(timer+0.5f).ToString("f0")));
+			else GUILayout.Label(String.Format(Localization.Translate(OptionsStrings.I.revertString),(timer+0.5f).ToString("f0")));
 			GUILayout.BeginHorizontal();
 			// Reverting on timer < 0 means that if nobody answers, the previous resolution and
 			// fullscreen mode come back by themselves after 15 seconds. This guards against a mode

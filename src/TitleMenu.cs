@@ -37,7 +37,6 @@ public class TitleMenu : MonoBehaviour {
 	public string optionsString = "Options";
 	public string creditsString = "Credits";
 	public string creditsTextString = "";
-	public string quitString = "Quit";
 	public string okString = "OK";
 	public string cancelString = "Cancel";
 	public string deleteString = "Delete";
@@ -64,16 +63,14 @@ public class TitleMenu : MonoBehaviour {
 	bool pleaseWaitShown;
 
 	protected void Awake() {
-		// The options page stores these in PlayerPrefs on Back; the title scene is where the game
-		// starts, so they take effect here. Defaults are the values before any options were stored.
+		// The options page stores these in PlayerPrefs on Back; the game starts here, so they take
+		// effect here. Defaults are the values before any options were stored.
 		SystemMenu.SetAudio(PlayerPrefs.GetFloat("Volume", 1), PlayerPrefs.GetInt("Mute", 0) == 1, PlayerPrefs.GetInt("Music", 1) == 1);
-		SystemMenu.fullscreen = SystemMenu.prevFullscreen = PlayerPrefs.GetInt("Fullscreen", Screen.fullScreen ? 1 : 0) == 1;
-		Screen.fullScreen = SystemMenu.fullscreen;
-		// With none stored, the options page starts on the current mode, so Back does not store the first.
-		int res = PlayerPrefs.GetInt("Resolution", SystemMenu.ValidResolutions.FindIndex(delegate(Resolution r) { return r.width == Screen.width && r.height == Screen.height; }));
-		if (res >= 0 && res < SystemMenu.ValidResolutions.Count) {
-			SystemMenu.selectedRes = res;
-			Screen.SetResolution(SystemMenu.ValidResolutions[res].width, SystemMenu.ValidResolutions[res].height, SystemMenu.fullscreen, SystemMenu.ValidResolutions[res].refreshRate);
+		SystemMenu.fullscreen = SystemMenu.prevFullscreen = Screen.fullScreen = PlayerPrefs.GetInt("Fullscreen", Screen.fullScreen ? 1 : 0) == 1;
+		if (PlayerPrefs.HasKey("Resolution")) {
+			SystemMenu.selectedRes = PlayerPrefs.GetInt("Resolution");
+			Resolution r = SystemMenu.ValidResolutions[SystemMenu.selectedRes];
+			Screen.SetResolution(r.width, r.height, SystemMenu.fullscreen, r.refreshRate);
 		}
 	}
 
@@ -355,7 +352,7 @@ public class TitleMenu : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Leaderboards, options, credits and quit, under the profile and graveyard lists.
+	/// Leaderboards, options and credits, under the profile and graveyard lists.
 	/// </summary>
 	void DoMainMenuButtons() {
 		GUILayout.BeginHorizontal();
@@ -370,10 +367,6 @@ public class TitleMenu : MonoBehaviour {
 		if (GUILayout.Button(Localization.Translate(creditsString))) {
 			returnMode = mode;
 			SwitchToMode(MenuMode.Credits);
-		}
-		GUILayout.FlexibleSpace();
-		if (GUILayout.Button(Localization.Translate(quitString))) {
-			Application.Quit();
 		}
 		GUILayout.EndHorizontal();
 	}

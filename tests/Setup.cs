@@ -27,6 +27,7 @@ public static class Setup {
 	public static void Fresh() {
 		Engine.Reset();
 		if (Directory.Exists(DataPrefix)) Directory.Delete(DataPrefix, true);
+		PlayerPrefs.DeleteAll();
 		Application.dataPath = Program.FindDataPath();
 		Scenes.Register();
 	}

@@ -17,6 +17,5 @@ namespace UnityEngine {
 		/// <summary>Loads the level at the end of this frame, as Unity does.</summary>
 		public static void LoadLevel(int index) { Engine.RequestLoad(index, null); }
 		public static void LoadLevel(string name) { Engine.RequestLoad(-1, name); }
-		public static void Quit() { Engine.quitRequested = true; }
 	}
 }

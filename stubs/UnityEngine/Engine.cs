@@ -18,8 +18,6 @@ namespace UnityEngine {
 		public static IReadOnlyList<string> Errors { get { return errors; } }
 
 		internal static bool building;
-		internal static bool quitRequested;
-		public static bool QuitRequested { get { return quitRequested; } }
 
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -88,7 +86,7 @@ namespace UnityEngine {
 
 		/// <summary>Runs frames.</summary>
 		public static void Step(int frames = 1) {
-			for (int i = 0; i < frames && !quitRequested; i++) RunFrame();
+			for (int i = 0; i < frames; i++) RunFrame();
 		}
 
 		/// <summary>Runs frames until the condition holds, at most maxFrames; tells whether it held.</summary>
@@ -308,7 +306,6 @@ namespace UnityEngine {
 			timedDestroys.Clear();
 			invokes.Clear();
 			pendingLevel = null;
-			quitRequested = false;
 			building = false;
 			errors.Clear();
 			Coroutines.Clear();
