@@ -31,4 +31,18 @@ public static class Setup {
 		Application.dataPath = Program.FindDataPath();
 		Scenes.Register();
 	}
+
+	/// <summary>Arrives in a new graveyard as the title menu sends the player there: profile, graveyard, level 1.</summary>
+	public static void Arrive() {
+		Fresh();
+		Profile.Create("ann");
+		Profile.CreateGraveyard("hill");
+		Profile.currentGraveyard = "hill";
+		Application.LoadLevel(1);
+		Engine.Step(3);
+	}
+
+	public static Square At(int x, int y) {
+		return Grid.GetSquare(new IntVector2(x, y));
+	}
 }
