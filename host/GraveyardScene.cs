@@ -23,6 +23,14 @@ public static class GraveyardScene {
 		Saving(managers, player);
 		Rewards(managers, player);
 		Shop(managers);
+		DayEnd(managers);
+		ClockMapAndSaveTexts(managers, player);
+		MenuAndCheats(managers, player);
+		JobCycle(managers);
+		Night(managers, player);
+		Bosses(managers);
+		// Last: every square type takes the mouse.
+		Feedback(managers);
 	}
 
 	// ---- managers ----
@@ -85,8 +93,8 @@ public static class GraveyardScene {
 		time.dayStartSound = Sound("DayStart", 2);
 		managers.AddComponent<Pause>();
 		managers.AddComponent<SunMoon>().sun = new GameObject("Sun", typeof(Light)).light;
-		// Its times are the clock's first events, so TimeManager's event list exists from the start; the ghosts
-		// themselves come with their issue.
+		// Its times are the clock's first events, so TimeManager's event list exists from the start; Night() gives it
+		// its ghosts.
 		managers.AddComponent<GhostManager>();
 	}
 
@@ -253,7 +261,7 @@ public static class GraveyardScene {
 		init.squareItemTypes = new SquareItemType[] { cross, stone, bench, statue, daisies, roses, tree, boot,
 			Depot("Headstone Depot", StockCategory.Headstone), Depot("Structure Depot", StockCategory.Structure),
 			Depot("Flower Depot", StockCategory.Flower),
-			Visitor<JobNPC>("Job Visitor"), Visitor<FuneralNPC>("Funeral Visitor"), Visitor<CarNPC>("Delivery Man") };
+			Visitor<JobNPC>("Job Visitor"), Visitor<FuneralNPC>("Funeral Visitor"), Visitor<DeliveryNPC>("Delivery Man") };
 		init.guaranteedFirstDayItems = new SquareItemType[] { cross, daisies };
 
 		init.gravePitPrefab = Prefab("Grave Pit", typeof(MeshFilter), typeof(MeshRenderer)).transform;
@@ -337,8 +345,6 @@ public static class GraveyardScene {
 			new EarlyJob { wealth = 0, likes = new SquareItemType[] { items[4] }, dislikes = new SquareItemType[] { items[6] } },
 			new EarlyJob { wealth = 1, likes = new SquareItemType[] { items[2] }, dislikes = new SquareItemType[0] },
 		};
-		// Boss jobs: a later issue.
-		jobs.bossJobs = new BossJob[0];
 		jobs.checkMark = Tex("CheckMark");
 		jobs.redX = Tex("RedX");
 		jobs.noGraveReport = Report("There was no grave for our loved one.");
@@ -476,9 +482,9 @@ public static class GraveyardScene {
 		save.pathTool = path;
 		save.dirtPath = path.tiler;
 		save.cobblePath = path.stoneTiler;
-		// The map camera of the graveyard's picture: a later issue.
+		// Its camera, the map's: ClockMapAndSaveTexts.
 		save.screenshotter = managers.AddComponent<Screenshot>();
-		// The day's save also holds the prizes and Mimi's gifts (an empty list until the day-end issue fills it).
+		// The day's save also holds the prizes and Mimi's gifts (DayEnd fills the list).
 		ProgressRewardManager prizes = managers.AddComponent<ProgressRewardManager>();
 		prizes.newPrizeSound = Sound("NewPrize", 1);
 		prizes.progressRewards = new ProgressReward[] { Prize("Tractor Shovel", player.GetComponent<Shovel>()),
@@ -570,5 +576,465 @@ public static class GraveyardScene {
 		ParticleEmitter emitter = Child(go, "Particles").AddComponent<ParticleEmitter>();
 		emitter.emit = false;
 		return emitter;
+	}
+
+	/// <summary>The game menu's window; the cheats that SystemMenu's cheat code turns on (K, L, J, Space, Y).</summary>
+	static void MenuAndCheats(GameObject managers, GameObject player) {
+		SystemMenu.windowSize = new IntVector2(500, 560);
+		player.AddComponent<TestRepresentation>();
+		player.AddComponent<TestLithode>();
+		managers.GetComponent<JobManager>().debug = true;
+	}
+
+	// ---- the grid editor and the game's feedback ----
+
+	/// <summary>
+	/// The grid editor's window (squares take the mouse through a collider flush with the ground), subtitles, ambient
+	/// sounds, the debug readouts, and the scenery beyond the back fence: the town, its houses combined into one mesh,
+	/// shown within 30 units of the camera; a billboard tree, low-poly beyond 25 units and hidden beyond 40.
+	/// </summary>
+	static void Feedback(GameObject managers) {
+		managers.AddComponent<GridEditor>();
+		foreach (SquareType type in managers.GetComponent<StaticInitializer>().squareTypes) {
+			type.gameObject.AddComponent<BoxCollider>().center = new Vector3(0, -0.5f, 0);
+		}
+		managers.AddComponent<InactiveUpdate>();
+		new GameObject("Subtitles", typeof(AudioSource)).AddComponent<SubbedAudioManager>().subtitleStyle = new GUIStyle { name = "Subtitle" };
+		PeriodicSounds ambience = new GameObject("Ambience", typeof(AudioSource)).AddComponent<PeriodicSounds>();
+		ambience.sounds = new AudioClip[] { Sound("Moan", 2), Sound("Owl", 1), Sound("Wind", 3) };
+		ambience.minTime = 10;
+		ambience.maxTime = 30;
+		FPSDisplay fps = managers.AddComponent<FPSDisplay>();
+		fps.sampleSize = 50;
+		fps.displayRect = new Rect(Screen.width - 110, 10, 100, 30);
+		managers.AddComponent<DisplayTime>();
+		Camera.main.gameObject.AddComponent<AudioSettings>();
+
+		GameObject town = new GameObject("Town", typeof(CombineChildren), typeof(DistanceGameObjectCuller));
+		town.transform.position = new Vector3(Size / 2, 0, Size + 16);
+		town.GetComponent<DistanceGameObjectCuller>().cullingRange = 30;
+		Material houses = new Material { name = "Houses" };
+		for (int i = 0; i < 3; i++) {
+			GameObject house = Child(town, "House " + i);
+			house.transform.localPosition = new Vector3(8 * i - 8, 0, 0);
+			house.AddComponent<MeshFilter>().sharedMesh = NamedMesh("House");
+			house.AddComponent<MeshRenderer>().sharedMaterial = houses;
+		}
+		GameObject tree = new GameObject("Far Tree", typeof(MeshRenderer), typeof(CameraFacingBillboard));
+		tree.transform.position = new Vector3(-4, 0, Size + 4);
+		DistanceMeshCuller culler = tree.AddComponent<DistanceMeshCuller>();
+		culler.cullingRange = 40;
+		culler.lowPolyRange = 25;
+		culler.optionalLowPolyMesh = Child(tree, "Far Tree Low").AddComponent<MeshRenderer>();
+	}
+
+	// ---- the day's end, the clock, the map and the save texts ----
+
+	/// <summary>
+	/// Mr. Jones' house in the front fence: its special square asks to sleep. At the day's end the house camera
+	/// shows the interior with the answering machine, whose light and glow pulse while Mimi's message plays.
+	/// Her gifts unlock by land level (lock 4: full reputation); a gift's clip is her thanks for the one before
+	/// and her next request, and the nag clips play on giftless days.
+	/// </summary>
+	static void DayEnd(GameObject managers) {
+		StaticInitializer init = managers.GetComponent<StaticInitializer>();
+		SquareType home = Ground("House", false, false);
+		home.special = true;
+		home.gameObject.AddComponent<House>();
+		Array.Resize(ref init.squareTypes, init.squareTypes.Length + 1);
+		init.squareTypes[init.squareTypes.Length - 1] = home;
+
+		DayEndScreen screen = managers.GetComponent<DayEndScreen>();
+		screen.houseExterior = new GameObject("House", typeof(MeshRenderer));
+		screen.houseExterior.transform.position = new Vector3(17, 0, 1);
+		screen.houseInterior = new GameObject("House Interior", typeof(MeshRenderer));
+		screen.houseInterior.transform.position = new Vector3(-50, 0, -50);
+		screen.houseCamera = Child(screen.houseInterior, "House Camera").AddComponent<Camera>();
+		screen.houseCamera.transform.localPosition = new Vector3(0, 2, -3);
+		// Camera.main while the interior is shown.
+		screen.houseCamera.tag = "MainCamera";
+		GameObject machine = Child(screen.houseInterior, "Answering Machine");
+		screen.answeringAnim = machine.AddComponent<Animation>();
+		screen.answeringAnim.playAutomatically = false;
+		screen.answeringAnim.wrapMode = WrapMode.Loop;
+		screen.answeringAnim.clip = Clip("AnsweringMachineBlink", 1);
+		screen.answeringLight = Child(machine, "Light").AddComponent<SineRendererColor>();
+		screen.answeringLight.target = screen.answeringLight.gameObject.AddComponent<MeshRenderer>();
+		screen.answeringGlow = Child(machine, "Glow").AddComponent<SineRendererColor>();
+		screen.answeringGlow.target = screen.answeringGlow.gameObject.AddComponent<MeshRenderer>();
+		screen.answeringLight.colorB = screen.answeringGlow.colorB = Color.red;
+		screen.houseInterior.SetActive(false);
+
+		screen.width = 760;
+		screen.height = 540;
+		string[] styles = { "backgroundStyle", "prizeWell", "prizeWellCurrent", "thermometerBG", "thermometerFill", "headers", "items",
+			"buyButton", "descripText", "cashStyle", "depositButton", "prizeMatrixStyle", "lockStyle" };
+		foreach (string style in styles) {
+			typeof(DayEndScreen).GetField(style).SetValue(screen, new GUIStyle { name = "DayEnd " + style });
+		}
+		screen.prizeWell.fixedWidth = screen.prizeWell.fixedHeight = screen.prizeWellCurrent.fixedWidth = screen.prizeWellCurrent.fixedHeight = 80;
+		screen.reportTitleGraphic = Tex("ReportTitle", 400, 60);
+		screen.mimiHappyHeadGraphic = Tex("MimiHappy", 128, 128);
+		screen.mimiUnhappyHeadGraphic = Tex("MimiUnhappy", 128, 128);
+		screen.starShineGraphic = Tex("StarShine", 256, 256);
+		screen.checkmark = Tex("GiftCheck", 24, 24);
+		screen.lotForSaleIcon = Tex("LotForSale", 64, 64);
+		screen.lockGraphics = new Texture[] { Tex("Lock1"), Tex("Lock2"), Tex("Lock3"), Tex("LockRep") };
+		screen.buyButtonAppears = Sound("BuyButtonAppears", 1);
+		screen.buyButtonPressed = Sound("BuyButtonPressed", 1);
+		screen.thermometerTick = Sound("ThermometerTick", 0.05f);
+		screen.rewards = new Reward[] {
+			Gift("Bouquet of Roses", 100, 0, "Hello, dear! I'm counting on you for my gift list."),
+			Gift("Box of Chocolates", 400, 0, "Roses! How sweet of you.", "Now, chocolates would be lovely..."),
+			Gift("Silk Scarf", 1000, 1, "Chocolates! You know me so well.", "A silk scarf would keep me warm."),
+			Gift("Pearl Necklace", 2500, 2, "The scarf is beautiful!", "Pearls would go so well with it."),
+			Gift("Diamond Ring", 5000, 4, "Pearls! Oh my!", "There is only one thing left I want..."),
+		};
+		screen.nagClips = new SubbedAudioClip[] { Message("MimiNag1", 6, "It's Mimi. You haven't called...", "Don't forget my gift list!"),
+			Message("MimiNag2", 6, "Mimi again. Are you avoiding me?", "A girl likes a present now and then.") };
+	}
+
+	static Reward Gift(string name, int cost, int lockLevel, params string[] subtitles) {
+		return new Reward { name = name, cost = cost, lockLevel = lockLevel, collected = Tex(name), notCollected = Tex(name + " Wanted"),
+			clip = Message("Mimi " + name, 5, subtitles) };
+	}
+
+	/// <summary>A message on the answering machine: one subtitle every 2 s from 0.5 s.</summary>
+	static SubbedAudioClip Message(string clip, float length, params string[] subtitles) {
+		SubbedAudioClip message = new SubbedAudioClip { audioClip = Sound(clip, length), subtitles = new SubbedAudioClip.Subtitle[subtitles.Length] };
+		for (int i = 0; i < subtitles.Length; i++) message.subtitles[i] = new SubbedAudioClip.Subtitle { timeToPlay = 0.5f + 2 * i, textToShow = subtitles[i] };
+		return message;
+	}
+
+	/// <summary>
+	/// The clock's hour hand with its sun and moon faces; the map (the toolbar's Map button), drawn from the overhead
+	/// camera that also takes each save's picture, with a sign at the player; the save text and indicator.
+	/// </summary>
+	static void ClockMapAndSaveTexts(GameObject managers, GameObject player) {
+		ClockHands clock = new GameObject("Clock", typeof(MeshRenderer)).AddComponent<ClockHands>();
+		clock.clockface = clock.GetComponent<MeshRenderer>();
+		clock.hourHand = Child(clock.gameObject, "Hour Hand").transform;
+		clock.sunMat = new Material { name = "ClockSun" };
+		clock.moonMat = new Material { name = "ClockMoon" };
+
+		Camera mapCamera = new GameObject("Map Camera", typeof(Camera)).camera;
+		mapCamera.enabled = false;
+		mapCamera.transform.position = new Vector3(Size / 2, 30, Size / 2);
+		mapCamera.transform.rotation = Quaternion.Euler(90, 0, 0);
+		Screenshot shooter = managers.GetComponent<Screenshot>();
+		shooter.cam = mapCamera;
+		Map map = new GameObject("Map").AddComponent<Map>();
+		player.GetComponent<Tools>().map = map;
+		map.screenShotter = shooter;
+		map.handGraphic = Tex("MapHand", 200, 300);
+		map.fogGraphics = new Texture2D[] { Tex("MapFog0", 512, 512), Tex("MapFog1", 512, 512), Tex("MapFog2", 512, 512) };
+		map.snapshotClip = Sound("Snapshot", 0.5f);
+		map.saveIcon = Tex("SaveImage");
+		map.tookSnapshotIcon = Tex("SavedImage");
+		map.rotationRate = 0.5f;
+		map.rotationPivot = new Vector2(0, 600);
+		map.buttonPositionX = -6;
+		map.buttonPositionY = -520;
+		map.buttonWidth = 500;
+		map.buttonHeight = 40;
+		map.saveButtonWidth = 330;
+		map.popPositionX = -6;
+		map.popPositionY = 30;
+		map.popWidth = 300;
+		map.popHeight = 26;
+		map.popStyle = new GUIStyle { name = "MapPopulation" };
+		map.nameOverlay = Child(mapCamera.gameObject, "Map Name").AddComponent<GUIText>();
+		map.populationOverlay = Child(mapCamera.gameObject, "Map Population").AddComponent<GUIText>();
+		map.youAreHereHolder = Child(player, "You Are Here").transform;
+		map.youAreHere = Child(map.youAreHereHolder.gameObject, "Sign").AddComponent<MeshRenderer>();
+		map.youAreHere.enabled = false;
+
+		SaveLoad save = managers.GetComponent<SaveLoad>();
+		save.saveText = new GameObject("Save Text", typeof(GUIText), typeof(LocalizeGUIText)).AddComponent<FadableGUIText>();
+		save.saveText.guiText.text = "Game Saved";
+		save.saveIndicator = new GameObject("Save Indicator", typeof(GUIText)).AddComponent<FadableGUIText>();
+		save.saveIndicator.guiText.text = "*";
+	}
+
+	// ---- prizes, zombies, ghosts and Kranky ----
+
+	/// <summary>
+	/// The prizes' magic item sets (magic items are never offered in the shop); the zombie that rises from an unhappy
+	/// grave, seeing mourners within 3 units, and the Zomb-B-Gone's explosion; the night's ghosts and the mother ghost,
+	/// whose touch ends the day with the camera's spin; Kranky, who digs from day 5.
+	/// </summary>
+	static void Night(GameObject managers, GameObject player) {
+		StaticInitializer init = managers.GetComponent<StaticInitializer>();
+		SquareItemType fountain = Magic("Magic Fountain", StockCategory.Structure), lantern = Magic("Magic Lantern", StockCategory.Structure),
+			lilies = Magic("Magic Lilies", StockCategory.Flower);
+		init.squareItemTypes = Plus(init.squareItemTypes, fountain, lantern, lilies);
+		ProgressRewardManager prizes = managers.GetComponent<ProgressRewardManager>();
+		prizes.progressRewards = Plus(prizes.progressRewards, MagicSet("Magic Garden", fountain, lilies), MagicSet("Magic Lights", lantern, lantern));
+
+		ZombieManager zombies = managers.AddComponent<ZombieManager>();
+		MoveController zombie = Walker("Zombie", 1.5f);
+		zombie.gameObject.AddComponent<Zombie>().controller = zombie;
+		SphereCollider sight = Child(zombie.gameObject, "Zombie Sight").AddComponent<SphereCollider>();
+		sight.gameObject.layer = 2;
+		sight.isTrigger = true;
+		sight.radius = 3;
+		sight.gameObject.AddComponent<FuneralgoerDetector>();
+		zombies.zombiePrefabs = new Zombie[] { Engine.Prefab(zombie.gameObject).GetComponent<Zombie>() };
+		zombies.zombieExplosion = Prefab("Zombie Explosion", typeof(ParticleEmitter));
+		zombies.zombieExplosionSound = Sound("ZombieExplosion", 1);
+		zombies.zombgonRewardIndex = Array.FindIndex(prizes.progressRewards, p => p.type == PrizeType.ZOMBGON);
+
+		GhostManager ghosts = managers.GetComponent<GhostManager>();
+		ghosts.wimpyGhostPrefab = Walker("Ghost", 1).gameObject.AddComponent<GhostMovement>();
+		ghosts.motherGhostPrefab = Walker("Mother Ghost", 3).gameObject.AddComponent<GhostMovement>();
+		ghosts.motherGhostPrefab.chasesPlayer = true;
+		// At the back of the first land, within the fence of level 0.
+		ghosts.motherGhostPrefab.transform.position = new Vector3(Size / 2, 0, 15);
+		ghosts.motherGhostPrefab.gameObject.AddComponent<GhostBell>().clip = Sound("GhostBell", 2);
+		SphereCollider touch = Child(ghosts.motherGhostPrefab.gameObject, "Mother Ghost Touch").AddComponent<SphereCollider>();
+		touch.gameObject.layer = 2;
+		touch.isTrigger = true;
+		touch.center = Vector3.up;
+		touch.gameObject.AddComponent<GhostContact>().ghost = ghosts.motherGhostPrefab;
+		foreach (GhostMovement ghost in new[] { ghosts.wimpyGhostPrefab, ghosts.motherGhostPrefab }) {
+			ghost.controller = ghost.GetComponent<MoveController>();
+			Engine.Prefab(ghost.gameObject);
+		}
+		player.GetComponent<PlayerCameraControl>().motionBlur = Camera.main.gameObject.AddComponent<MotionBlur>();
+
+		MoveController walker = Walker("Kranky", 2);
+		walker.transform.position = new Vector3(6, 0, 8);
+		Kranky kranky = walker.gameObject.AddComponent<Kranky>();
+		kranky.controller = walker;
+		GameObject model = Child(walker.gameObject, "Kranky Model");
+		model.AddComponent<Animation>();
+		kranky.characterAnimation = model.AddComponent<CharacterAnimation>();
+		kranky.characterAnimation.idle = Clip("KrankyIdle", 1);
+		kranky.characterAnimation.walk = Clip("KrankyWalk", 1);
+		kranky.neckBone = Child(model, "Kranky Neck").transform;
+		kranky.maxLookAngle = 90;
+		kranky.maxLookDistance = 6;
+		kranky.headTurnRate = 90;
+		kranky.maxIdleTime = 3;
+		kranky.digChance = 0.3f;
+		kranky.digAnimation = Clip("KrankyDig", 2);
+		kranky.emitDirtTimes = new float[] { 0.5f, 0.5f, 0.5f };
+		kranky.dirtParticles = Emitter(model);
+		kranky.lithodeShard = Prefab("Lithode Shard", typeof(MeshRenderer)).transform;
+	}
+
+	/// <summary>A magic item: every customer likes it, for the lower price of their job type.</summary>
+	static SquareItemType Magic(string name, StockCategory category) {
+		SquareItemType type = Item(name, category, 0, 0);
+		type.magic = true;
+		type.magicMultiplier = 1;
+		type.availability = 0;
+		return type;
+	}
+
+	static ProgressReward MagicSet(string name, params SquareItemType[] items) {
+		ProgressReward prize = Prize(name, null);
+		prize.type = PrizeType.MAGICSET;
+		prize.MagicItemSet = items;
+		return prize;
+	}
+
+	/// <summary>Someone who walks by MoveController.Move, standing on the ground.</summary>
+	static MoveController Walker(string name, float speed) {
+		GameObject go = new GameObject(name);
+		CharacterController body = go.AddComponent<CharacterController>();
+		body.center = Vector3.up;
+		body.radius = 0.3f;
+		MoveController move = go.AddComponent<MoveController>();
+		move.controller = body;
+		move.speed = speed;
+		return move;
+	}
+
+	static T[] Plus<T>(T[] array, params T[] more) {
+		T[] all = new T[array.Length + more.Length];
+		array.CopyTo(all, 0);
+		more.CopyTo(all, array.Length);
+		return all;
+	}
+
+	// ---- cars, visitors, funerals and the land levels ----
+
+	/// <summary>
+	/// The road below the front fence: each car path has its own lane, beyond the grid but the job road's, and a stop
+	/// by the gate whose two road squares are blocked while its car stands there; its visitor waits on the grass
+	/// inside. Job cars and hearses come from the left, the van and the boss from the right. The land beyond row 18
+	/// is fenced off until land level 1, when the shed ruin in its far corner is rebuilt and its squares freed.
+	/// </summary>
+	static void JobCycle(GameObject managers) {
+		StaticInitializer init = managers.GetComponent<StaticInitializer>();
+		Func<string, SquareItemType> item = name => Array.Find(init.squareItemTypes, t => t.name == name);
+		init.carQueue = new GameObject("Car Queue").AddComponent<CarQueue>();
+		init.poorCars = new CarController[] { CarPrefab("Old Sedan") };
+		init.averageCars = new CarController[] { CarPrefab("Station Wagon") };
+		init.richCars = new CarController[] { CarPrefab("Town Car") };
+		init.sRichCars = new CarController[] { CarPrefab("Limousine") };
+
+		JobScheduler jobs = managers.AddComponent<JobScheduler>();
+		jobs.carPath = Road("Job Road", 0, 11, false);
+		jobs.bossCarPath = Road("Boss Road", -6, 4, true);
+		jobs.jobNPCs = new SquareItemType[] { item("Job Visitor") };
+		jobs.jobNPCLocation = new Vector2(10, 2);
+		jobs.bossJobNPCLocation = new Vector2(4, 2);
+		// The last time (id -1) only sends the visitors away; the tutorial's two jobs come at 8:30 and 18:30.
+		jobs.jobTimes = new float[] { 8.5f, 10, 11.5f, 13, 14.5f, 16, 17, 18.5f, 21 };
+		jobs.firstDayFirstJob = 0;
+		jobs.firstDaySecondJob = 7;
+		jobs.firstDayLikes = new SquareItemType[] { item("Wooden Cross") };
+		jobs.firstDayDislikes = new SquareItemType[0];
+		jobs.firstDaySecondLikes = new SquareItemType[] { item("Bench"), item("Daisies") };
+		jobs.firstDaySecondDislikes = new SquareItemType[] { item("Tree") };
+
+		FuneralScheduler funerals = managers.AddComponent<FuneralScheduler>();
+		funerals.hearse = CarPrefab("Hearse");
+		funerals.hearsePath = new CarPath[] { Road("Hearse Road", -1.5f, 14, false), Road("Second Hearse Road", -3, 8, false) };
+		funerals.funeralNPC = item("Funeral Visitor");
+		funerals.funeralNPCLocations = new Vector2[] { new Vector2(13, 2), new Vector2(7, 2) };
+		// A funeral that finds both hearse roads taken comes at the next of these hours.
+		funerals.funeralTimes = new float[] { 9, 11, 13, 15, 17, 19 };
+		init.priest = Mourner("Priest");
+		init.funeralgoers = new Funeralgoer[] { Mourner("Mourner"), Mourner("Widow") };
+		init.funeralgoerDustPuff = Prefab("Dust Puff", typeof(ParticleEmitter), typeof(ParticleRenderer));
+		init.funeralgoerDustPuff.particleEmitter.emit = false;
+		// Its height is the soulstream's and the lithodes' above the grave.
+		init.funeralParticleEffect = Prefab("Soulstream", typeof(ParticleEmitter)).AddComponent<Soulstream>();
+		init.funeralParticleEffect.transform.position = Vector3.up;
+		LithodeRewards lithodes = managers.GetComponent<LithodeRewards>();
+		ParticleEmitter shards = Emitter(Prefab("Lithode Effect"));
+		shards.minEnergy = shards.maxEnergy = 5;
+		shards.gameObject.AddComponent<LithodeParticleAttractor>();
+		lithodes.lithodeEffect = shards.transform.parent;
+		lithodes.lithodePickup = Item("Lithode", StockCategory.None, 0, 0);
+
+		DeliveryScheduler delivery = managers.AddComponent<DeliveryScheduler>();
+		delivery.deliveryVan = CarPrefab("Delivery Van");
+		delivery.deliveryPath = Road("Delivery Road", -4.5f, 20, true);
+		delivery.deliveryNPC = item("Delivery Man");
+		delivery.deliveryNPCLocation = new Vector2(20, 2);
+		// After the day's start at 8, which an event never matches; on day 1 the van comes before the tutorial's funeral.
+		delivery.arrivalHour = 8.5f;
+		delivery.firstDayArrivalHour = 11;
+		delivery.departHour = 17;
+
+		Fence fence = new GameObject("Land Fence").AddComponent<Fence>();
+		fence.levelToHide = 1;
+		fence.levelFences = new GameObject[] { Child(fence.gameObject, "Fence Level 0") };
+		fence.unpassableArea = new Rect(1, 18, 22, 1);
+		fence.emitter = Emitter(fence.gameObject);
+		LevelChangingStructure shed = new GameObject("Shed").AddComponent<LevelChangingStructure>();
+		shed.levelToChange = 1;
+		shed.swapUnpassableAtChange = true;
+		shed.startingObject = Child(shed.gameObject, "Shed Ruin");
+		shed.changedObject = Child(shed.gameObject, "Shed Rebuilt");
+		shed.unpassableArea = new Rect(16, 20, 3, 3);
+		shed.emitter = Emitter(shed.gameObject);
+	}
+
+	/// <summary>A car: its body, and the trigger in front of it that holds it behind the player or another car.</summary>
+	static CarController CarPrefab(string name) {
+		GameObject car = Prefab(name, typeof(MeshRenderer), typeof(BoxCollider));
+		car.GetComponent<BoxCollider>().size = new Vector3(0.8f, 1, 2);
+		CarController controller = car.AddComponent<CarController>();
+		controller.speed = 4;
+		controller.arrivalSound = Sound(name + " Arrives", 1);
+		controller.volume = 0.5f;
+		GameObject front = Child(car, "Pause Car Move");
+		front.transform.localPosition = new Vector3(0, 0, 1.5f);
+		BoxCollider trigger = front.AddComponent<BoxCollider>();
+		trigger.isTrigger = true;
+		trigger.size = new Vector3(0.8f, 1, 1);
+		controller.pauseCarMove = front.AddComponent<PauseCarMove>();
+		return controller;
+	}
+
+	/// <summary>A path along lane z from beyond one end of the road to beyond the other, stopping at x (road squares x-1 and x).</summary>
+	static CarPath Road(string name, float z, int stop, bool fromRight) {
+		CarPath path = new GameObject(name).AddComponent<CarPath>();
+		float start = fromRight ? Size + 6 : -6;
+		Quaternion heading = Quaternion.LookRotation(fromRight ? Vector3.left : Vector3.right);
+		float[] xs = { start, stop, Size - start };
+		path.path = new CarNode[3];
+		for (int i = 0; i < 3; i++) {
+			path.path[i] = Child(path.gameObject, "Node " + i).AddComponent<CarNode>();
+			path.path[i].transform.position = new Vector3(xs[i], 0, z);
+			path.path[i].transform.rotation = heading;
+		}
+		path.path[1].wait = true;
+		path.unpassableArea = new Rect(stop - 1, 0, 2, 1);
+		return path;
+	}
+
+	static Funeralgoer Mourner(string name) {
+		GameObject go = Prefab(name, typeof(MeshRenderer));
+		CharacterController body = go.AddComponent<CharacterController>();
+		body.center = Vector3.up;
+		body.radius = 0.3f;
+		MoveController move = go.AddComponent<MoveController>();
+		move.controller = body;
+		move.speed = 2;
+		Funeralgoer mourner = go.AddComponent<Funeralgoer>();
+		mourner.controller = move;
+		return mourner;
+	}
+
+	// ---- bosses and the end of the game ----
+
+	/// <summary>
+	/// A boss for each land level, each with its ruined tomb beyond the land fence: the lithode spot (in the map) on
+	/// its soulstream square, the mourners' three squares before it, the camera's view of it. The boss and the
+	/// endgame visitors come by the boss road; EndgameManager, on its own object, is kept into the closing scene.
+	/// </summary>
+	static void Bosses(GameObject managers) {
+		StaticInitializer init = managers.GetComponent<StaticInitializer>();
+		JobScheduler scheduler = managers.GetComponent<JobScheduler>();
+		scheduler.bossJobNPC = Visitor<BossNPC>("Boss Visitor");
+		scheduler.endGameNPC = Visitor<EndgameNPC>("Endgame Visitor");
+		FuneralScheduler funerals = managers.GetComponent<FuneralScheduler>();
+		funerals.bossFuneralNPC = Visitor<BossFuneralNPC>("Boss Funeral Visitor");
+		SquareItemType spot = Item("Lithode Spot", StockCategory.None, 0, 0);
+		spot.special = true;
+		spot.collectible = false;
+		spot.gameObject.AddComponent<LithodeSpot>();
+		int count = init.squareItemTypes.Length;
+		Array.Resize(ref init.squareItemTypes, count + 4);
+		new[] { scheduler.bossJobNPC, scheduler.endGameNPC, funerals.bossFuneralNPC, spot }.CopyTo(init.squareItemTypes, count);
+
+		CarController car = CarPrefab("Black Limousine");
+		managers.GetComponent<JobManager>().bossJobs = new BossJob[] {
+			Boss("Old Man Grimsby", 4, 10, car, "Old Man Grimsby ran the mill for ninety years. His family wants him in the old tomb.",
+				"He ground the village's flour and never missed a day. Rest well."),
+			Boss("Lady Ashworth", 9, 25, car, "Lady Ashworth wishes to rest with her ancestors in the family crypt.",
+				"She gave the town its library and its bell. Rest well."),
+			Boss("The Mayor", 13, 50, car, "The Mayor has died in office. The town asks for a grand burial.",
+				"He led the town for forty years. Rest well."),
+		};
+
+		EndgameManager end = new GameObject("Endgame Manager").AddComponent<EndgameManager>();
+		end.displayStats = true;
+		end.width = 680;
+		end.height = 480;
+		end.newspaper = Tex("Newspaper", 680, 480);
+	}
+
+	static BossJob Boss(string name, int x, int lithodes, CarController car, string introduction, string eulogy) {
+		BossStructure tomb = new GameObject(name + " Tomb").AddComponent<BossStructure>();
+		tomb.transform.position = new Vector3(x, 0, 21);
+		tomb.soulstreamSquare = new IntVector2(x, 21);
+		tomb.funeralSquares = tomb.gameObject.AddComponent<GridSelection>();
+		tomb.funeralSquares.selection = new Rect(x - 1, 20, 3, 1);
+		tomb.ruinedObject = Child(tomb.gameObject, "Ruined");
+		tomb.niceObject = Child(tomb.gameObject, "Restored");
+		tomb.niceObject.SetActive(false);
+		tomb.emitter = Emitter(tomb.gameObject);
+		tomb.cameraPoint = Child(tomb.gameObject, "Camera Point").transform;
+		tomb.cameraPoint.localPosition = new Vector3(0, 5, -5);
+		tomb.cameraPoint.rotation = Quaternion.Euler(45, 0, 0);
+		return new BossJob { name = name, introductionText = introduction, eulogy = eulogy, icon = Tex(name, 64, 64), daysLeft = 5,
+			requiredLithodes = lithodes, structure = tomb, carType = car };
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -30,9 +31,9 @@ public static class Program {
 		Engine.LoadScene(0);
 	}
 
-	/// <summary>The data/ folder beside the project: from the working folder or above the program.</summary>
-	public static string FindDataPath() {
-		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory }) {
+	/// <summary>The data/ folder beside the project: from the working folder, above the program, or beside its source.</summary>
+	public static string FindDataPath([CallerFilePath] string source = "") {
+		foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, System.IO.Path.GetDirectoryName(source) }) {
 			for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent) {
 				string candidate = System.IO.Path.Combine(d.FullName, "data");
 				if (File.Exists(System.IO.Path.Combine(candidate, "endgameRecords.xml"))) return candidate;

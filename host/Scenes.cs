@@ -7,6 +7,6 @@ public static class Scenes {
 	public static void Register() {
 		Engine.RegisterScene(0, "Title", TitleScene.Build);
 		Engine.RegisterScene(1, "Graveyard", GraveyardScene.Build);
-		Engine.RegisterScene(2, "ClosingCutscene", () => { });
+		Engine.RegisterScene(2, "ClosingCutscene", ClosingScene.Build);
 	}
 }

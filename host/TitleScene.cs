@@ -27,6 +27,8 @@ public static class TitleScene {
 		parade.blackScreenFader = Fader<FadeAlpha>("Black Screen", typeof(GUITexture), Window(0, 0, 1, 0));
 		parade.blackScreenFader.guiTexture.texture = new Texture2D(1, 1) { name = "Black" };
 		parade.copyright = Fader<FadeAlphaText>("Copyright", typeof(GUIText), Window(0, 1, 0, 1));
+		parade.copyright.guiText.text = "Copyright";
+		parade.copyright.gameObject.AddComponent<LocalizeGUIText>();
 
 		GUISkin skin = new GUISkin();
 		skin.name = "Title Skin";

@@ -8,6 +8,8 @@ using UnityEngine;
 public class BossStructure : MonoBehaviour {
 	public GridSelection funeralSquares;
 	public IntVector2 soulstreamSquare;
+	/// <summary>Where the camera looks at the structure from when the boss is accepted.</summary>
+	public Transform cameraPoint;
 	public GameObject ruinedObject;
 	public GameObject niceObject;
 	public ParticleEmitter emitter;

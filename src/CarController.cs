@@ -110,7 +110,7 @@ public class CarController : MonoBehaviour, ICleanup
             {
                 collider.isTrigger = true;
             }
-            if (job != null && job.state != JobState.Finished)
+            if (job != null && job.state != JobState.New)
             {
                 // A true FuneralArrival means the car itself hosts the funeral; otherwise it only
                 // drops off a visitor.
@@ -165,7 +165,7 @@ public class CarController : MonoBehaviour, ICleanup
     /// </summary>
     public void Cleanup()
     {
-        if (job != null && job.state != JobState.Finished)
+        if (job != null && job.state != JobState.New)
         {
             FuneralScheduler.ScheduleFuneral(job);    
         }

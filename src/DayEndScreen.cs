@@ -685,8 +685,9 @@ public class DayEndScreen : MonoBehaviour
         {
             // The step is a fixed share of the gift's cost, not of today's deposit, so every gift
             // fills in the same time. With increaseRate 0.3 the full cost takes about 1/0.3,
-            // roughly 3.3 seconds, whatever the physics step is.
-            float delta = (rewards[currentReward].cost * Time.fixedDeltaTime) * increaseRate;
+            // roughly 3.3 seconds, whatever the physics step is. The last step stops at the cost or
+            // the banked total, so no more is taken from cashToday than the bar shows.
+            float delta = Mathf.Min((rewards[currentReward].cost * Time.fixedDeltaTime) * increaseRate, Mathf.Min(thermoCash, rewards[currentReward].cost) - thermoDisplayCash);
             thermoDisplayCash += delta;
 			// cashToday shrinks as the bar rises, so after a purchase it holds only the deposit
 			// not yet shown. ReimburseLeftovers refunds that remainder.

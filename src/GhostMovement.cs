@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [AddComponentMenu("Enemies/Ghost Movement")]
-public class GhostMovement : MonoBehaviour {
+public class GhostMovement : MonoBehaviour, ICleanup {
 	public MoveController controller;
 	public bool chasesPlayer;
 	
@@ -21,6 +21,19 @@ public class GhostMovement : MonoBehaviour {
 	void Start()
 	{
 		Tutorials.ShowTip("firstghost");
+		TimeManager.RegisterCleanup(this);
+	}
+	
+	// Ghosts belong to the night: the day's end removes them, as it does the zombies.
+	public void Cleanup()
+	{
+		TimeManager.DeregisterCleanup(this);
+		Object.Destroy(gameObject);
+	}
+	
+	public void CleanupForLoad()
+	{
+		Cleanup();
 	}
 	
 	void Update ()

@@ -136,8 +136,10 @@ public class MoveControllerPathfinder : MonoBehaviour {
 		
 		pathFinished = false;
 		finalFacing = null;
-		// Restarts the stuck timer so the first check does not use time from before this move.
+		// Restarts the stuck timer so the first check does not use a time or place from before
+		// this move.
 		lastCheckedStuck = Time.time;
+		lastCheckedPosition = transform.position;
 	}
 	
 	public void MoveToSquare(Square goal) {
@@ -176,6 +178,7 @@ public class MoveControllerPathfinder : MonoBehaviour {
 		pathFinished = false;
 		
 		lastCheckedStuck = Time.time;
+		lastCheckedPosition = transform.position;
 	}
 	
 	public void MoveNextToSquare(Square goal) {
@@ -223,6 +226,7 @@ public class MoveControllerPathfinder : MonoBehaviour {
 		pathFinished = false;
 		
 		lastCheckedStuck = Time.time;
+		lastCheckedPosition = transform.position;
 	}
 
 	public void MoveAwayFromCar() {

@@ -278,6 +278,7 @@ public class StaticInitializer : MonoBehaviour {
 
 
 		JobNPC.tutorialIndex = seeJobTutorialIndex;
+		DeliveryNPC.tutorialIndex = deliverymanTutorialIndex;
 
 		BuyMenu.benchTutorialIndex = benchTutorialIndex;
 

@@ -153,6 +153,29 @@ public class SystemMenu : MonoBehaviour, ICursorOccluding
             showMenu = false;
         }
     }
+	protected void OnGUI()
+	{
+		GUI.skin = GraveyardGUI.skin;
+		GUI.depth = -50;
+		if (!showMenu) {
+			// The menu button sits in the bottom left corner.
+			menuButtonRect = new Rect(10, Screen.height - 40, 120, 30);
+			if (InterfaceStates.AllowedAction(InterfaceAction.SHOWGAMEGUI) && GUI.Button(menuButtonRect, Localization.Translate(gameMenuString))) {
+				OpenMenu();
+			}
+		} else if (confirmingQuit) {
+			DoConfirmQuit();
+		} else {
+			window = GUIUtilityx.CentredRect(windowSize);
+			GUILayout.BeginArea(window);
+			if (tab == Tab.System) {
+				DoSystemTab();
+			} else if (DoOptions()) {
+				tab = Tab.System;
+			}
+			GUILayout.EndArea();
+		}
+	}
 	public void DoSystemTab() 
 	{
 		GUILayout.FlexibleSpace();

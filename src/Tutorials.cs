@@ -702,6 +702,53 @@ public class Tutorials : MonoBehaviour, ICursorOccluding {
     public string doItOnMyOwnString = "Yes, I want to do it on my own.";
     public string stillWantHelpString = "No, I still want help.";
 
+    protected void OnGUI() {
+        if (!InterfaceStates.AllowedAction(InterfaceAction.SHOWGAMEGUI)) {
+            return;
+        }
+        GUI.skin = GraveyardGUI.skin;
+        GUI.depth = -99;
+        popupRect = new Rect((Screen.width - width) / 2, (Screen.height - height) / 2, width, height);
+        // The close button's question comes first, then a shown tip, then the main tutorial.
+        if (quitTutorialDialogue) {
+            ActivatePopup(0);
+            GUILayout.BeginArea(popupRect, GUIStyle.none);
+            GUILayout.BeginVertical("TutorialBox");
+            GUILayout.Label(Localization.Translate(turnOffTutorialsString), "TutorialText");
+            if (GUILayout.Button(Localization.Translate(doItOnMyOwnString), "TutorialButton")) {
+                playerWantsTutorials = showingTip = quitTutorialDialogue = false;
+                DeactivatePopup();
+            }
+            if (GUILayout.Button(Localization.Translate(stillWantHelpString), "TutorialButton")) {
+                quitTutorialDialogue = false;
+                DeactivatePopup();
+            }
+            GUILayout.EndVertical();
+            GUILayout.EndArea();
+        } else if (showingTip) {
+            ActivatePopup(currentTipDelay);
+            GUIPopupBox(currentTipString, false);
+        } else if (ShowTutorials() && stage == -1) {
+            TutorialIntro();
+        } else if (ShowTutorials() && stage < stages.Length) {
+            TutorialStage s = stages[stage];
+            if (s.type == TutorialStageType.POPUP) {
+                ActivatePopup(s.delay);
+                GUIPopupBox(s.message, true);
+            } else {
+                // Directives and nudges are a line at the top centre that leaves the game playable.
+                directiveRect = new Rect((Screen.width - width) / 2, 10, width, height / 2);
+                GUILayout.BeginArea(directiveRect, GUIStyle.none);
+                GUILayout.BeginHorizontal("TutorialBox");
+                if (s.image) {
+                    GUILayout.Label(s.image);
+                }
+                GUILayout.Label(Localization.Translate(s.message), "TutorialText");
+                GUILayout.EndHorizontal();
+                GUILayout.EndArea();
+            }
+        }
+    }
 
 
 

@@ -97,7 +97,7 @@ public class ZombieManager : MonoBehaviour, IEvent, ICleanup {
 				}
 			}
 		} else { // it's the hour block
-			lastUpdate = id;
+			lastUpdate = (int)TimeManager.TimeOfDay / 3600;
 			// decrease happiness by 1 / 24hours / (3600 / timeSpeed)
 			ReduceHappiness( ( 1f / 24f ) / ( 3600f / TimeManager.instance.timeSpeed ) );
 		}

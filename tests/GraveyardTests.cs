@@ -50,12 +50,12 @@ public class GraveyardTests {
 		JobManager.AddJob(job);
 		Engine.Step(2);
 		Assert.Contains(GUIPass.Controls, c => c.kind == "Label" && c.text == job.name && c.style == "Header");
-		// The day-1 intro is pending (Tutorials draws it in its OnGUI, not written yet); the help orb waits for its answer.
+		// The day-1 intro is drawn and the help orb waits for its answer; the veteran's answer turns the tutorial off.
 		Assert.Equal(-1, Tutorials.instance.stage);
-		Assert.True(Tutorials.instance.ShowTutorials());
+		Assert.Contains(GUIPass.Controls, c => c.text == Tutorials.instance.welcomeString);
 		Assert.False(Drawn("helporb"));
-		Tutorials.instance.mainTutorialsDone = true;
-		Engine.Step(2);
+		Run("click I'm a seasoned graveyard veteran", "frames 1");
+		Assert.False(Tutorials.instance.ShowTutorials());
 		Assert.True(Drawn("helporb"));
 		Assert.Empty(Engine.Errors);
 	}
@@ -63,6 +63,7 @@ public class GraveyardTests {
 	[Fact]
 	public void G3_ArrowKeysAndAClickWalkThePlayerTheCameraFollowsAndTheWheelZooms() {
 		Arrive();
+		Run("click I'm a seasoned graveyard veteran");
 		Transform camera = Camera.main.transform;
 		Vector3 offset = camera.position - PlayerAt;
 		Run("hold RightArrow", "frames 20", "release RightArrow", "frames 30");
@@ -91,6 +92,7 @@ public class GraveyardTests {
 		// Before the intro is answered no tool may be picked; at the shovel step only the shovel.
 		Run("key 2");
 		Assert.Equal("Walk", Player.tools.CurrentTool.ShortName);
+		Run("click This is my first time playing", "frames 1", "click Okay", "frames 1");
 		Tutorials.instance.stage = Tutorials.instance.pickShovelIndex;
 		Run("key 4");
 		Assert.Equal("Walk", Player.tools.CurrentTool.ShortName);
@@ -123,7 +125,7 @@ public class GraveyardTests {
 	[Fact]
 	public void AnOpenMenuStopsWalkingAndToolsUntilItCloses() {
 		Arrive();
-		Tutorials.instance.mainTutorialsDone = true;
+		Run("click I'm a seasoned graveyard veteran");
 		Run("key Escape", "hold RightArrow", "frames 20", "key 2");
 		Assert.Equal(InterfaceState.MENU, InterfaceStates.instance.state);
 		Assert.Equal(12, PlayerAt.x, 2);

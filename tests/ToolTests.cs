@@ -6,18 +6,11 @@ using Xunit;
 public class ToolTests {
 	/// <summary>A new graveyard as the title menu makes it, with the tutorial done.</summary>
 	static void Start() {
-		Setup.Fresh();
-		Profile.Create("ann");
-		Profile.CreateGraveyard("hill");
-		Profile.currentGraveyard = "hill";
-		Application.LoadLevel(1);
-		Engine.Step(3);
-		Tutorials.instance.mainTutorialsDone = true;
+		Setup.Arrive();
+		Program.Run("click I'm a seasoned graveyard veteran", System.IO.TextWriter.Null);
 	}
 
-	static Square At(int x, int y) {
-		return Grid.GetSquare(new IntVector2(x, y));
-	}
+	static Square At(int x, int y) { return Setup.At(x, y); }
 
 	static void MouseOn(int x, int y) {
 		Vector3 p = Camera.main.WorldToScreenPoint(At(x, y).transform.position);
@@ -50,11 +43,13 @@ public class ToolTests {
 		return At(x1, y1).grave;
 	}
 
-	/// <summary>Puts a headstone in the player's hands as the headstone depot does.</summary>
+	/// <summary>Takes a wooden cross from the headstone depot.</summary>
 	static SquareItem HoldHeadstone() {
-		SquareItemType cross = Object.FindObjectOfType<StaticInitializer>().squareItemTypes.First(t => t.category == StockCategory.Headstone);
-		Player.tools.SwitchTool("Hand");
-		Player.SetHolding(cross.CreateInstance(Vector3.zero, Quaternion.identity));
+		Drag(9, 3);
+		Assert.True(Engine.StepUntil(() => GUIPass.Controls.Any(c => c.image == "Wooden Cross"), 1000));
+		GUIPass.Click("Wooden Cross");
+		Engine.Step(2);
+		Assert.Equal("Hand", Player.tools.CurrentTool.ShortName);
 		return Player.holding;
 	}
 
@@ -146,6 +141,27 @@ public class ToolTests {
 	}
 
 	[Fact]
+	public void ShovelAndChiselKeepToTheirRules() {
+		Start();
+		Grave grave = Dig(10, 8, 10, 9);
+		// No grave is dug beside another.
+		Drag(11, 10, 12, 10);
+		Engine.Wait(3, 200);
+		Assert.Single(Grave.graves);
+		// Dragged onto the fence, the grave turns to the neighbour that can be dug.
+		Grave byFence = Dig(1, 12, 0, 12);
+		Assert.Equal(new[] { At(1, 12), At(1, 13) }, byFence.graveSquares);
+
+		// A grave without a headstone cannot be engraved.
+		Pick("5", "Chisel");
+		Drag(10, 9);
+		Engine.Wait(2, 200);
+		Assert.Equal(InterfaceState.NORMAL, InterfaceStates.instance.state);
+
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void G11_PathDragQueuesTilesShowsTheCostAndOkLaysThemCancelClears() {
 		Start();
 		Player.AddMoney(100, false, false);
@@ -178,11 +194,10 @@ public class ToolTests {
 	[Fact]
 	public void G12_AxeCutsATreeInThreeChopsAndFreesItsSquare() {
 		Start();
-		SquareItemType treeType = Object.FindObjectOfType<StaticInitializer>().squareItemTypes.First(t => t.name == "Tree");
-		treeType.CreateInstance(Vector3.zero, Quaternion.identity).Init(At(12, 9));
-		SquareItem tree = At(12, 9).item;
+		SquareItem tree = At(12, 17).item;
+		Assert.Equal("Tree", tree.type.FullName);
 		Pick("4", "Axe");
-		Drag(12, 9);
+		Drag(12, 17);
 		// Each chop starts the clip from its beginning.
 		Animation body = Player.representation.charAnim.characterAnimation;
 		int chops = 0;
@@ -198,8 +213,8 @@ public class ToolTests {
 			return tree.GetComponent<TreeEffect>().Falling;
 		}, 1000));
 		Assert.Equal(3, chops);
-		Assert.True(Engine.StepUntil(() => At(12, 9).item == null, 1000));
-		Assert.True(At(12, 9).Passable);
+		Assert.True(Engine.StepUntil(() => At(12, 17).item == null, 1000));
+		Assert.True(At(12, 17).Passable);
 		Engine.Wait(3, 200);
 		Assert.False(tree);
 		Assert.Empty(Engine.Errors);

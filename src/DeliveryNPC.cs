@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Bingo the delivery man, whom the van leaves at the gate for the day: talking to him opens the shop.
+/// </summary>
+[AddComponentMenu("Scripts/Delivery NPC")]
+public class DeliveryNPC : CarNPC
+{
+	/// <summary>
+	/// Set by StaticInitializer (deliverymanTutorialIndex).
+	/// </summary>
+	public static int tutorialIndex;
+
+	private void OnSpecial()
+	{
+		if (Tutorials.instance)
+		{
+			Tutorials.Action(tutorialIndex);
+		}
+		BuyMenu.instance.OpenMenu();
+	}
+}
