@@ -198,16 +198,13 @@ public class Tools : MonoBehaviour, IMouseMover, ICursorOccluding {
 	}
 
 	/// <summary>
-	/// Number keys pick the toolbar's tools in order; the right mouse button puts the tool away.
+	/// Number keys pick the toolbar's tools in order.
 	/// </summary>
 	void HotKeys() {
 		for (int i = 0; i < toolbar.Count && i < 9; i++) {
 			if (Input.GetKeyDown((i + 1).ToString())) {
 				PickFromToolbar(toolbar[i]);
 			}
-		}
-		if (Input.GetMouseButtonDown(1)) {
-			SwitchTool("Walk");
 		}
 	}
 

@@ -153,14 +153,9 @@ public class DayTests {
 		return xml.Substring(xml.IndexOf("<gamestate>"));
 	}
 
-	/// <summary>
-	/// Forgets what a new run starts without and these tests' scenes leave in statics: the money and the stock of the
-	/// last scene's item types (in the game the item types are assets that outlive a scene).
-	/// </summary>
+	/// <summary>Forgets the money that a new run starts without and these tests' scenes leave in a static.</summary>
 	static void ForgetStatics() {
 		Player.money = 0;
-		Stock.ClearStock();
-		Stock.pickingList.Clear();
 	}
 
 	/// <summary>Starts the game again as a new run would and opens the graveyard "hill" of "ann" from the title menu.</summary>

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Setup;
 
 /// <summary>The job cycle with tutorials off: visitors (G5), the delivery man (G7), funerals (G9's scheduling, G10) and the
 /// land levels (G14), played through the start's commands.</summary>
@@ -14,22 +15,13 @@ public class JobCycleTests {
 		return GUIPass.Controls.Any(c => c.text == text || c.image == text || c.style == text);
 	}
 
-	static Square At(int x, int y) {
-		return Setup.At(x, y);
-	}
-
 	/// <summary>Clicks a square once the camera has settled after the last walk.</summary>
 	static void Click(int x, int y) {
 		Run("wait 1", "square " + x + " " + y, "down", "up");
 	}
 
-	/// <summary>
-	/// Arrives in the graveyard "hill" and answers the day-1 intro as a veteran (tutorials off). The stock of the last
-	/// test's item types is forgotten first (in the game the item types are assets that outlive a scene).
-	/// </summary>
+	/// <summary>Arrives in the graveyard "hill" and answers the day-1 intro as a veteran (tutorials off).</summary>
 	static void Arrive() {
-		Stock.ClearStock();
-		Stock.pickingList.Clear();
 		Setup.Arrive();
 		Run("click I'm a seasoned graveyard veteran", "frames 2");
 	}
@@ -125,9 +117,7 @@ public class JobCycleTests {
 	[Fact]
 	public void AVisitorStillWaitingAtNightGoesWithoutSendingAHearseNextMorning() {
 		Arrive();
-		Job waiting = Talk<JobNPC>(10, 2).car.job;
-		Run("click Decline", "frames 2");
-		Assert.True(Engine.StepUntil(() => At(10, 2).item && At(10, 2).item.GetComponent<JobNPC>().car.job != waiting, 20000));
+		Assert.True(Engine.StepUntil(() => At(10, 2).item && At(10, 2).item.GetComponent<JobNPC>(), 3000));
 		NextDay();
 		Assert.True(Engine.StepUntil(() => TimeManager.TimeOfDay > TimeManager.ConvertTime(9.5f), 5000));
 		Assert.DoesNotContain(Cars, c => FuneralScheduler.instance.hearsePath.Contains(c.carPath));

@@ -11,7 +11,6 @@ namespace UnityEngine {
 		static int nextInstanceID = 1;
 		readonly int instanceID = nextInstanceID++;
 		internal bool destroyed;
-		internal bool destroyQueued;
 		string objectName = "";
 
 		public virtual string name {
