@@ -26,15 +26,7 @@ public class BossFuneralNPC : CarNPC
 		{
 			return;
 		}
-		GUI.skin = GraveyardGUI.skin;
-		GUI.depth = -1;
-		GUILayout.BeginArea(GUIUtilityx.CentredRect(windowSize), GUI.skin.box);
-
-		GUILayout.BeginHorizontal();
-		GUILayout.FlexibleSpace();
-		GUILayout.Label(Localization.Translate(boss.name), "Header");
-		GUILayout.FlexibleSpace();
-		GUILayout.EndHorizontal();
+		BeginWindow(windowSize, Localization.Translate(boss.name));
 		GUILayout.Label(Localization.Translate(boss.eulogy));
 
 		GUILayout.FlexibleSpace();

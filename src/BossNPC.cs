@@ -31,15 +31,7 @@ public class BossNPC : CarNPC
 		{
 			return;
 		}
-		GUI.skin = GraveyardGUI.skin;
-		GUI.depth = -1;
-		GUILayout.BeginArea(GUIUtilityx.CentredRect(windowSize), GUI.skin.box);
-
-		GUILayout.BeginHorizontal();
-		GUILayout.FlexibleSpace();
-		GUILayout.Label(Localization.Translate(boss.name), "Header");
-		GUILayout.FlexibleSpace();
-		GUILayout.EndHorizontal();
+		BeginWindow(windowSize, Localization.Translate(boss.name));
 		GUILayout.BeginHorizontal();
 		GUILayout.FlexibleSpace();
 		if (boss.icon)

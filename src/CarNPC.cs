@@ -79,4 +79,23 @@ public class CarNPC : MonoBehaviour
 		TimeManager.UnPause();
 		InterfaceStates.Pop();
 	}
+
+	/// <summary>
+	/// Starts the visitor's window in the middle of the screen, under a header when one is given;
+	/// the caller ends it with GUILayout.EndArea.
+	/// </summary>
+	protected void BeginWindow(Vector2 size, string header)
+	{
+		GUI.skin = GraveyardGUI.skin;
+		GUI.depth = -1;
+		GUILayout.BeginArea(GUIUtilityx.CentredRect(size), GUI.skin.box);
+		if (header != null)
+		{
+			GUILayout.BeginHorizontal();
+			GUILayout.FlexibleSpace();
+			GUILayout.Label(header, "Header");
+			GUILayout.FlexibleSpace();
+			GUILayout.EndHorizontal();
+		}
+	}
 }

@@ -23,9 +23,7 @@ public class EndgameNPC : CarNPC
 		{
 			return;
 		}
-		GUI.skin = GraveyardGUI.skin;
-		GUI.depth = -1;
-		GUILayout.BeginArea(GUIUtilityx.CentredRect(windowSize), GUI.skin.box);
+		BeginWindow(windowSize, null);
 		GUILayout.Label(Localization.Translate(offerString));
 		GUILayout.FlexibleSpace();
 		GUILayout.BeginHorizontal();

@@ -50,9 +50,7 @@ public class FuneralNPC : CarNPC
 		}
 		bool okay = false;
 
-		GUI.skin = GraveyardGUI.skin;
-		GUI.depth = -1;
-		GUILayout.BeginArea(GUIUtilityx.CentredRect(windowSize), GUI.skin.box);
+		BeginWindow(windowSize, null);
 
 		if (Perfect && perfectLarge)
 		{

@@ -40,15 +40,7 @@ public class JobNPC : CarNPC
 		bool accept = false;
 		bool decline = false;
 
-		GUI.skin = GraveyardGUI.skin;
-		GUI.depth = -1;
-		GUILayout.BeginArea(GUIUtilityx.CentredRect(windowSize), GUI.skin.box);
-
-		GUILayout.BeginHorizontal();
-		GUILayout.FlexibleSpace();
-		GUILayout.Label(job.name, "Header");
-		GUILayout.FlexibleSpace();
-		GUILayout.EndHorizontal();
+		BeginWindow(windowSize, job.name);
 
 		GUILayout.BeginHorizontal();
 		GUILayout.FlexibleSpace();
