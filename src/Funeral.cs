@@ -102,6 +102,9 @@ public class Funeral : MonoBehaviour,ICleanup{
 
 		//hook for tutorials
 		HelpScreen.Touch();
+		if(!firstFuneralTutorialDone){
+			firstFuneralTutorialDone = Tutorials.Action(firstFuneralTutorialIndex);
+		}
 
 		
 		//lithode rewards stuff
