@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.Serialization;
 
 namespace UnityEngine {
 
@@ -79,7 +78,7 @@ namespace UnityEngine {
 				if (engine && (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour))) continue;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (all || engine) { yield return f; continue; }
-					if (f.IsInitOnly || f.IsNotSerialized) continue;
+					if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) continue;
 					if (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) yield return f;
 				}
 			}
@@ -142,7 +141,7 @@ namespace UnityEngine {
 			if (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 				copy = Activator.CreateInstance(t, true);
 			else
-				copy = FormatterServices.GetUninitializedObject(t);
+				copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			if (!t.IsValueType) map[value] = copy;
 			foreach (FieldInfo f in Fields(t, all)) {
 				if (!all && !Serializable(f.FieldType)) continue;
