@@ -102,9 +102,7 @@ public class Funeral : MonoBehaviour,ICleanup{
 
 		//hook for tutorials
 		HelpScreen.Touch();
-		if(!firstFuneralTutorialDone){
-			firstFuneralTutorialDone = Tutorials.Action(firstFuneralTutorialIndex);
-		}
+		Tutorials.Action(firstFuneralTutorialIndex);
 
 		
 		//lithode rewards stuff

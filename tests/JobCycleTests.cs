@@ -209,6 +209,24 @@ public class JobCycleTests {
 	}
 
 	[Fact]
+	public void InTheTutorialTheFirstBurialMovesOnToTalkingToTheFamily() {
+		Setup.Arrive();
+		Run("click This is my first time playing", "frames 2", "click Okay", "frames 2");
+		// The tutorial's limits are lifted for the digging and engraving, then its funeral stage is reached.
+		Tutorials.instance.mainTutorialsDone = true;
+		Job job = JobManager.GenerateSpecificJob(0, new SquareItemType[0], new SquareItemType[0]);
+		job.Accept();
+		Engine.Step(1);
+		Engrave(10, 8, job);
+		Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType(typeof(Funeralgoer)).Length == 5, 3000));
+		Tutorials.instance.mainTutorialsDone = false;
+		Tutorials.instance.stage = Tutorials.instance.firstNudgeSegment;
+		Assert.True(Engine.StepUntil(() => job.state == JobState.Buried, 3000));
+		Assert.Equal(Tutorials.instance.talkToFuneralNPCIndex, Tutorials.instance.stage);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void G14_AReputationLevelLetsBingoSellTheNextLandLevelWhichOpensTheFenceRebuildsTheShedAndRevealsPrizes() {
 		Arrive();
 		Fence fence = (Fence)Object.FindObjectOfType(typeof(Fence));
