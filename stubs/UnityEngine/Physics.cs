@@ -235,31 +235,7 @@ namespace UnityEngine
 			Vector3 o = w2l.MultiplyPoint3x4(ray.origin);
 			Vector3 d = w2l.MultiplyVector(ray.direction);
 			Vector3 h = new Vector3(Math.Abs(m_Size.x), Math.Abs(m_Size.y), Math.Abs(m_Size.z)) * 0.5f;
-			float tEnter = float.NegativeInfinity, tExit = float.PositiveInfinity;
-			for (int axis = 0; axis < 3; axis++) {
-				float oa = axis == 0 ? o.x : axis == 1 ? o.y : o.z;
-				float da = axis == 0 ? d.x : axis == 1 ? d.y : d.z;
-				float lo = (axis == 0 ? m_Center.x : axis == 1 ? m_Center.y : m_Center.z) - (axis == 0 ? h.x : axis == 1 ? h.y : h.z);
-				float hi = lo + 2f * (axis == 0 ? h.x : axis == 1 ? h.y : h.z);
-				if (Math.Abs(da) < 1e-12f) {
-					if (oa < lo || oa > hi)
-						return -1f;
-					continue;
-				}
-				float t0 = (lo - oa) / da, t1 = (hi - oa) / da;
-				if (t0 > t1) {
-					float t = t0;
-					t0 = t1;
-					t1 = t;
-				}
-				tEnter = Math.Max(tEnter, t0);
-				tExit = Math.Min(tExit, t1);
-				if (tEnter > tExit)
-					return -1f;
-			}
-			if (float.IsNaN(tEnter) || tEnter < 0f)
-				return -1f;
-			return tEnter;
+			return Physics.RayBox(o, d, m_Center - h, m_Center + h, float.NegativeInfinity);
 		}
 	}
 
@@ -560,11 +536,13 @@ namespace UnityEngine
 				go.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
 		}
 
-		/// <summary>Where the ray enters the box, or -1 (used to skip colliders the ray cannot hit).</summary>
-		private static float RayBox(Ray ray, Vector3 min, Vector3 max)
+		/// <summary>
+		/// Where the ray o + t d enters the box, counting from t = from, or -1 when it misses the box or
+		/// enters it before t = 0.
+		/// </summary>
+		internal static float RayBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, float from)
 		{
-			Vector3 o = ray.origin, d = ray.direction;
-			float tEnter = 0f, tExit = float.PositiveInfinity;
+			float tEnter = from, tExit = float.PositiveInfinity;
 			for (int axis = 0; axis < 3; axis++) {
 				float oa = o[axis], da = d[axis], lo = min[axis], hi = max[axis];
 				if (Math.Abs(da) < 1e-12f) {
@@ -583,7 +561,7 @@ namespace UnityEngine
 				if (tEnter > tExit)
 					return -1f;
 			}
-			return tEnter;
+			return float.IsNaN(tEnter) || tEnter < 0f ? -1f : tEnter;
 		}
 
 		/// <summary>
@@ -602,7 +580,7 @@ namespace UnityEngine
 				float reach = cam.farClipPlane - cam.nearClipPlane;
 				float best = float.PositiveInfinity;
 				for (int i = 0; i < snapColliders.Count; i++) {
-					float near = RayBox(ray, snapShapes[i].min, snapShapes[i].max);
+					float near = RayBox(ray.origin, ray.direction, snapShapes[i].min, snapShapes[i].max, 0f);
 					if (near < 0f || near > reach || near >= best)
 						continue;
 					Collider c = snapColliders[i];
