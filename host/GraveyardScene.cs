@@ -845,7 +845,10 @@ public static class GraveyardScene {
 
 	/// <summary>Someone who walks by MoveController.Move, standing on the ground.</summary>
 	static MoveController Walker(string name, float speed) {
-		GameObject go = new GameObject(name);
+		return Walker(new GameObject(name), speed);
+	}
+
+	static MoveController Walker(GameObject go, float speed) {
 		CharacterController body = go.AddComponent<CharacterController>();
 		body.center = Vector3.up;
 		body.radius = 0.3f;
@@ -974,14 +977,8 @@ public static class GraveyardScene {
 	}
 
 	static Funeralgoer Mourner(string name) {
-		GameObject go = Prefab(name, typeof(MeshRenderer));
-		CharacterController body = go.AddComponent<CharacterController>();
-		body.center = Vector3.up;
-		body.radius = 0.3f;
-		MoveController move = go.AddComponent<MoveController>();
-		move.controller = body;
-		move.speed = 2;
-		Funeralgoer mourner = go.AddComponent<Funeralgoer>();
+		MoveController move = Walker(Prefab(name, typeof(MeshRenderer)), 2);
+		Funeralgoer mourner = move.gameObject.AddComponent<Funeralgoer>();
 		mourner.controller = move;
 		return mourner;
 	}
