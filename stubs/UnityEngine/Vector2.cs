@@ -17,23 +17,6 @@ namespace UnityEngine {
 		public static Vector2 left { get { return new Vector2(-1f, 0f); } }
 		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
-		public float this[int index] {
-			get {
-				switch (index) {
-					case 0: return x;
-					case 1: return y;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-			set {
-				switch (index) {
-					case 0: x = value; break;
-					case 1: y = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-		}
-
 		public float sqrMagnitude { get { return x * x + y * y; } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public Vector2 normalized {
