@@ -322,11 +322,6 @@ namespace UnityEngine
 			AddState(clip, newName);
 		}
 
-		public int GetClipCount()
-		{
-			return States.Count;
-		}
-
 		public bool isPlaying {
 			get {
 				foreach (AnimationState s in States)

@@ -90,11 +90,6 @@ namespace UnityEngine
 			set { m_Mute = value; }
 		}
 
-		public bool playOnAwake {
-			get { return m_PlayOnAwake; }
-			set { m_PlayOnAwake = value; }
-		}
-
 		private float Speed {
 			get { return Math.Abs(m_Pitch); }
 		}

@@ -24,11 +24,6 @@ namespace UnityEngine
 			set { m_Extents = value * 0.5f; }
 		}
 
-		public Vector3 extents {
-			get { return m_Extents; }
-			set { m_Extents = value; }
-		}
-
 		public Vector3 min {
 			get { return m_Center - m_Extents; }
 			set { SetMinMax(value, max); }
@@ -60,12 +55,6 @@ namespace UnityEngine
 		{
 			Vector3 a = min, b = max;
 			return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
-		}
-
-		public bool Intersects(Bounds other)
-		{
-			Vector3 a = min, b = max, c = other.min, d = other.max;
-			return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
 		}
 
 		public override string ToString()

@@ -68,17 +68,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The enabled cameras on active GameObjects.</summary>
-		public static Camera[] allCameras {
-			get {
-				List<Camera> list = new List<Camera>();
-				foreach (Camera c in Live())
-					if (c.Active)
-						list.Add(c);
-				return list.ToArray();
-			}
-		}
-
 		public float fieldOfView {
 			get { return m_FieldOfView; }
 			set { m_FieldOfView = value; }
@@ -97,11 +86,6 @@ namespace UnityEngine
 		public bool orthographic {
 			get { return m_Orthographic; }
 			set { m_Orthographic = value; }
-		}
-
-		public float orthographicSize {
-			get { return m_OrthographicSize; }
-			set { m_OrthographicSize = value; }
 		}
 
 		public float depth {

@@ -13,9 +13,7 @@ namespace UnityEngine
 		[SerializeField] private string m_Text = "";
 		[SerializeField] private Material m_Material;
 		[SerializeField] private Color m_Color = Color.white;
-		[SerializeField] private TextAnchor m_Anchor = TextAnchor.UpperLeft;
 		[SerializeField] private int m_FontSize;
-		[SerializeField] private Vector2 m_PixelOffset;
 
 		public string text {
 			get { return m_Text; }
@@ -39,27 +37,17 @@ namespace UnityEngine
 			set { m_Color = value; }
 		}
 
-		public TextAnchor anchor {
-			get { return m_Anchor; }
-			set { m_Anchor = value; }
-		}
-
 		public int fontSize {
 			get { return m_FontSize; }
 			set { m_FontSize = value; }
 		}
 
-		public Vector2 pixelOffset {
-			get { return m_PixelOffset; }
-			set { m_PixelOffset = value; }
-		}
 	}
 
 	public class GUITexture : GUIElement
 	{
 		[SerializeField] private Texture m_Texture;
 		[SerializeField] private Color m_Color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		[SerializeField] private Rect m_PixelInset;
 
 		public Texture texture {
 			get { return m_Texture; }
@@ -71,9 +59,5 @@ namespace UnityEngine
 			set { m_Color = value; }
 		}
 
-		public Rect pixelInset {
-			get { return m_PixelInset; }
-			set { m_PixelInset = value; }
-		}
 	}
 }

@@ -146,14 +146,6 @@ namespace UnityEngine {
 			pendingClicks.Add(c);
 		}
 
-		/// <summary>In the next pass the first button, toggle or grid cell whose rect holds the point (GUI coordinates, origin top left) is clicked.</summary>
-		public static void ClickAt(Vector2 guiPoint) {
-			PendingClick c = new PendingClick();
-			c.atPoint = true;
-			c.point = guiPoint;
-			pendingClicks.Add(c);
-		}
-
 		/// <summary>The first text field drawn in the next pass returns text.</summary>
 		public static void Type(string text) {
 			pendingTyped = text ?? "";

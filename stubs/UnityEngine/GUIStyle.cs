@@ -119,21 +119,6 @@ namespace UnityEngine {
 			return new Vector2(w, h);
 		}
 
-		/// <summary>Height of content in this style at that width (text wrapped when wordWrap is set).</summary>
-		public float CalcHeight(GUIContent content, float width) {
-			if (fixedHeight > 0) return fixedHeight;
-			Vector2 size = CalcSize(content);
-			if (!wordWrap || content == null || string.IsNullOrEmpty(content.text) || width <= 0) return size.y;
-			int perLine = Math.Max(1, (int)(width / CharWidth));
-			int lines = 0;
-			foreach (string line in content.text.Replace("\r", "").Split('\n')) {
-				lines += Math.Max(1, (line.Length + perLine - 1) / perLine);
-			}
-			float h = lines * LineHeight;
-			if (content.image != null) h = Math.Max(h, content.image.height);
-			return h;
-		}
-
 		public override string ToString() {
 			return "GUIStyle '" + name + "'";
 		}

@@ -39,7 +39,6 @@ namespace UnityEngine {
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static bool anyKey { get { return current.Count > 0; } }
 		public static bool anyKeyDown { get { return current.Any(k => !previous.Contains(k)); } }
 
 		public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }

@@ -69,10 +69,8 @@ namespace UnityEngine {
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
@@ -81,7 +79,6 @@ namespace UnityEngine {
 		}
 
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
 		public static float InverseLerp(float a, float b, float value) {
 			if (a == b) return 0f;
 			return Clamp01((value - a) / (b - a));
@@ -89,11 +86,6 @@ namespace UnityEngine {
 		public static float MoveTowards(float current, float target, float maxDelta) {
 			if (Math.Abs(target - current) <= maxDelta) return target;
 			return current + Sign(target - current) * maxDelta;
-		}
-		public static float SmoothStep(float from, float to, float t) {
-			t = Clamp01(t);
-			t = t * t * (3f - 2f * t);
-			return from + (to - from) * t;
 		}
 
 		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }

@@ -47,21 +47,6 @@ namespace UnityEngine {
 		}
 
 		public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-		public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-		public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
-		public void SetRow(int i, Vector4 v) { this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w; }
-
-		public bool isIdentity { get { return this == identity; } }
-
-		public Matrix4x4 transpose {
-			get {
-				Matrix4x4 t = new Matrix4x4();
-				for (int r = 0; r < 4; r++)
-					for (int c = 0; c < 4; c++)
-						t[r, c] = this[c, r];
-				return t;
-			}
-		}
 
 		public float determinant {
 			get {
@@ -145,7 +130,6 @@ namespace UnityEngine {
 			m.m33 = 1f;
 			return m;
 		}
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 
 		public static Matrix4x4 Scale(Vector3 v) {
 			Matrix4x4 m = new Matrix4x4();
@@ -154,16 +138,6 @@ namespace UnityEngine {
 		}
 
 		// OpenGL-style projection (camera looks down -z, depth to [-1, 1]), as Unity's.
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar) {
-			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = f / aspect;
-			m.m11 = f;
-			m.m22 = (zFar + zNear) / (zNear - zFar);
-			m.m23 = 2f * zFar * zNear / (zNear - zFar);
-			m.m32 = -1f;
-			return m;
-		}
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
 			Matrix4x4 m = new Matrix4x4();

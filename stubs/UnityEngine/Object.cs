@@ -18,8 +18,6 @@ namespace UnityEngine {
 			set { objectName = value; }
 		}
 
-		public int GetInstanceID() { return instanceID; }
-
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }
 		public override int GetHashCode() { return instanceID; }
@@ -38,9 +36,6 @@ namespace UnityEngine {
 			if (IsNull(obj)) return;
 			if (obj is Transform) { Debug.LogError("Can't destroy Transform component of '" + obj.name + "'."); return; }
 			Engine.QueueDestroy(obj, t);
-		}
-		public static void DestroyImmediate(Object obj) {
-			if (!IsNull(obj)) Engine.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target) {
@@ -319,12 +314,8 @@ namespace UnityEngine {
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) {
 			return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag) {
-			return Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 		}
 	}
 

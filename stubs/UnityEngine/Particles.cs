@@ -61,9 +61,6 @@ namespace UnityEngine
 		[SerializeField] private float m_MaxEnergy = 3f;
 		[SerializeField] private float m_MinEmission = 50f;
 		[SerializeField] private float m_MaxEmission = 50f;
-		[SerializeField] private Vector3 m_WorldVelocity;
-		[SerializeField] private Vector3 m_LocalVelocity;
-		[SerializeField] private Vector3 m_RndVelocity;
 		[SerializeField] private bool m_UseWorldSpace = true;
 
 		private List<Particle> live = new List<Particle>();
@@ -96,16 +93,6 @@ namespace UnityEngine
 			set { Sync(); m_Emit = value; }
 		}
 
-		public float minSize {
-			get { return m_MinSize; }
-			set { m_MinSize = value; }
-		}
-
-		public float maxSize {
-			get { return m_MaxSize; }
-			set { m_MaxSize = value; }
-		}
-
 		public float minEnergy {
 			get { return m_MinEnergy; }
 			set { Sync(); m_MinEnergy = value; }
@@ -126,27 +113,6 @@ namespace UnityEngine
 			set { Sync(); m_MaxEmission = value; }
 		}
 
-		public Vector3 worldVelocity {
-			get { return m_WorldVelocity; }
-			set { Sync(); m_WorldVelocity = value; }
-		}
-
-		public Vector3 localVelocity {
-			get { return m_LocalVelocity; }
-			set { Sync(); m_LocalVelocity = value; }
-		}
-
-		public Vector3 rndVelocity {
-			get { return m_RndVelocity; }
-			set { Sync(); m_RndVelocity = value; }
-		}
-
-		/// <summary>Whether particle positions are in world space (else relative to the emitter).</summary>
-		public bool useWorldSpace {
-			get { return m_UseWorldSpace; }
-			set { Sync(); m_UseWorldSpace = value; }
-		}
-
 		public int particleCount {
 			get { Sync(); return live.Count; }
 		}
@@ -162,12 +128,6 @@ namespace UnityEngine
 						if (p.energy > 0f)
 							live.Add(p);
 			}
-		}
-
-		public void ClearParticles()
-		{
-			Sync();
-			live.Clear();
 		}
 
 		/// <summary>Emits a random number of particles between minEmission and maxEmission at once.</summary>
@@ -254,9 +214,6 @@ namespace UnityEngine
 			float now = Time.time;
 			Transform t = transform;
 			Vector3 origin = m_UseWorldSpace ? t.position : Vector3.zero;
-			Vector3 baseVelocity = m_WorldVelocity + t.rotation * m_LocalVelocity;
-			if (!m_UseWorldSpace)
-				baseVelocity = Quaternion.Inverse(t.rotation) * baseVelocity;
 			for (int k = 0; k < count; k++) {
 				float born = count == 1 ? to : from + (to - from) * (k + 1) / count;
 				float age = now - born;
@@ -265,11 +222,7 @@ namespace UnityEngine
 				p.energy = p.startEnergy - age;
 				p.size = Range(m_MinSize, m_MaxSize);
 				p.color = Color.white;
-				p.velocity = baseVelocity + new Vector3(
-					Range(-0.5f, 0.5f) * m_RndVelocity.x,
-					Range(-0.5f, 0.5f) * m_RndVelocity.y,
-					Range(-0.5f, 0.5f) * m_RndVelocity.z);
-				p.position = origin + p.velocity * age;
+				p.position = origin;
 				if (p.energy > 0f)
 					live.Add(p);
 			}

@@ -280,7 +280,6 @@ namespace UnityEngine
 		[SerializeField] private Vector3 m_Center = Vector3.zero;
 		[SerializeField] private float m_Radius = 0.5f;
 		[SerializeField] private float m_Height = 2f;
-		private bool m_IsGrounded;
 
 		public Vector3 center {
 			get { return m_Center; }
@@ -295,11 +294,6 @@ namespace UnityEngine
 		public float height {
 			get { return m_Height; }
 			set { m_Height = value; }
-		}
-
-		/// <summary>Whether the last Move ended standing on the ground.</summary>
-		public bool isGrounded {
-			get { return m_IsGrounded; }
 		}
 
 		private void Measure(out Vector3 worldCenter, out float halfHeight, out float worldRadius)
@@ -365,14 +359,12 @@ namespace UnityEngine
 			p.x += motion.x;
 			p.z += motion.z;
 			CollisionFlags flags = CollisionFlags.None;
-			m_IsGrounded = false;
 			if (motion.y < 0f) {
 				float feet = c.y - half;
 				float ground = Physics.GroundBelow(this, c.x + motion.x, c.z + motion.z, c.y);
 				if (feet + motion.y < ground) {
 					p.y += ground - feet;
 					flags = CollisionFlags.Below;
-					m_IsGrounded = true;
 				} else {
 					p.y += motion.y;
 				}

@@ -149,11 +149,6 @@ namespace UnityEngine
 			return e != null && float.TryParse(e.value, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
 		}
 
-		public static void SetString(string key, string value)
-		{
-			Set(key, 's', value ?? "");
-		}
-
 		public static string GetString(string key)
 		{
 			return GetString(key, "");
@@ -169,15 +164,6 @@ namespace UnityEngine
 		{
 			Load();
 			return key != null && entries.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Load();
-			if (key != null && entries.Remove(key)) {
-				order.Remove(key);
-				Write();
-			}
 		}
 
 		public static void DeleteAll()

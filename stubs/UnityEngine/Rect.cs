@@ -14,8 +14,6 @@ namespace UnityEngine {
 		public Rect(Vector2 position, Vector2 size) { x = position.x; y = position.y; width = size.x; height = size.y; }
 		public Rect(Rect source) { x = source.x; y = source.y; width = source.width; height = source.height; }
 
-		public static Rect MinMaxRect(float left, float top, float right, float bottom) { return new Rect(left, top, right - left, bottom - top); }
-
 		public void Set(float left, float top, float width, float height) { x = left; y = top; this.width = width; this.height = height; }
 
 		public Vector2 position {
@@ -54,10 +52,6 @@ namespace UnityEngine {
 		}
 		public bool Contains(Vector3 point) {
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public bool Overlaps(Rect other) {
-			return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 		}
 
 		public static bool operator ==(Rect lhs, Rect rhs) {

@@ -76,11 +76,6 @@ namespace UnityEngine
 			set { SetTexture("_MainTex", value); }
 		}
 
-		public bool HasProperty(string propertyName)
-		{
-			return colors.ContainsKey(propertyName) || textures.ContainsKey(propertyName) || floats.ContainsKey(propertyName);
-		}
-
 		public void SetColor(string propertyName, Color color)
 		{
 			colors[propertyName] = color;
@@ -221,10 +216,6 @@ namespace UnityEngine
 			m_Bounds = source.m_Bounds;
 		}
 
-		public int vertexCount {
-			get { return m_Vertices.Length; }
-		}
-
 		/// <summary>Setting the vertices recalculates the bounds, as Unity does.</summary>
 		public Vector3[] vertices {
 			get { return (Vector3[])m_Vertices.Clone(); }
@@ -346,23 +337,6 @@ namespace UnityEngine
 			m_Bounds = new Bounds((min + max) * 0.5f, max - min);
 		}
 
-		/// <summary>Each vertex gets the normalized sum of the (area-weighted) normals of its triangles.</summary>
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[m_Vertices.Length];
-			foreach (int[] t in subMeshes) {
-				for (int i = 0; i + 2 < t.Length; i += 3) {
-					Vector3 a = m_Vertices[t[i]], b = m_Vertices[t[i + 1]], c = m_Vertices[t[i + 2]];
-					Vector3 face = Vector3.Cross(b - a, c - a);
-					n[t[i]] += face;
-					n[t[i + 1]] += face;
-					n[t[i + 2]] += face;
-				}
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i] = n[i].normalized;
-			m_Normals = n;
-		}
 	}
 
 	/// <summary>Holds a renderer's mesh. Reading `mesh` gives the filter its own copy of a shared mesh the first time, as Unity does.</summary>
@@ -396,18 +370,12 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		[SerializeField] private Color m_Color = Color.white;
-		[SerializeField] private float m_Intensity = 0.5f;
 		[SerializeField] private float m_Range = 10f;
 		[SerializeField] private float m_ShadowStrength = 1f;
 
 		public Color color {
 			get { return m_Color; }
 			set { m_Color = value; }
-		}
-
-		public float intensity {
-			get { return m_Intensity; }
-			set { m_Intensity = value; }
 		}
 
 		public float range {

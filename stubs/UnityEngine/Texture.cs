@@ -54,20 +54,6 @@ namespace UnityEngine
 			get { return m_Format; }
 		}
 
-		public int mipmapCount {
-			get {
-				if (!m_MipMap)
-					return 1;
-				int n = 1;
-				int s = Math.Max(m_Width, m_Height);
-				while (s > 1) {
-					s >>= 1;
-					n++;
-				}
-				return n;
-			}
-		}
-
 		private void Allocate(int w, int h, Color fill)
 		{
 			if (w < 0 || h < 0)
@@ -283,16 +269,6 @@ namespace UnityEngine
 		public bool Create()
 		{
 			blank = null;
-			return true;
-		}
-
-		public void Release()
-		{
-			blank = null;
-		}
-
-		public bool IsCreated()
-		{
 			return true;
 		}
 

@@ -12,9 +12,6 @@ namespace UnityEngine {
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; internal set; }
 		public static float realtimeSinceStartup { get { return (float)unscaled; } }
-		public static float unscaledTime { get { return (float)unscaled; } }
-		public static float unscaledDeltaTime { get { return unscaledDelta; } }
-		public static float timeSinceLevelLoad { get { return (float)(frameTime - levelLoadTime); } }
 		public static float timeScale {
 			get { return scale; }
 			set { scale = value < 0f ? 0f : value; }
