@@ -7,7 +7,8 @@ public class Difficulty : MonoBehaviour {
 
 	/// <summary>
 	/// The difficulty chosen on the title screen for a new graveyard, or -1 when none was chosen.
-	/// ApplyLoadScreenDifficulty uses it up; a loaded save clears it, since a save keeps its own.
+	/// ApplyLoadScreenDifficulty applies it and the new graveyard's first save, at once, uses it up;
+	/// a loaded save clears it, since a save keeps its own.
 	/// </summary>
 	public static int loadScreenDifficulty = -1;
 
@@ -33,7 +34,6 @@ public class Difficulty : MonoBehaviour {
 	public static void ApplyLoadScreenDifficulty() {
 		if (!instance || loadScreenDifficulty < 0) return;
 		instance.difficulty = loadScreenDifficulty;
-		loadScreenDifficulty = -1;
 	}
 
 	/// <summary>
@@ -45,6 +45,7 @@ public class Difficulty : MonoBehaviour {
 		writer.WriteValue(instance ? instance.difficulty : 0);
 		writer.WriteEndAttribute();
 		writer.WriteEndElement();
+		loadScreenDifficulty = -1;
 	}
 
 	public static void LoadFromXml(XmlReader reader) {

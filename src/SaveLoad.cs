@@ -58,6 +58,8 @@ public class SaveLoad : MonoBehaviour {
             }
         }
         if (loadOnStart) LoadGraveyard(Profile.currentGraveyard + ".xml");
+        // A new graveyard is saved at once, so it keeps the difficulty chosen for it.
+        if (Difficulty.loadScreenDifficulty >= 0) SaveGraveyard(Profile.currentGraveyard + ".xml");
     }
 
     /// <summary>

@@ -76,10 +76,10 @@ public class Leaderboards2 : MonoBehaviour {
 		var list = GetList();
 		
 		if (sortedBy == "days")
-			list.Sort(delegate(LeaderboardEntry i, LeaderboardEntry j) {if(i.days < j.days) return 1; if(i.days > j.days) return -1; return 0;});
+			list.Sort(delegate(LeaderboardEntry i, LeaderboardEntry j) {if(i.days > j.days) return 1; if(i.days < j.days) return -1; return 0;});
 		else if (sortedBy == "cash") {
-			// Cash sorts ascending (least cash first). Any other key keeps file order.
-			list.Sort(delegate(LeaderboardEntry i, LeaderboardEntry j) {if(i.cash > j.cash) return 1; if(i.cash < j.cash) return -1; return 0;});
+			// Cash sorts descending (most cash first). Any other key keeps file order.
+			list.Sort(delegate(LeaderboardEntry i, LeaderboardEntry j) {if(i.cash < j.cash) return 1; if(i.cash > j.cash) return -1; return 0;});
 		}
 		
 		// Entries past maxEntries are dropped from the end; a negative or zero limit leaves an

@@ -285,7 +285,7 @@ public class SystemMenu : MonoBehaviour, ICursorOccluding
 				// that selectedRes points into.
 				Screen.SetResolution(ValidResolutions[oldResolution].width,ValidResolutions[oldResolution].height,oldFullscreen,ValidResolutions[oldResolution].refreshRate);
 				selectedRes = oldResolution;
-				fullscreen = oldFullscreen;
+				fullscreen = prevFullscreen = oldFullscreen;
 				switchingRes = false;
 			}
 			if (GUILayout.Button(Localization.Translate(OptionsStrings.I.yesString))) {

@@ -168,6 +168,14 @@ public class TitleTests {
 		Engine.Step(1);
 		ClickPast();
 		Click("ann");
+		// Left before its first day ended, a new graveyard keeps the difficulty it was made on.
+		Click("vale");
+		Engine.Step(2);
+		Assert.Equal(0, Difficulty.instance.difficulty);
+		Application.LoadLevel(0);
+		Engine.Step(1);
+		ClickPast();
+		Click("ann");
 		Click("Delete", Profile.ListGraveyards().FindIndex(g => g.name == "vale"));
 		Assert.True(Shows("Delete the graveyard \"vale\"?"));
 		Click("Delete");
@@ -191,11 +199,11 @@ public class TitleTests {
 		ClickPast();
 		Click("Cancel");
 		Click("Leaderboards");
-		Assert.Equal(new[] { "bob", "cy", "ann" }, Labels("ann", "bob", "cy"));
+		Assert.Equal(new[] { "ann", "cy", "bob" }, Labels("ann", "bob", "cy"));
 		Assert.Equal(new[] { "50", "$100", "Normal" }, Labels("50", "$100", "Normal"));
 		Object.FindObjectOfType<TitleMenu>().leaderboardEntries = 2;
 		Click("By Cash");
-		Assert.Equal(new[] { "bob", "ann" }, Labels("ann", "bob", "cy"));
+		Assert.Equal(new[] { "cy", "ann" }, Labels("ann", "bob", "cy"));
 		Click("Back");
 		Assert.True(Shows("Choose a Profile"));
 		Assert.Empty(Engine.Errors);
@@ -217,6 +225,11 @@ public class TitleTests {
 		Click("Fullscreen");
 		Assert.True(Screen.fullScreen);
 		Assert.True(Shows("Use selected resolution?"));
+		// No takes it back, and the taken-back mode is no new change to confirm.
+		Click("No");
+		Assert.False(Screen.fullScreen);
+		Assert.False(Shows("Use selected resolution?"));
+		Click("Fullscreen");
 		Click("Yes");
 		Click("1280x720, 60Hz");
 		Assert.Equal(1280, Screen.width);
