@@ -65,9 +65,9 @@ public class CarController : MonoBehaviour, ICleanup
         float moveAngle = Time.deltaTime * turningRate;
         //Use Lerp to lessen turnininess
         Quaternion finalRot = Quaternion.LookRotation(yourPos);
-        // Snap when the remaining angle is smaller than one frame's turn, so the car does not
-        // wobble around the target.
-        if (angle < moveAngle)
+        // Snap when the remaining angle is no larger than one frame's turn, so the car does not
+        // wobble around the target (and a paused frame's zero turn stays a number).
+        if (angle <= moveAngle)
         {
             transform.rotation = finalRot;
         }

@@ -59,6 +59,9 @@ public class DayTests {
 		Run("key p", "wait 1");
 		Assert.Equal(1, Time.timeScale);
 		Assert.True(time.timeOfDay > start);
+		// Pauses on any frame of the car's drive leave it a heading, and the player on the ground.
+		for (int i = 0; i < 5; i++) Run("key p", "frames 1", "key p", "frames 1");
+		Assert.Equal(0f, Player.transform.position.y);
 		Assert.Empty(Engine.Errors);
 	}
 
