@@ -121,7 +121,7 @@ public class BuyMenu : MonoBehaviour {
 		GUILayout.FlexibleSpace();
 		GUILayout.EndHorizontal();
 		
-		if (JobManager.ReadyToBuyLevel(JobManager.GetLevel() + 1) && Tutorials.CanBuyExpansion()) {
+		if (JobManager.GetLevel() + 1 < JobManager.instance.jobTypeDef.Length && JobManager.ReadyToBuyLevel(JobManager.GetLevel() + 1) && Tutorials.CanBuyExpansion()) {
 			GUILayout.BeginHorizontal();
 			GUILayout.Label(Localization.Translate(expansionString));
 			GUILayout.FlexibleSpace();

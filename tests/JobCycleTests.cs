@@ -254,6 +254,12 @@ public class JobCycleTests {
 		Assert.True(shed.changedObject.activeSelf);
 		// Two prizes are revealed, one to pick now.
 		Assert.True(Shows("Tractor Shovel") && Shows("Tractor Path") && Shows("Tractor Saw Hidden"));
+		// On the last level, full reputation earns no more land.
+		Run("click Tractor Shovel", "frames 2");
+		JobManager.instance.level = JobManager.instance.jobTypeDef.Length - 1;
+		JobManager.instance.reputation = 1f;
+		Talk<DeliveryNPC>(20, 2);
+		Assert.False(Shows("Buy Land"));
 		Assert.Empty(Engine.Errors);
 	}
 }
