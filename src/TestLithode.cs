@@ -7,7 +7,9 @@ public class TestLithode : MonoBehaviour {
 			Transform lithode = LithodeRewards.instance.lithodeEffect;
 			Vector3 position = new Vector3(50, 8, 50);
 			
-			Instantiate(lithode, position, Quaternion.identity);
+			Transform litho = Instantiate(lithode, position, Quaternion.identity) as Transform;
+			LithodeParticleAttractor attractor = litho.GetComponentInChildren(typeof(LithodeParticleAttractor)) as LithodeParticleAttractor;
+			attractor.particleEmitter.Emit(LithodeRewards.LithodesForBurial(null));
 		}
 	}
 }

@@ -174,6 +174,9 @@ public class InterfaceTests {
 			Assert.Equal(100, Player.lithodes);
 			Run("key Space", "frames 1");
 			Assert.NotNull(GameObject.Find("Lithode Effect(Clone)"));
+			// The burst's lithodes fly to the player.
+			Run("wait 10");
+			Assert.Equal(100 + LithodeRewards.LithodesForBurial(null), Player.lithodes);
 			float reputation = JobManager.instance.reputation;
 			Run("key Y", "frames 1");
 			Assert.True(JobManager.instance.reputation > reputation);
