@@ -1,5 +1,8 @@
 // Stand-in for the Unity engine: Texture, Texture2D (pixels, PNG/JPEG loading, PNG encoding), TextureFormat, RenderTexture.
 using System;
+using System.IO;
+using StbImageSharp;
+using StbImageWriteSharp;
 
 namespace UnityEngine
 {
@@ -197,42 +200,56 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>
-		/// Replaces the texture with a PNG or JPEG image. PNG data is decoded; for JPEG data only
-		/// the size is read and the image is filled with black. Returns false for other data.
-		/// </summary>
+		/// <summary>Replaces the texture with a PNG or JPEG image (StbImageSharp decodes it). Returns false for other data.</summary>
 		public bool LoadImage(byte[] data)
 		{
-			if (data == null)
+			// Unity reads PNG and JPEG only; StbImageSharp would take BMP, GIF, TGA, PSD and HDR too.
+			bool png = data != null && data.Length > 3 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
+			bool jpeg = data != null && data.Length > 2 && data[0] == 0xFF && data[1] == 0xD8 && data[2] == 0xFF;
+			if (!png && !jpeg)
 				return false;
-			int w, h;
-			Color[] pixels;
-			bool alpha;
-			if (ImageCodec.IsPng(data)) {
-				if (!ImageCodec.DecodePng(data, out w, out h, out pixels, out alpha))
-					return false;
-				m_Format = alpha ? TextureFormat.ARGB32 : TextureFormat.RGB24;
-				m_Width = w;
-				m_Height = h;
-				m_Pixels = new Color[w * h];
-				for (int i = 0; i < pixels.Length; i++)
-					m_Pixels[i] = Quantize(pixels[i]);
-				return true;
+			ImageResult image;
+			try {
+				image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+			} catch (Exception) {
+				return false;
 			}
-			if (ImageCodec.IsJpeg(data)) {
-				if (!ImageCodec.JpegSize(data, out w, out h))
-					return false;
-				m_Format = TextureFormat.RGB24;
-				Allocate(w, h, Color.black);
-				return true;
+			bool alpha = image.SourceComp == StbImageSharp.ColorComponents.GreyAlpha || image.SourceComp == StbImageSharp.ColorComponents.RedGreenBlueAlpha;
+			m_Format = alpha ? TextureFormat.ARGB32 : TextureFormat.RGB24;
+			m_Width = image.Width;
+			m_Height = image.Height;
+			m_Pixels = new Color[m_Width * m_Height];
+			// StbImageSharp's rows go top-down, Unity's bottom-up.
+			for (int y = 0; y < m_Height; y++) {
+				for (int x = 0; x < m_Width; x++) {
+					int i = 4 * ((m_Height - 1 - y) * m_Width + x);
+					m_Pixels[y * m_Width + x] = new Color(image.Data[i] / 255f, image.Data[i + 1] / 255f, image.Data[i + 2] / 255f, image.Data[i + 3] / 255f);
+				}
 			}
-			return false;
+			return true;
 		}
 
-		/// <summary>Encodes the pixels as a PNG file (RGBA, or RGB for textures without alpha).</summary>
+		/// <summary>Encodes the pixels as a PNG file (RGBA, or RGB for textures without alpha) with StbImageWriteSharp.</summary>
 		public byte[] EncodeToPNG()
 		{
-			return ImageCodec.EncodePng(m_Width, m_Height, m_Pixels, m_Format != TextureFormat.RGB24);
+			bool alpha = m_Format != TextureFormat.RGB24;
+			int channels = alpha ? 4 : 3;
+			byte[] top = new byte[m_Width * m_Height * channels];
+			for (int y = 0; y < m_Height; y++) {
+				for (int x = 0; x < m_Width; x++) {
+					Color c = m_Pixels[(m_Height - 1 - y) * m_Width + x];
+					int i = channels * (y * m_Width + x);
+					top[i] = (byte)Math.Round(Clamp01(c.r) * 255f);
+					top[i + 1] = (byte)Math.Round(Clamp01(c.g) * 255f);
+					top[i + 2] = (byte)Math.Round(Clamp01(c.b) * 255f);
+					if (alpha)
+						top[i + 3] = (byte)Math.Round(Clamp01(c.a) * 255f);
+				}
+			}
+			using (MemoryStream png = new MemoryStream()) {
+				new ImageWriter().WritePng(top, m_Width, m_Height, alpha ? StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha : StbImageWriteSharp.ColorComponents.RedGreenBlue, png);
+				return png.ToArray();
+			}
 		}
 	}
 
