@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: legacy Animation, AnimationState, AnimationClip and WrapMode (times advance, nothing moves).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -74,10 +73,6 @@ namespace UnityEngine
 
 		public string name {
 			get { return m_Name; }
-		}
-
-		public AnimationClip clip {
-			get { return m_Clip; }
 		}
 
 		public float length {
@@ -223,7 +218,7 @@ namespace UnityEngine
 	/// Plays clips by name. States come from the clips added (AddClip, or the default `clip`);
 	/// nothing is animated, but which states play and their times are kept.
 	/// </summary>
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
 		[SerializeField] private AnimationClip m_Clip;
 		[SerializeField] private AnimationClip[] m_Clips = new AnimationClip[0];
@@ -372,11 +367,6 @@ namespace UnityEngine
 				s.Rewind(true);
 		}
 
-		public void CrossFade(string animation)
-		{
-			CrossFade(animation, 0.3f);
-		}
-
 		/// <summary>Fades the named state in and every other playing state out over fadeLength; faded-out states stop.</summary>
 		public void CrossFade(string animation, float fadeLength)
 		{
@@ -393,11 +383,6 @@ namespace UnityEngine
 				if (s != target && s.enabled)
 					s.FadeTo(0f, fadeLength, true);
 			target.FadeTo(1f, fadeLength, false);
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return States.ToArray().GetEnumerator();
 		}
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine {
 		/// <summary>Set by the start: the folder that holds the game's data files.</summary>
 		public static string dataPath { get; set; } = "";
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isPlaying { get { return true; } }
 		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get; internal set; } = "";
 

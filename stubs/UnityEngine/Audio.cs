@@ -48,7 +48,6 @@ namespace UnityEngine
 		[SerializeField] private float m_Volume = 1f;
 		[SerializeField] private float m_Pitch = 1f;
 		[SerializeField] private bool m_Loop;
-		[SerializeField] private bool m_Mute;
 		[SerializeField] private bool m_PlayOnAwake = true;
 
 		private bool playing;
@@ -75,19 +74,9 @@ namespace UnityEngine
 			set { m_Volume = Mathf.Clamp01(value); }
 		}
 
-		public float pitch {
-			get { return m_Pitch; }
-			set { Refresh(); float t = time; m_Pitch = value; if (playing) Restart(t); }
-		}
-
 		public bool loop {
 			get { return m_Loop; }
 			set { Refresh(); m_Loop = value; }
-		}
-
-		public bool mute {
-			get { return m_Mute; }
-			set { m_Mute = value; }
 		}
 
 		private float Speed {
@@ -118,25 +107,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The playback position in the clip, in seconds.</summary>
-		public float time {
-			get {
-				Refresh();
-				if (!playing)
-					return position;
-				float t = (Time.time - startedAt) * Speed;
-				float l = m_Clip != null ? m_Clip.length : 0f;
-				return m_Loop && l > 0f ? t % l : t;
-			}
-			set {
-				Refresh();
-				if (playing)
-					Restart(value);
-				else
-					position = value;
-			}
-		}
-
 		/// <summary>Plays the clip from the current position (0 unless set or paused); a playing clip starts over.</summary>
 		public void Play()
 		{
@@ -156,15 +126,6 @@ namespace UnityEngine
 			playing = false;
 			position = 0f;
 			oneShotsUntil = 0f;
-		}
-
-		public void Pause()
-		{
-			Refresh();
-			if (!playing)
-				return;
-			position = time;
-			playing = false;
 		}
 
 		public void PlayOneShot(AudioClip clip)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Camera (perspective and orthographic projection from its transform; rendering draws a blank image).
+// Stand-in for the Unity engine: Camera (perspective projection from its transform; rendering draws a blank image).
 using System;
 using System.Collections.Generic;
 
@@ -17,9 +17,6 @@ namespace UnityEngine
 		[SerializeField] private float m_FieldOfView = 60f;
 		[SerializeField] private float m_NearClipPlane = 0.3f;
 		[SerializeField] private float m_FarClipPlane = 1000f;
-		[SerializeField] private bool m_Orthographic;
-		[SerializeField] private float m_OrthographicSize = 5f;
-		[SerializeField] private float m_Depth;
 		[SerializeField] private Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 		[SerializeField] private Color m_BackgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
 		[SerializeField] private RenderTexture m_TargetTexture;
@@ -83,21 +80,6 @@ namespace UnityEngine
 			set { m_FarClipPlane = value; }
 		}
 
-		public bool orthographic {
-			get { return m_Orthographic; }
-			set { m_Orthographic = value; }
-		}
-
-		public float depth {
-			get { return m_Depth; }
-			set { m_Depth = value; }
-		}
-
-		public Color backgroundColor {
-			get { return m_BackgroundColor; }
-			set { m_BackgroundColor = value; }
-		}
-
 		public RenderTexture targetTexture {
 			get { return m_TargetTexture; }
 			set { m_TargetTexture = value; }
@@ -134,7 +116,7 @@ namespace UnityEngine
 			get { return pixelRect.height; }
 		}
 
-		/// <summary>Width over height of the pixel rect unless set; ResetAspect goes back to that.</summary>
+		/// <summary>Width over height of the pixel rect unless set.</summary>
 		public float aspect {
 			get {
 				if (aspectSet)
@@ -146,11 +128,6 @@ namespace UnityEngine
 				m_Aspect = value;
 				aspectSet = true;
 			}
-		}
-
-		public void ResetAspect()
-		{
-			aspectSet = false;
 		}
 
 		/// <summary>Cameras draw nothing; a target texture is left holding the background colour.</summary>
@@ -175,10 +152,6 @@ namespace UnityEngine
 		{
 			Vector3 c = ToCameraSpace(position);
 			float a = aspect;
-			if (m_Orthographic) {
-				float s = m_OrthographicSize;
-				return new Vector3(0.5f + 0.5f * c.x / (s * a), 0.5f + 0.5f * c.y / s, c.z);
-			}
 			float th = TanHalfFov;
 			return new Vector3(0.5f + 0.5f * c.x / (c.z * th * a), 0.5f + 0.5f * c.y / (c.z * th), c.z);
 		}
@@ -200,7 +173,7 @@ namespace UnityEngine
 			return ViewportToScreenPoint(WorldToViewportPoint(position));
 		}
 
-		/// <summary>A ray from the near plane through the viewport point (along the view direction for orthographic cameras).</summary>
+		/// <summary>A ray from the near plane through the viewport point.</summary>
 		public Ray ViewportPointToRay(Vector3 position)
 		{
 			Transform t = transform;
@@ -208,11 +181,6 @@ namespace UnityEngine
 			float a = aspect;
 			float nx = 2f * position.x - 1f;
 			float ny = 2f * position.y - 1f;
-			if (m_Orthographic) {
-				float s = m_OrthographicSize;
-				Vector3 origin = t.position + rot * new Vector3(nx * s * a, ny * s, m_NearClipPlane);
-				return new Ray(origin, rot * Vector3.forward);
-			}
 			float th = TanHalfFov;
 			Vector3 dir = new Vector3(nx * th * a, ny * th, 1f);
 			return new Ray(t.position + rot * (dir * m_NearClipPlane), rot * dir);

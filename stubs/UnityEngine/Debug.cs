@@ -11,7 +11,6 @@ namespace UnityEngine {
 		public static void Log(object message) { Write("Log", message, null); }
 		public static void Log(object message, Object context) { Write("Log", message, context); }
 		public static void LogWarning(object message) { Write("Warning", message, null); }
-		public static void LogWarning(object message, Object context) { Write("Warning", message, context); }
 		public static void LogError(object message) { LogError(message, null); }
 		public static void LogError(object message, Object context) {
 			Engine.errors.Add(Convert.ToString(message));
@@ -22,10 +21,6 @@ namespace UnityEngine {
 			Write("Exception", exception, null);
 		}
 
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 }

@@ -143,11 +143,6 @@ namespace UnityEngine {
 
 		// ---- Toggle, TextField, HorizontalSlider, Toolbar, SelectionGrid ----
 
-		public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, text, skin.toggle); }
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) {
-			return DoToggle(position, value, GUIContent.Of(text), style);
-		}
-
 		internal static bool DoToggle(Rect position, bool value, GUIContent content, GUIStyle style) {
 			GUIControl c = GUIPass.Record("Toggle", content, style, position);
 			if (GUIPass.TakeClick(c)) value = !value;
@@ -155,20 +150,11 @@ namespace UnityEngine {
 			return value;
 		}
 
-		public static string TextField(Rect position, string text) { return TextField(position, text, skin.textField); }
-		public static string TextField(Rect position, string text, GUIStyle style) {
-			return DoTextField(position, text, style);
-		}
-
 		internal static string DoTextField(Rect position, string text, GUIStyle style) {
 			string typed;
 			if (GUIPass.TakeTyped(out typed)) text = typed;
 			GUIPass.Record("TextField", GUIContent.Of(text), style, position);
 			return text;
-		}
-
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) {
-			return DoSlider(position, value, leftValue, rightValue, skin.horizontalSlider);
 		}
 
 		internal static float DoSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle style) {
@@ -179,14 +165,6 @@ namespace UnityEngine {
 			}
 			GUIPass.Record("HorizontalSlider", GUIContent.Of(value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)), style, position);
 			return value;
-		}
-
-		public static int Toolbar(Rect position, int selected, string[] texts) {
-			return DoGrid("Toolbar", position, selected, Contents(texts), texts != null ? texts.Length : 1, skin.button);
-		}
-
-		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) {
-			return DoGrid("SelectionGrid", position, selected, Contents(texts), xCount, skin.button);
 		}
 
 		internal static GUIContent[] Contents(string[] texts) {
@@ -217,7 +195,6 @@ namespace UnityEngine {
 		// ---- groups and windows ----
 
 		public static void BeginGroup(Rect position) { BeginGroup(position, GUIContent.Of(""), GUIStyle.none); }
-		public static void BeginGroup(Rect position, GUIStyle style) { BeginGroup(position, GUIContent.Of(""), style); }
 		public static void BeginGroup(Rect position, string text, GUIStyle style) { BeginGroup(position, GUIContent.Of(text), style); }
 		public static void BeginGroup(Rect position, GUIContent content, GUIStyle style) {
 			if (style != null && style != GUIStyle.none) GUIPass.Record("Group", content, style, position);
@@ -226,15 +203,6 @@ namespace UnityEngine {
 
 		public static void EndGroup() {
 			GUIPass.PopClip(GUIPass.ClipKind.Group, GUIPass.ClipKind.Area);
-		}
-
-		/// <summary>Draws the window (recorded with its title) and calls func with its id for its contents, at once.</summary>
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) {
-			return DoWindow(id, clientRect, func, GUIContent.Of(text), skin.window, false);
-		}
-
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) {
-			return DoWindow(id, clientRect, func, GUIContent.Of(text), style, false);
 		}
 
 		/// <summary>Height of a window's title bar; layout inside windows starts below it.</summary>
@@ -268,8 +236,6 @@ namespace UnityEngine {
 
 		/// <summary>Nothing drags windows in the stand-in.</summary>
 		public static void DragWindow(Rect position) { }
-
-		public static void DragWindow() { }
 	}
 
 	/// <summary>GUI matrix helpers.</summary>

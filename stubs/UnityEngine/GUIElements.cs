@@ -12,8 +12,6 @@ namespace UnityEngine
 	{
 		[SerializeField] private string m_Text = "";
 		[SerializeField] private Material m_Material;
-		[SerializeField] private Color m_Color = Color.white;
-		[SerializeField] private int m_FontSize;
 
 		public string text {
 			get { return m_Text; }
@@ -30,16 +28,6 @@ namespace UnityEngine
 				return m_Material;
 			}
 			set { m_Material = value; }
-		}
-
-		public Color color {
-			get { return m_Color; }
-			set { m_Color = value; }
-		}
-
-		public int fontSize {
-			get { return m_FontSize; }
-			set { m_FontSize = value; }
 		}
 
 	}

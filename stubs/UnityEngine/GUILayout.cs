@@ -55,9 +55,6 @@ namespace UnityEngine {
 			GUIPass.Record("Label", content, style, Place(content, style, options, 0));
 		}
 
-		public static void Box(string text, params GUILayoutOption[] options) { Box(GUIContent.Of(text), GUI.skin.box, options); }
-		public static void Box(Texture image, params GUILayoutOption[] options) { Box(GUIContent.Of(image), GUI.skin.box, options); }
-		public static void Box(GUIContent content, params GUILayoutOption[] options) { Box(content, GUI.skin.box, options); }
 		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { Box(GUIContent.Of(text), style, options); }
 		public static void Box(Texture image, GUIStyle style, params GUILayoutOption[] options) { Box(GUIContent.Of(image), style, options); }
 		public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options) {

@@ -46,16 +46,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-
-		public float determinant {
-			get {
-				double[] a = ToArray();
-				double[] inv = Cofactors(a);
-				return (float)(a[0] * inv[0] + a[1] * inv[4] + a[2] * inv[8] + a[3] * inv[12]);
-			}
-		}
-
 		// Zero matrix when singular, as Unity.
 		public Matrix4x4 inverse {
 			get {
@@ -131,12 +121,6 @@ namespace UnityEngine {
 			return m;
 		}
 
-		public static Matrix4x4 Scale(Vector3 v) {
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = v.x; m.m11 = v.y; m.m22 = v.z; m.m33 = 1f;
-			return m;
-		}
-
 		// OpenGL-style projection (camera looks down -z, depth to [-1, 1]), as Unity's.
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
@@ -159,19 +143,6 @@ namespace UnityEngine {
 			m.m33 = a.m30 * b.m03 + a.m31 * b.m13 + a.m32 * b.m23 + a.m33 * b.m33;
 			return m;
 		}
-		public static Vector4 operator *(Matrix4x4 m, Vector4 v) {
-			return new Vector4(
-				m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-				m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-				m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-				m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-		}
-
-		public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs) {
-			return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1)
-				&& lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-		}
-		public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !(lhs == rhs); }
 
 		public bool Equals(Matrix4x4 other) {
 			for (int i = 0; i < 16; i++) if (!this[i].Equals(other[i])) return false;

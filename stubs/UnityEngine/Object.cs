@@ -44,11 +44,9 @@ namespace UnityEngine {
 			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			return Cloner.Instantiate(original, position, rotation);
 		}
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, null); }
 
 		public static Object FindObjectOfType(Type type) {
 			Object[] all = FindObjectsOfType(type);
@@ -86,29 +84,21 @@ namespace UnityEngine {
 			get { return owner.tag; }
 			set { owner.tag = value; }
 		}
-		public bool CompareTag(string tag) { return owner.CompareTag(tag); }
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
 		public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
-		public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
-		public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
 		public Component[] GetComponentsInChildren(Type type) { return owner.GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return owner.GetComponentsInChildren(type, includeInactive); }
-		public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(); }
 
 		public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, null, options); }
 
 		public Renderer renderer { get { return owner.renderer; } }
 		public Collider collider { get { return owner.collider; } }
 		public AudioSource audio { get { return owner.audio; } }
 		public Camera camera { get { return owner.camera; } }
-		public Light light { get { return owner.light; } }
-		public Animation animation { get { return owner.animation; } }
 		public GUIText guiText { get { return owner.guiText; } }
 		public GUITexture guiTexture { get { return owner.guiTexture; } }
 		public ParticleEmitter particleEmitter { get { return owner.particleEmitter; } }
@@ -151,7 +141,6 @@ namespace UnityEngine {
 		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public sealed class GameObject : Object {
@@ -162,7 +151,6 @@ namespace UnityEngine {
 		Transform ownTransform;
 		string objectTag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, new Type[0]) { }
 		public GameObject(string name, params Type[] components) {
 			this.name = name;
@@ -174,13 +162,11 @@ namespace UnityEngine {
 		}
 
 		public Transform transform { get { return ownTransform; } }
-		public GameObject gameObject { get { return this; } }
 		public int layer { get; set; }
 		public string tag {
 			get { return objectTag; }
 			set { objectTag = value; }
 		}
-		public bool CompareTag(string tag) { return objectTag == tag; }
 
 		internal bool IsAsset { get { return transform.root.gameObject.isAsset; } }
 
@@ -257,8 +243,7 @@ namespace UnityEngine {
 		public Component[] GetComponents(Type type) {
 			return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 		}
-		public T[] GetComponents<T>() where T : Component { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
-		public Component GetComponentInChildren(Type type) {
+		internal Component GetComponentInChildren(Type type) {
 			foreach (GameObject g in Hierarchy()) {
 				if (!g.activeInHierarchy) continue;
 				Component c = g.GetComponent(type);
@@ -267,15 +252,13 @@ namespace UnityEngine {
 			return null;
 		}
 		public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
+		internal Component[] GetComponentsInChildren(Type type, bool includeInactive) {
 			List<Component> found = new List<Component>();
 			foreach (GameObject g in Hierarchy())
 				if (includeInactive || g.activeInHierarchy) found.AddRange(g.GetComponents(type));
 			return found.ToArray();
 		}
 		public T[] GetComponentsInChildren<T>() where T : Component { return GetComponentsInChildren(typeof(T), false).Cast<T>().ToArray(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -298,7 +281,6 @@ namespace UnityEngine {
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
@@ -313,9 +295,6 @@ namespace UnityEngine {
 				} else if (go.name == name) return go;
 			}
 			return null;
-		}
-		public static GameObject FindGameObjectWithTag(string tag) {
-			return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
 		}
 	}
 

@@ -82,11 +82,6 @@ namespace UnityEngine
 			seed = 7919u;
 		}
 
-		public bool enabled {
-			get { return m_Enabled; }
-			set { Sync(); m_Enabled = value; }
-		}
-
 		/// <summary>Whether particles are made continuously.</summary>
 		public bool emit {
 			get { return m_Emit; }
@@ -141,21 +136,6 @@ namespace UnityEngine
 		{
 			Sync();
 			Spawn(count, Time.time, Time.time);
-		}
-
-		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color)
-		{
-			Sync();
-			if (energy <= 0f)
-				return;
-			Particle p = new Particle();
-			p.position = pos;
-			p.velocity = velocity;
-			p.size = size;
-			p.energy = energy;
-			p.startEnergy = energy;
-			p.color = color;
-			live.Add(p);
 		}
 
 		/// <summary>A value in [a, b) from the emitter's own random sequence, so that reading particles never disturbs UnityEngine.Random.</summary>

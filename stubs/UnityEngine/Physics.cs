@@ -142,24 +142,9 @@ namespace UnityEngine
 			}
 		}
 
-		public bool enabled {
-			get { return m_Enabled; }
-			set { m_Enabled = value; }
-		}
-
 		public bool isTrigger {
 			get { return m_IsTrigger; }
 			set { m_IsTrigger = value; }
-		}
-
-		/// <summary>The world-space box enclosing the collider.</summary>
-		public Bounds bounds {
-			get {
-				WorldShape s = GetShape();
-				Bounds b = new Bounds();
-				b.SetMinMax(s.min, s.max);
-				return b;
-			}
 		}
 
 		internal virtual WorldShape GetShape()
@@ -289,11 +274,6 @@ namespace UnityEngine
 		public float radius {
 			get { return m_Radius; }
 			set { m_Radius = value; }
-		}
-
-		public float height {
-			get { return m_Height; }
-			set { m_Height = value; }
 		}
 
 		private void Measure(out Vector3 worldCenter, out float halfHeight, out float worldRadius)
@@ -438,20 +418,12 @@ namespace UnityEngine
 			return ignored.Count > 0 && ignored.Contains(Key(a, b));
 		}
 
-		/// <summary>Makes the two colliders pass through each other and never trigger each other (or undoes it).</summary>
+		/// <summary>Makes the two colliders pass through each other and never trigger each other.</summary>
 		public static void IgnoreCollision(Collider collider1, Collider collider2)
-		{
-			IgnoreCollision(collider1, collider2, true);
-		}
-
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
 		{
 			if (collider1 == null || collider2 == null)
 				return;
-			if (ignore)
-				ignored.Add(Key(collider1, collider2));
-			else
-				ignored.Remove(Key(collider1, collider2));
+			ignored.Add(Key(collider1, collider2));
 		}
 
 		/// <summary>

@@ -149,17 +149,6 @@ namespace UnityEngine
 			return e != null && float.TryParse(e.value, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
 		}
 
-		public static string GetString(string key)
-		{
-			return GetString(key, "");
-		}
-
-		public static string GetString(string key, string defaultValue)
-		{
-			Entry e = Get(key, 's');
-			return e != null ? e.value : defaultValue;
-		}
-
 		public static bool HasKey(string key)
 		{
 			Load();
@@ -172,11 +161,6 @@ namespace UnityEngine
 			entries.Clear();
 			order.Clear();
 			Write();
-		}
-
-		/// <summary>Every change is already on disk.</summary>
-		public static void Save()
-		{
 		}
 	}
 }

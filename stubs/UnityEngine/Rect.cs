@@ -11,19 +11,8 @@ namespace UnityEngine {
 		public float height;
 
 		public Rect(float left, float top, float width, float height) { x = left; y = top; this.width = width; this.height = height; }
-		public Rect(Vector2 position, Vector2 size) { x = position.x; y = position.y; width = size.x; height = size.y; }
-		public Rect(Rect source) { x = source.x; y = source.y; width = source.width; height = source.height; }
 
-		public void Set(float left, float top, float width, float height) { x = left; y = top; this.width = width; this.height = height; }
 
-		public Vector2 position {
-			get { return new Vector2(x, y); }
-			set { x = value.x; y = value.y; }
-		}
-		public Vector2 size {
-			get { return new Vector2(width, height); }
-			set { width = value.x; height = value.y; }
-		}
 		public Vector2 center {
 			get { return new Vector2(x + width / 2f, y + height / 2f); }
 			set { x = value.x - width / 2f; y = value.y - height / 2f; }

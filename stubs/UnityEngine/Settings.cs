@@ -58,11 +58,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			SetResolution(width, height, fullscreen, 0);
-		}
-
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
 		{
 			if (width <= 0 || height <= 0)
@@ -97,19 +92,10 @@ namespace UnityEngine
 	{
 		private static int level = (int)QualityLevel.Good;
 
-		public static string[] names {
-			get { return Enum.GetNames(typeof(QualityLevel)); }
-		}
-
 		[Obsolete("Use GetQualityLevel and SetQualityLevel")]
 		public static QualityLevel currentLevel {
 			get { return (QualityLevel)level; }
 			set { SetQualityLevel((int)value); }
-		}
-
-		public static int GetQualityLevel()
-		{
-			return level;
 		}
 
 		public static void SetQualityLevel(int index)

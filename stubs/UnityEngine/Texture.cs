@@ -40,21 +40,11 @@ namespace UnityEngine
 	{
 		[SerializeField] private Color[] m_Pixels;
 		[SerializeField] private TextureFormat m_Format;
-		[SerializeField] private bool m_MipMap;
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
+		public Texture2D(int width, int height)
 		{
-		}
-
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
-		{
-			m_Format = format;
-			m_MipMap = mipmap;
+			m_Format = TextureFormat.RGBA32;
 			Allocate(width, height, Color.clear);
-		}
-
-		public TextureFormat format {
-			get { return m_Format; }
 		}
 
 		private void Allocate(int w, int h, Color fill)
@@ -98,39 +88,11 @@ namespace UnityEngine
 			}
 		}
 
-		private static int Wrap(int v, int size)
-		{
-			v %= size;
-			return v < 0 ? v + size : v;
-		}
-
-		public Color GetPixel(int x, int y)
-		{
-			if (m_Width == 0 || m_Height == 0)
-				return Color.clear;
-			return m_Pixels[Wrap(y, m_Height) * m_Width + Wrap(x, m_Width)];
-		}
-
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height)
 				return;
 			m_Pixels[y * m_Width + x] = Quantize(color);
-		}
-
-		public Color[] GetPixels()
-		{
-			return (Color[])m_Pixels.Clone();
-		}
-
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > m_Width || y + blockHeight > m_Height)
-				throw new ArgumentException("Texture2D.GetPixels: the block is outside the texture");
-			Color[] result = new Color[blockWidth * blockHeight];
-			for (int row = 0; row < blockHeight; row++)
-				Array.Copy(m_Pixels, (y + row) * m_Width + x, result, row * blockWidth, blockWidth);
-			return result;
 		}
 
 		public void SetPixels(Color[] colors)
@@ -156,14 +118,6 @@ namespace UnityEngine
 		{
 		}
 
-		public void Apply(bool updateMipmaps)
-		{
-		}
-
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-		{
-		}
-
 		/// <summary>Resizes the texture; as in Unity the pixels become undefined (here: clear).</summary>
 		public bool Resize(int width, int height)
 		{
@@ -174,7 +128,6 @@ namespace UnityEngine
 		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
 		{
 			m_Format = format;
-			m_MipMap = hasMipMap;
 			return Resize(width, height);
 		}
 
@@ -183,11 +136,6 @@ namespace UnityEngine
 		/// the active RenderTexture (or the screen) holds a blank image.
 		/// </summary>
 		public void ReadPixels(Rect source, int destX, int destY)
-		{
-			ReadPixels(source, destX, destY, true);
-		}
-
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
 		{
 			RenderTexture rt = RenderTexture.active;
 			int w = (int)source.width;
@@ -256,7 +204,6 @@ namespace UnityEngine
 	/// <summary>A texture that cameras render into. Nothing is drawn, so it holds a blank image.</summary>
 	public class RenderTexture : Texture
 	{
-		[SerializeField] private int m_Depth;
 		private Color[] blank;
 
 		public static RenderTexture active { get; set; }
@@ -265,28 +212,6 @@ namespace UnityEngine
 		{
 			m_Width = width;
 			m_Height = height;
-			m_Depth = depth;
-		}
-
-		public override int width {
-			get { return m_Width; }
-			set { m_Width = value; blank = null; }
-		}
-
-		public override int height {
-			get { return m_Height; }
-			set { m_Height = value; blank = null; }
-		}
-
-		public int depth {
-			get { return m_Depth; }
-			set { m_Depth = value; }
-		}
-
-		public bool Create()
-		{
-			blank = null;
-			return true;
 		}
 
 		/// <summary>What a camera leaves in the texture: its clear colour, or black.</summary>

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine: Transform, the position, rotation, scale and parent of a GameObject.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
 
-	public class Transform : Component, IEnumerable {
+	public class Transform : Component {
 		Vector3 localPos = Vector3.zero;
 		Quaternion localRot = Quaternion.identity;
 		Vector3 localScl = Vector3.one;
@@ -16,7 +15,7 @@ namespace UnityEngine {
 		public Vector3 localScale { get { return localScl; } set { localScl = value; } }
 		public Vector3 localEulerAngles {
 			get { return localRot.eulerAngles; }
-			set { localRot = Quaternion.Euler(value); }
+			set { localRot = Quaternion.Euler(value.x, value.y, value.z); }
 		}
 
 		public Vector3 position {
@@ -29,7 +28,7 @@ namespace UnityEngine {
 		}
 		public Vector3 eulerAngles {
 			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
+			set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
 		}
 		public Vector3 lossyScale {
 			get {
@@ -42,14 +41,6 @@ namespace UnityEngine {
 		public Vector3 forward {
 			get { return rotation * Vector3.forward; }
 			set { rotation = Quaternion.LookRotation(value); }
-		}
-		public Vector3 right {
-			get { return rotation * Vector3.right; }
-			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-		}
-		public Vector3 up {
-			get { return rotation * Vector3.up; }
-			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		}
 
 		public Transform parent {
@@ -75,17 +66,6 @@ namespace UnityEngine {
 				return t;
 			}
 		}
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-		public Transform Find(string name) {
-			Transform t = this;
-			foreach (string part in name.Split('/')) {
-				Transform next = null;
-				foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
-				if (next == null) return null;
-				t = next;
-			}
-			return t;
-		}
 		internal string Path() { return parentTransform == null ? name : parentTransform.Path() + "/" + name; }
 
 		public Matrix4x4 localToWorldMatrix {
@@ -108,20 +88,9 @@ namespace UnityEngine {
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(Vector3 translation, Space relativeTo) {
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-		public void Rotate(Vector3 eulerAngles, Space relativeTo) {
-			Quaternion q = Quaternion.Euler(eulerAngles);
-			if (relativeTo == Space.Self) localRot = localRot * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
 
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
