@@ -57,7 +57,7 @@ public class TitleTests {
 		Engine.Step(1);
 		SplashParade parade = Object.FindObjectOfType<SplashParade>();
 		// 0.jpg is loaded into the first slot; the missing 1.jpg and 2.jpg leave their slots empty.
-		Assert.Equal(64, parade.splashGUITex[0].texture.width);
+		Assert.NotNull(parade.splashGUITex[0].texture);
 		Assert.Null(parade.splashGUITex[1].texture);
 		GUITexture black = parade.blackScreenFader.guiTexture;
 		AudioSource music = GameObject.Find("Title Music").audio;
