@@ -287,7 +287,6 @@ public static class GraveyardScene {
 		init.firstFuneralNPCTutorialIndex = 15;
 		// No stage of Tutorial() waits on these.
 		init.deliverymanTutorialIndex = init.benchTutorialIndex = -2;
-		// Cars, funeralgoers and the funeral effects: later issues.
 		new GameObject("HeadstoneSpot").transform.position = new Vector3(0, 0.1f, 0);
 	}
 
@@ -510,7 +509,6 @@ public static class GraveyardScene {
 		digging.diggingRewards = new DiggingReward[] { Reward("money3", 0.4f), Reward("money10", 0.3f), Reward("money15", 0.1f), Reward("oldboot", 0.2f) };
 		LithodeRewards lithodes = managers.AddComponent<LithodeRewards>();
 		lithodes.maxBonus = 10;
-		// The lithode effect and pickup: the funeral and Kranky issues.
 	}
 
 	static DiggingReward Reward(string name, float chance) {

@@ -11,7 +11,7 @@ public class Screenshot : MonoBehaviour {
 	public Camera cam;
 	public int screenshotSize = 256;
 	public int snapshotSize = 512;
-	public string snapshotName = "Graveyard Shift";
+	public string snapshotName = "Map";
 
 	/// <summary>
 	/// Writes the profile's "Save Screenshots/<graveyard>.png", which the graveyard list reads.

@@ -60,13 +60,6 @@ public class Tools : MonoBehaviour, IMouseMover, ICursorOccluding {
 			Debug.LogError("Two Tools objects: one on " + name, this);
 		}
 
-		if (tools == null || tools.Length == 0) {
-			Component[] found = GetComponentsInChildren(typeof(Tool));
-			tools = new Tool[found.Length];
-			for (int i = 0; i < found.Length; i++) {
-				tools[i] = (Tool)found[i];
-			}
-		}
 		foreach (Tool tool in tools) {
 			if (tool && tool.ShortName != "Walk") {
 				toolbar.Add(tool);
@@ -74,12 +67,6 @@ public class Tools : MonoBehaviour, IMouseMover, ICursorOccluding {
 		}
 
 		currentTool = GetTool("Walk");
-		if (!currentTool) {
-			Debug.LogError("Tools has no Walk tool", this);
-			if (tools.Length > 0) {
-				currentTool = tools[0];
-			}
-		}
 	}
 
 	protected void Start() {

@@ -131,7 +131,7 @@ public class DayTests {
 		Assert.True(Shows("MapHand") && Shows("MapFog0") && Shows("Population: 3"));
 		Run("click SaveImage", "frames 1");
 		Assert.True(Shows("   Saved Image!"));
-		string[] images = Directory.GetFiles(Setup.Home, "Graveyard Shift - hill*.png", SearchOption.AllDirectories);
+		string[] images = Directory.GetFiles(Setup.Home, Object.FindObjectOfType<Screenshot>().snapshotName + " - hill*.png", SearchOption.AllDirectories);
 		Assert.Single(images);
 		Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(images[0]).Take(4));
 		Run("click Close Map", "frames 30");
