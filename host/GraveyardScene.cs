@@ -128,6 +128,8 @@ public static class GraveyardScene {
 		Tools tools = player.AddComponent<Tools>();
 		tools.lithodeIcon = Tex("Lithode");
 		tools.zombGoneIcon = Tex("ZombBGone");
+		tools.reputationBG = new GUIStyle { name = "Reputation BG" };
+		tools.reputationFill = new GUIStyle { name = "Reputation Fill" };
 		Shovel shovel = AddTool<Shovel>(player, "Shovel");
 		shovel.digAnimation = Clip("Dig", 0.5f);
 		shovel.tractorDigAnimation = Clip("TractorDig", 1);
@@ -268,7 +270,10 @@ public static class GraveyardScene {
 			Visitor<JobNPC>("Job Visitor"), Visitor<FuneralNPC>("Funeral Visitor"), Visitor<DeliveryNPC>("Delivery Man") };
 		init.guaranteedFirstDayItems = new SquareItemType[] { cross, daisies };
 
-		init.gravePitPrefab = Prefab("Grave Pit", typeof(MeshFilter), typeof(MeshRenderer)).transform;
+		// The pit spans the grave's two squares; pointing at it shows the grave's tooltip.
+		GameObject pit = Prefab("Grave Pit", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(GraveInfo));
+		pit.GetComponent<BoxCollider>().size = new Vector3(1, 0.1f, 2);
+		init.gravePitPrefab = pit.transform;
 		init.graveMaskPrefab = Prefab("Grave Mask", typeof(MeshFilter), typeof(MeshRenderer)).transform;
 		init.graveCoverPrefab = Prefab("Grave Cover", typeof(MeshRenderer)).transform;
 		init.stinkPrefab = Prefab("Grave Stink", typeof(ParticleEmitter)).AddComponent<GraveStink>();

@@ -67,7 +67,8 @@ public static class TitleScene {
 			float f = 0.5f + 0.5f * i;
 			defs[i] = new DifficultyDef { name = names[i], startingCash = (int)(1000 / f), repUpMultiplier = 1 / f, repDownMultiplier = f,
 				markupMultiplier = 0.25f * f, likeBonus = 0.2f / f, dislikeBonus = 0.2f * f, resellValue = 0.5f / f, pathBonus = 0.2f / f,
-				spaceBonus = 0.2f / f, perfectBonus = 0.2f / f, sawZombiePercentage = 0.25f * f, maxConcurrentJobs = 3 };
+				spaceBonus = 0.2f / f, perfectBonus = 0.2f / f, sawZombiePercentage = 0.25f * f, maxConcurrentJobs = 3,
+				medalGraphic = new Texture2D(16, 16) { name = names[i] + " Medal" } };
 		}
 		return defs;
 	}

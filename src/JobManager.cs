@@ -455,6 +455,8 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
         if (debug && Input.GetKeyDown(KeyCode.Y) && Player.cheatsEnabled) {
             UpdateReputation(GenerateJobInternal(), true);
         }
+        // The reputation bar follows the reputation within the level.
+        repLength = Mathf.Lerp(repLength, RepWithinRange(), Time.deltaTime * 4);
     }
     public static void AddJob(Job j) {
         if (j == null) {

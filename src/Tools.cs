@@ -4,7 +4,8 @@ using System.Xml;
 
 /// <summary>
 /// The player's tool belt: holds the tools, keeps the current one (never null, "Walk" when no tool
-/// is picked), feeds it the mouse over the ground, and draws the toolbar with money and lithodes.
+/// is picked), feeds it the mouse over the ground, and draws the toolbar with money, lithodes and
+/// reputation.
 /// </summary>
 [AddComponentMenu("Interface/Tools")]
 public class Tools : MonoBehaviour, IMouseMover, ICursorOccluding {
@@ -17,7 +18,6 @@ public class Tools : MonoBehaviour, IMouseMover, ICursorOccluding {
 
 	/// <summary>
 	/// Every tool the player can pick, in toolbar order; "Walk" is the one picked when no tool is.
-	/// When empty, the tools on this object and its children are used.
 	/// </summary>
 	public Tool[] tools;
 	public float selectionDistance = 1f;
@@ -30,11 +30,15 @@ public class Tools : MonoBehaviour, IMouseMover, ICursorOccluding {
 	public float lithodeFlashTime = 2f;
 	public int toolbarWidth = 720;
 	public int toolbarHeight = 64;
+	public GUIStyle reputationBG;
+	public GUIStyle reputationFill;
+	public int reputationWidth = 100;
 
 	public string zombGoneString = "Zomb-B-Gone";
 	public string mapString = "Map";
 	public string zoomInString = "+";
 	public string zoomOutString = "-";
+	public string levelString = "Level {0}";
 
 	private Tool currentTool;
 	private List<Tool> toolbar = new List<Tool>();
@@ -268,6 +272,21 @@ public class Tools : MonoBehaviour, IMouseMover, ICursorOccluding {
 		}
 		GUILayout.Label(Player.lithodes.ToString());
 		GUI.color = oldColor;
+
+		if (JobManager.instance) {
+			// The bar fills with the reputation earned within the land level; a medal for each level reached.
+			GUILayout.Label(Localization.Translate(JobManager.instance.reputationString));
+			GUILayout.BeginHorizontal(reputationBG, GUILayout.Width(reputationWidth));
+			GUILayout.Label("", reputationFill, GUILayout.Width(reputationWidth * Mathf.Clamp01(JobManager.instance.repLength)));
+			GUILayout.EndHorizontal();
+			GUILayout.Label(string.Format(Localization.Translate(levelString), JobManager.GetLevel() + 1));
+			DifficultyDef difficulty = Difficulty.Get();
+			for (int level = 1; level <= JobManager.instance.jobTypeDef.Length; level++) {
+				if (JobManager.HasMedal(level) && difficulty != null && difficulty.medalGraphic) {
+					GUILayout.Label(difficulty.medalGraphic);
+				}
+			}
+		}
 
 		GUILayout.FlexibleSpace();
 

@@ -238,14 +238,19 @@ public class JobCycleTests {
 		Assert.False(At(17, 21).Passable);
 		Assert.True(shed.startingObject.activeSelf);
 
-		// Successful poor jobs up to the first level's reputation.
+		// Successful poor jobs up to the first level's reputation: the toolbar's bar fills and the first medal shows.
+		Assert.True(Shows("Level 1") && !Shows("Normal Medal"));
 		while (!JobManager.ReadyToBuyLevel(1)) {
 			JobManager.UpdateReputation(JobManager.GenerateSpecificJob(0, new SquareItemType[0], new SquareItemType[0]), true);
 		}
+		Run("wait 2");
+		Assert.Equal(100, GUIPass.Controls.Single(c => c.style == "Reputation Fill").rect.width, 0);
+		Assert.True(Shows("Normal Medal"));
 		Talk<DeliveryNPC>(20, 2);
 		Assert.True(Shows("Your reputation has earned you more land."));
 		Run("click Buy Land", "frames 2");
 		Assert.Equal(1, JobManager.GetLevel());
+		Assert.True(Shows("Level 2"));
 		Assert.True(At(5, 18).Passable);
 		Assert.False(fence.levelFences[0].activeSelf);
 		Assert.Equal(80, fence.emitter.particleCount);

@@ -28,6 +28,10 @@ public class ToolTests {
 		Engine.Step(1);
 	}
 
+	static bool Shows(string text) {
+		return GUIPass.Controls.Any(c => c.text == text);
+	}
+
 	static void Pick(string key, string tool) {
 		Engine.PressKey(key);
 		Engine.Step(1);
@@ -117,6 +121,12 @@ public class ToolTests {
 		taken.Accept();
 		Engine.Step(1);
 		Grave grave = Dig(10, 8, 10, 9);
+		// Pointed at, the empty grave shows its value for each job without a grave.
+		Pick("1", "Hand");
+		Drag(14, 12);
+		Assert.True(Engine.StepUntil(() => Grid.WorldToGridSquare(Player.transform.position) == At(14, 12), 1000));
+		MouseOn(10, 8);
+		Assert.True(Shows("An Empty Grave") && Shows(taken.name) && Shows("$" + Value.ScoreGrave(grave, taken)));
 		HoldHeadstone();
 		Drag(10, 10);
 		Assert.True(Engine.StepUntil(() => grave.headStone != null, 1000));
@@ -135,8 +145,10 @@ public class ToolTests {
 		Assert.False(grave.headStone.collectible);
 		Assert.Equal(InterfaceState.NORMAL, InterfaceStates.instance.state);
 		Assert.DoesNotContain(GUIPass.Controls, c => c.kind == "Button" && c.text == taken.name);
-		// An engraved grave cannot be engraved again.
+		// An engraved grave cannot be engraved again, and shows whom it is reserved for.
 		Assert.False(Player.tools.CurrentTool.CanUseOn(At(10, 9)));
+		MouseOn(10, 8);
+		Assert.True(Shows("Reserved for...") && Shows("$" + Value.ScoreGrave(grave, taken)));
 		Assert.Empty(Engine.Errors);
 	}
 
