@@ -90,6 +90,10 @@ public static class Program {
 			Engine.SetMouse(screen.x, screen.y);
 			break;
 		}
+		case "scroll":
+			Engine.Scroll(Number(rest));
+			Engine.Step(1);
+			break;
 		case "down":
 			Engine.MouseDown();
 			Engine.Step(1);

@@ -80,8 +80,7 @@ public class GraveyardTests {
 		Assert.True((camera.position - PlayerAt - offset).magnitude < 0.01f);
 
 		float distance = PlayerCameraControl.instance.Distance;
-		Engine.Scroll(0.5f);
-		Engine.Step(20);
+		Run("scroll 0.5", "frames 20");
 		Assert.True(PlayerCameraControl.instance.Distance < distance * 0.6f);
 		Assert.Empty(Engine.Errors);
 	}
