@@ -12,6 +12,12 @@ public static class ClosingScene {
 	public static void Build() {
 		GameObject camera = new GameObject("Main Camera", typeof(Camera));
 		camera.tag = "MainCamera";
+		// The one shot: the camera dollies and zooms in on the shelf.
+		DollyZoom dolly = camera.AddComponent<DollyZoom>();
+		dolly.dollyToThisPoint = new GameObject("Dolly Point").transform;
+		dolly.dollyToThisPoint.position = new Vector3(0, 0, 5);
+		dolly.dollyOverSeconds = dolly.zoomOverSeconds = 4;
+		dolly.zoomToThisAngle = 40;
 		EndgameTrophyManager shelf = new GameObject("EndgameTrophyManager").AddComponent<EndgameTrophyManager>();
 		shelf.trophies = System.Array.ConvertAll(Trophies, name => new GameObject(name, typeof(MeshRenderer)));
 	}

@@ -120,6 +120,10 @@ public class EndgameTests {
 		Assert.Contains(shelf.trophies, t => t.name == "Zomb-B-Gone" && t.activeSelf);
 		Assert.True(Shows("Newspaper") && Shows("13") && Shows("$5K") && Shows("B+"));
 		Assert.Contains(GUIPass.Controls, c => c.style == "newspaperText" && c.text.Contains("my manager, ann") && c.text.Contains("\"hill\""));
+		// The closing shot dollies the camera in.
+		Vector3 shot = Camera.main.transform.position;
+		Run("wait 1");
+		Assert.NotEqual(shot, Camera.main.transform.position);
 		Assert.Empty(Engine.Errors);
 	}
 
