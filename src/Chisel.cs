@@ -79,6 +79,7 @@ public class Chisel : Tool, IMouseMover {
 			if (GUILayout.Button(job.name)) {
 				Grave grave = engraving;
 				Close();
+				HelpScreen.Touch();
 				grave.AssignJob(job);
 				if (Tutorials.instance) Tutorials.Action(Tutorials.instance.engraveTheOneNameIndex);
 				break;
