@@ -392,7 +392,7 @@ public static class GraveyardScene {
 			Stage("placeGrave", D, 15, "Put the headstone at the end of the grave.", block: "Hand", find: "HeadstoneSpot"),
 			Stage("pickChisel", D, 15, "Pick the Chisel.", block: "Chisel", tool: "Chisel"),
 			Stage("engrave", D, 15, "Click the headstone to engrave the name of the departed.", block: "Chisel"),
-			Stage("firstNudge", N, 18, "Wait for the funeral.", special: true),
+			Stage("waitForFuneral", N, 18, "Wait for the funeral.", special: true),
 			Stage("talkToFuneralNPC", D, 18, "Talk to the family.", special: true),
 			Stage("secondJob", N, 19, "Accept the next job and ready a grave for it.", special: true),
 			Stage("decorate", P, 19, "Visitors pay more for the items they specifically ask for."),
@@ -423,9 +423,8 @@ public static class GraveyardScene {
 		tutorials.placedGraveIndex = 11;
 		tutorials.useChiselIndex = 12;
 		tutorials.engraveTheOneNameIndex = 13;
-		tutorials.firstNudgeSegment = 14;
 		tutorials.talkToFuneralNPCIndex = 15;
-		tutorials.mustAcceptSecondJobIndex = tutorials.enterDecorationTutorial = tutorials.secondNudgeSegment = 16;
+		tutorials.firstNudgeSegment = tutorials.mustAcceptSecondJobIndex = tutorials.enterDecorationTutorial = tutorials.secondNudgeSegment = 16;
 		tutorials.goToStructureDepotIndex = 18;
 		tutorials.tookStructureIndex = 19;
 		tutorials.placedStructureIndex = 20;

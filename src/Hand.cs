@@ -72,6 +72,7 @@ public class Hand : Tool, IMouseMover {
 			case StockCategory.Headstone:
 				if (onGrave) {
 					Tutorials.Action(Tutorials.instance.placedGraveIndex);
+					HelpScreen.Touch();
 				}
 				break;
 			case StockCategory.Structure:

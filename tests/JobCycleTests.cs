@@ -220,7 +220,7 @@ public class JobCycleTests {
 		Engrave(10, 8, job);
 		Assert.True(Engine.StepUntil(() => Object.FindObjectsOfType(typeof(Funeralgoer)).Length == 5, 3000));
 		Tutorials.instance.mainTutorialsDone = false;
-		Tutorials.instance.stage = Tutorials.instance.firstNudgeSegment;
+		Tutorials.instance.stage = Object.FindObjectOfType<StaticInitializer>().firstFuneralTutorialIndex;
 		Assert.True(Engine.StepUntil(() => job.state == JobState.Buried, 3000));
 		Assert.Equal(Tutorials.instance.talkToFuneralNPCIndex, Tutorials.instance.stage);
 		Assert.Empty(Engine.Errors);
