@@ -268,7 +268,7 @@ public static class GraveyardScene {
 			Depot("Headstone Depot", StockCategory.Headstone), Depot("Structure Depot", StockCategory.Structure),
 			Depot("Flower Depot", StockCategory.Flower),
 			Visitor<JobNPC>("Job Visitor"), Visitor<FuneralNPC>("Funeral Visitor"), Visitor<DeliveryNPC>("Delivery Man") };
-		init.guaranteedFirstDayItems = new SquareItemType[] { cross, daisies };
+		init.guaranteedFirstDayItems = new SquareItemType[] { cross, daisies, bench };
 
 		// The pit spans the grave's two squares; pointing at it shows the grave's tooltip.
 		GameObject pit = Prefab("Grave Pit", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(GraveInfo));
@@ -286,12 +286,12 @@ public static class GraveyardScene {
 		init.graveBoxTutorialIndex = 9;
 		init.pickGraveTutorialIndex = 10;
 		init.seeJobTutorialIndex = 4;
-		init.structureBoxTutorialIndex = 18;
-		init.pickStructureTutorialIndex = 19;
+		init.structureBoxTutorialIndex = 20;
+		init.pickStructureTutorialIndex = 21;
 		init.firstFuneralTutorialIndex = 14;
 		init.firstFuneralNPCTutorialIndex = 15;
-		// No stage of Tutorial() waits on these.
-		init.deliverymanTutorialIndex = init.benchTutorialIndex = -2;
+		init.deliverymanTutorialIndex = 16;
+		init.benchTutorialIndex = 17;
 		new GameObject("HeadstoneSpot").transform.position = new Vector3(0, 0.1f, 0);
 	}
 
@@ -372,7 +372,8 @@ public static class GraveyardScene {
 
 	/// <summary>
 	/// The day-1 tutorial, in the order the game's actions advance it; the *Index fields of Tutorials and
-	/// StaticInitializer point into this list. maximumTime holds the clock at that hour until the stage is done.
+	/// StaticInitializer point into this list. maximumTime holds the clock at that hour until the stage is done. Bingo's
+	/// steps hold it before his van leaves at 17, and the bench they ask for is among his day-1 offers.
 	/// </summary>
 	static void Tutorial(GameObject managers) {
 		Tutorials tutorials = managers.AddComponent<Tutorials>();
@@ -392,8 +393,11 @@ public static class GraveyardScene {
 			Stage("placeGrave", D, 15, "Put the headstone at the end of the grave.", block: "Hand", find: "HeadstoneSpot"),
 			Stage("pickChisel", D, 15, "Pick the Chisel.", block: "Chisel", tool: "Chisel"),
 			Stage("engrave", D, 15, "Click the headstone to engrave the name of the departed.", block: "Chisel"),
-			Stage("waitForFuneral", N, 18, "Wait for the funeral.", special: true),
-			Stage("talkToFuneralNPC", D, 18, "Talk to the family.", special: true),
+			Stage("waitForFuneral", N, 16, "Wait for the funeral.", special: true),
+			Stage("talkToFuneralNPC", D, 16, "Talk to the family.", special: true),
+			Stage("talkToDeliveryman", D, 16.5f, "Bingo the delivery man sells supplies at the gate. Talk to him.", special: true,
+				find: "Delivery Man(Clone)"),
+			Stage("buyBench", D, 16.5f, "Buy a bench."),
 			Stage("secondJob", N, 19, "Accept the next job and ready a grave for it.", special: true),
 			Stage("decorate", P, 19, "Visitors pay more for the items they specifically ask for."),
 			Stage("goToStructureDepot", D, 19, "Get a structure from the structure depot.", special: true, find: "Structure Depot(Clone)"),
@@ -424,19 +428,19 @@ public static class GraveyardScene {
 		tutorials.useChiselIndex = 12;
 		tutorials.engraveTheOneNameIndex = 13;
 		tutorials.talkToFuneralNPCIndex = 15;
-		tutorials.firstNudgeSegment = tutorials.mustAcceptSecondJobIndex = tutorials.enterDecorationTutorial = tutorials.secondNudgeSegment = 16;
-		tutorials.goToStructureDepotIndex = 18;
-		tutorials.tookStructureIndex = 19;
-		tutorials.placedStructureIndex = 20;
-		tutorials.goToFlowerDepotIndex = 21;
-		tutorials.tookFlowerIndex = 22;
-		tutorials.placedFlowerIndex = 23;
-		tutorials.thirdNudgeSegment = 24;
-		tutorials.laidPathIndex = 26;
-		tutorials.declineJobIndex = tutorials.stageWhereYouCantAccept = 27;
-		tutorials.enterEndDayTutorial = 29;
-		tutorials.endTheDayIndex = 30;
-		tutorials.clickSleepIndex = 31;
+		tutorials.firstNudgeSegment = tutorials.mustAcceptSecondJobIndex = tutorials.enterDecorationTutorial = tutorials.secondNudgeSegment = 18;
+		tutorials.goToStructureDepotIndex = 20;
+		tutorials.tookStructureIndex = 21;
+		tutorials.placedStructureIndex = 22;
+		tutorials.goToFlowerDepotIndex = 23;
+		tutorials.tookFlowerIndex = 24;
+		tutorials.placedFlowerIndex = 25;
+		tutorials.thirdNudgeSegment = 26;
+		tutorials.laidPathIndex = 28;
+		tutorials.declineJobIndex = tutorials.stageWhereYouCantAccept = 29;
+		tutorials.enterEndDayTutorial = 31;
+		tutorials.endTheDayIndex = 32;
+		tutorials.clickSleepIndex = 33;
 		// The start square is in the walk area; the yard is beyond the depots.
 		tutorials.walkArea = new Rect(1, 2, 22, 21);
 		tutorials.walkIntoYardArea = new Rect(1, 6, 22, 17);

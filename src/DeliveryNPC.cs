@@ -7,15 +7,15 @@ using UnityEngine;
 public class DeliveryNPC : CarNPC
 {
 	/// <summary>
-	/// Set by StaticInitializer (deliverymanTutorialIndex).
+	/// Set by StaticInitializer (deliverymanTutorialIndex); during the tutorial the shop opens only at that step.
 	/// </summary>
 	public static int tutorialIndex;
 
 	private void OnSpecial()
 	{
-		if (Tutorials.instance)
+		if (Tutorials.instance && !Tutorials.Action(tutorialIndex))
 		{
-			Tutorials.Action(tutorialIndex);
+			return;
 		}
 		BuyMenu.instance.OpenMenu();
 	}
