@@ -409,7 +409,6 @@ public static class GraveyardScene {
 			Stage("thirdNudge", N, 22, "Finish the job on your own.", special: true),
 			Stage("pathPopup", P, 22, "Paths to the gate make graves worth more."),
 			Stage("layPath", D, 22, "Lay a path with the Path tool.", block: "Path", tool: "Path"),
-			Stage("declineJob", D, 23, "This job is too rich for now: decline it.", special: true),
 			Stage("endDayPopup", P, 23, "That's all for today."),
 			Stage("enterEndDay", N, 23.5f, "Wrap up the day.", special: true),
 			Stage("endTheDay", D, 23.5f, "Go home to end the day.", special: true),
@@ -437,10 +436,11 @@ public static class GraveyardScene {
 		tutorials.placedFlowerIndex = 25;
 		tutorials.thirdNudgeSegment = 26;
 		tutorials.laidPathIndex = 28;
-		tutorials.declineJobIndex = tutorials.stageWhereYouCantAccept = 29;
-		tutorials.enterEndDayTutorial = 31;
-		tutorials.endTheDayIndex = 32;
-		tutorials.clickSleepIndex = 33;
+		// Day 1 sends no visitor to decline: JobScheduler lets only its two jobs through.
+		tutorials.declineJobIndex = tutorials.stageWhereYouCantAccept = -2;
+		tutorials.enterEndDayTutorial = 30;
+		tutorials.endTheDayIndex = 31;
+		tutorials.clickSleepIndex = 32;
 		// The start square is in the walk area; the yard is beyond the depots.
 		tutorials.walkArea = new Rect(1, 2, 22, 21);
 		tutorials.walkIntoYardArea = new Rect(1, 6, 22, 17);

@@ -74,6 +74,7 @@ public class FuneralNPC : CarNPC
 		{
 			// The report is drawn before this, because FinishJob caps scoreAtFuneral.
 			JobManager.FinishJob(job);
+			HelpScreen.Touch();
 			FuneralScheduler.NotifyDone(car.carPath);
 			EndVisit();
 		}
