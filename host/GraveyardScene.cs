@@ -445,7 +445,7 @@ public static class GraveyardScene {
 		tutorials.walkArea = new Rect(1, 2, 22, 21);
 		tutorials.walkIntoYardArea = new Rect(1, 6, 22, 17);
 		tutorials.tips = new SpecialTip[] {
-			Tip("gogetcash", "The family did not pay. Dig for cash or take more jobs."),
+			Tip("gogetcash", "Need more cash? Take more jobs, and dig: the ground sometimes gives up coins."),
 			Tip("digCash", "You dug up some cash!"), Tip("boot", "You dug up an old boot."),
 			Tip("stump", "The tree is gone; the square is free."),
 			Tip("nograve", "There was no grave ready for the funeral."), Tip("toocheap", "The grave was too cheap for the family."),
