@@ -37,6 +37,8 @@ public class InterfaceTests {
 	public void G20_TheTutorialsStepsFollowThePlayerAndItsPopupsAndTipsHoldTheClock() {
 		Setup.Arrive();
 		Tutorials t = Tutorials.instance;
+		// Funerals are counted for the whole session, whose earlier tests held some; this day's start from none.
+		typeof(Funeral).GetField("funeralCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		// The intro's first-time answer starts the tutorial with a popup that holds the game and the clock; its
 		// close button asks whether to turn the tutorial off, and still wanting help brings it back.
 		Run("click This is my first time playing", "frames 2");
@@ -60,11 +62,11 @@ public class InterfaceTests {
 		Run("square 12 8", "down", "up");
 		Assert.True(Engine.StepUntil(() => t.stage == 3 && Shows(t.stages[3].message), 400));
 		Run("click Okay", "frames 1");
-		// Talking to the visitor and taking the job (JobNPC's actions) point at the job pane on the screen.
-		JobManager.AddJob(JobManager.GenerateJob());
-		Tutorials.Action(t.speakToNPCIndex);
-		Tutorials.Action(t.acceptJobIndex);
-		Run("frames 2");
+		// Talking to the visitor and taking the job point at the job pane on the screen.
+		Assert.True(Engine.StepUntil(() => Setup.At(10, 2).item, 1000));
+		Click(10, 2);
+		Assert.True(Engine.StepUntil(() => t.stage == t.acceptJobIndex, 1000));
+		Run("frames 1", "click Accept", "frames 2");
 		Assert.Equal(Screen.width - 175 - 16, Assert.Single(Arrows).rect.x);
 		// Pointing at the pane moves the arrow to the Shovel, the only tool allowed; the dug grave points at the depot.
 		Run("mouse 800 718", "frames 2", "key 4");
@@ -77,17 +79,104 @@ public class InterfaceTests {
 		Run("frames 30");
 		Vector3 depot = Camera.main.WorldToScreenPoint(GameObject.Find("Headstone Depot(Clone)").transform.position);
 		Assert.Equal(depot.x - 16, Assert.Single(Arrows).rect.x, 1);
-		// A tip (the unpaid funeral's) shows once, holds the clock until its OK and is saved as shown.
-		Assert.True(Tutorials.ShowTip("gogetcash"));
-		Assert.False(Tutorials.ShowTip("gogetcash"));
+		// The headstone taken from the depot is in hand; it goes at the grave's end, then the Chisel engraves it.
+		Job first = JobManager.instance.jobQueue[0];
+		TakeFromDepot(9, 3, "Wooden Cross");
+		Assert.Equal(t.placedGraveIndex, t.stage);
+		Assert.Equal("Hand", Player.tools.CurrentTool.ShortName);
+		Click(12, 7);
+		Assert.True(Engine.StepUntil(() => t.stage == t.useChiselIndex, 1000));
+		Engrave(12, 7, first);
+		// The funeral; until the family is talked to, Bingo's shop stays shut, then it opens at its own step.
+		Assert.True(Engine.StepUntil(() => t.stage == t.talkToFuneralNPCIndex && Setup.At(20, 2).item, 3000));
+		Click(20, 2);
+		Run("wait 6");
+		Assert.False(BuyMenu.instance.showMenu);
+		Assert.True(Engine.StepUntil(() => Setup.At(13, 2).item && Setup.At(13, 2).item.GetComponent<FuneralNPC>(), 3000));
+		Click(13, 2);
+		Assert.True(Engine.StepUntil(() => Shows("Okay"), 1000));
+		Run("click Okay", "frames 2");
+		Assert.True(Player.money >= 50);
+		Click(20, 2);
+		Assert.True(Engine.StepUntil(() => BuyMenu.instance.showMenu, 1000));
+		Run("frames 1", "click Structure", "frames 1", "click Bench", "frames 1", "click Close", "frames 1");
+		Assert.Equal(t.mustAcceptSecondJobIndex, t.stage);
+
+		// The second job is taken before its grave is readied; the headstone depot is open at this step.
+		Assert.True(Engine.StepUntil(() => Setup.At(10, 2).item, 20000));
+		Click(10, 2);
+		Assert.True(Engine.StepUntil(() => Shows("Accept"), 1000));
+		Run("click Accept", "frames 2", "key 2", "frames 2", "square 15 8", "down", "square 15 9", "frames 2", "up");
+		Assert.True(Engine.StepUntil(() => Setup.At(15, 8).HasGrave && Setup.At(15, 8).grave.IsDone(), 1000));
+		Job second = JobManager.instance.jobQueue[0];
+		TakeFromDepot(9, 3, "Wooden Cross");
+		Click(15, 7);
+		Assert.True(Engine.StepUntil(() => t.stage == t.enterDecorationTutorial + 1, 1000));
+		Run("frames 1", "click Okay", "frames 1");
+		TakeFromDepot(14, 3, "Bench");
+		Assert.Equal("Hand", Player.tools.CurrentTool.ShortName);
+		Click(16, 8);
+		TakeFromDepot(15, 3, "Daisies");
+		Click(14, 8);
+		Assert.True(Engine.StepUntil(() => t.stage == t.thirdNudgeSegment, 1000));
+		// Finishing on one's own: engraving moves on to the paths.
+		Engrave(15, 7, second);
+		Assert.Equal(t.laidPathIndex - 1, t.stage);
+		Run("frames 1", "click Okay", "frames 1", "key 3", "wait 3", "square 12 3", "frames 1", "down", "square 12 4", "frames 1", "square 12 5",
+			"frames 1", "up", "frames 1", "click PathOK");
+		Assert.True(Engine.StepUntil(() => t.stage == t.laidPathIndex + 1, 1000));
+		Run("frames 1", "click Okay", "frames 1");
+		Assert.Equal(t.enterEndDayTutorial, t.stage);
+
+		// A tip (the second funeral's) shows once, holds the clock until its OK and is saved as shown.
+		Assert.True(Engine.StepUntil(() => t.showingTip, 3000));
 		Run("frames 2");
 		Assert.True(Shows(t.tips[0].message));
+		Assert.False(Tutorials.ShowTip("gogetcash"));
 		clock = TimeManager.TimeOfDay;
 		Run("frames 20", "click Okay", "frames 20");
 		Assert.False(t.showingTip);
 		Assert.True(TimeManager.TimeOfDay > clock);
 		Assert.Contains("name=\"gogetcash\" complete=\"true\"", SavedTutorials());
+
+		// The day wraps up with the family's pay; the house then asks to sleep, and sleeping ends the tutorial and the day.
+		Click(13, 2);
+		Assert.True(Engine.StepUntil(() => Shows("Okay"), 1000));
+		Run("click Okay", "frames 2");
+		Assert.Equal(t.endTheDayIndex, t.stage);
+		Click(17, 1);
+		Assert.True(Engine.StepUntil(() => Shows("Sleep"), 600));
+		Run("click Sleep");
+		Assert.True(t.mainTutorialsDone);
+		Assert.True(Engine.StepUntil(() => Shows("Skip (ESC)"), 300));
+		Run("key Escape");
+		Assert.True(Engine.StepUntil(() => TimeManager.instance.day == 2 && !TimeManager.instance.dayEnding, 3000));
+		Assert.True(Tutorials.AllowedToPickTool("Axe"));
+		Assert.False(Tutorials.CanBlockTime());
+		// Then an hour without progress brings the help orb's prompt.
+		Assert.True(Engine.StepUntil(() => Shows(HelpScreen.instance.promptText), 3000));
 		Assert.Empty(Engine.Errors);
+	}
+
+	/// <summary>Clicks a square once the camera has settled after the last walk.</summary>
+	static void Click(int x, int y) {
+		Run("wait 1", "square " + x + " " + y, "down", "up");
+	}
+
+	/// <summary>Opens the depot at x, y and takes the item.</summary>
+	static void TakeFromDepot(int x, int y, string item) {
+		Click(x, y);
+		Assert.True(Engine.StepUntil(() => Drawn(item), 1000));
+		Run("click " + item, "frames 1");
+	}
+
+	/// <summary>Engraves the job on the headstone at x, y with the Chisel.</summary>
+	static void Engrave(int x, int y, Job job) {
+		Run("key 5");
+		Click(x, y);
+		Assert.True(Engine.StepUntil(() => Shows(job.name), 1000));
+		Run("click " + job.name, "frames 1");
+		Assert.Same(job, Setup.At(x, y + 1).grave.job);
 	}
 
 	[Fact]
