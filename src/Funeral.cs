@@ -70,8 +70,12 @@ public class Funeral : MonoBehaviour,ICleanup{
 
 		funeralgoers = new List<Funeralgoer>();
 		safeSquares = ValidSquares(job.grave, car.spawnLocation);
-		// An unreachable grave ends the funeral without SpawnNPC or deregistering.
+		// An unreachable grave ends the funeral at once: the family's visitor comes out to refuse
+		// the pay.
 		if(safeSquares == null || safeSquares.Count == 0){
+			job.reachable = false;
+			car.SpawnNPC();
+			TimeManager.DeregisterCleanup(this);
 			yield break;
 		}
 		
@@ -196,7 +200,7 @@ public class Funeral : MonoBehaviour,ICleanup{
 			for(int x = -1; x <= 1; x++){
 				for(int z = -1; z <= 1; z++){
 					Square square = Grid.WorldToGridSquare(pos + new Vector3(x,0,z));
-					if(square.Passable && !result.Contains (square)){
+					if(square && square.Passable && !result.Contains (square)){
 						bool valid = false;
 						Grid.GetPath(Grid.GetSquare(start), square,0,out valid);
 						if(valid){

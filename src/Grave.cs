@@ -84,9 +84,11 @@ public class Grave{
 		
 		//Get squares
 		Square[,] squares = GridSelection.GetSquaresFromSelection(selection);
-		// A grave is already in the list at this point, so an empty selection leaves a grave with
-		// no squares, pit or stink in graves.
-		if (squares == null) return grave;
+		// A selection that does not give both squares takes the grave out of the list again.
+		if (squares == null || squares.Length < 2) {
+			graves.Remove(grave);
+			return null;
+		}
 		
 		//create grave
 		grave.graveSquares = new Square[2];
@@ -345,9 +347,11 @@ public class Grave{
 		writer.WriteStartAttribute("digCount");
 			writer.WriteValue(digCount);
 		writer.WriteEndAttribute();
-		// With no squares the grave element is returned still open, so SaveAllToXml closes it as
-		// the graves element and the document nests wrongly.
-		if (graveSquares == null) return;
+		// With no squares only the attributes are saved, and the grave element is closed here.
+		if (graveSquares == null) {
+			writer.WriteEndElement();
+			return;
+		}
 		writer.WriteStartElement("graverect");
 		// The saved rect starts at the square with the smaller coordinate, so it is 2x1 when the
 		// squares differ in x and 1x2 when they differ in y.
@@ -479,6 +483,7 @@ public class Grave{
 		MonoBehaviour.Destroy(graveMask.gameObject);
 		MonoBehaviour.Destroy(gravePit.gameObject);
 		MonoBehaviour.Destroy(graveCover.gameObject);
+		if (stinkObject) MonoBehaviour.Destroy(stinkObject.gameObject);
 	}
 	
 	//Grave Headstones

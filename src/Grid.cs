@@ -120,7 +120,7 @@ public partial class Grid : MonoBehaviour {
 			// look at each crateSquare
 			foreach (IntVector2 offset in offsets) {
 				// look at the terrace around it
-				if ( GetSquare(search + offset).Passable ) { 
+				if ( InBounds(search + offset) && GetSquare(search + offset).Passable ) { 
 					// if this is a valid terrace square...
 					// try to find an unblocked path
 					NPCPath path = new NPCPath(start, search+offset, 0f);
@@ -191,12 +191,11 @@ public partial class Grid : MonoBehaviour {
 
 	public static IntVector2 WorldToGridPosition(Vector3 worldPosition)
 	{
-		// The division binds before the addition, so this adds 0.5 / squareSize to the coordinate
-		// rather than dividing the sum; with squareSize 1 a world x of 2.6 gives 3.1, floored to
-		// 3.
+		// Squares are centred on multiples of squareSize, so the coordinate is divided first and
+		// then rounded; with squareSize 1 a world x of 2.6 gives 3.1, floored to 3.
 		IntVector2 location = new IntVector2(
-			Mathf.FloorToInt(worldPosition.x + 0.5f / squareSize.x),
-			Mathf.FloorToInt(worldPosition.z + 0.5f / squareSize.y));
+			Mathf.FloorToInt(worldPosition.x / squareSize.x + 0.5f),
+			Mathf.FloorToInt(worldPosition.z / squareSize.y + 0.5f));
 		return location;
 	}
 

@@ -556,9 +556,9 @@ public class Shovel : Tool, IMouseMover
 				GameObject headstonePlace = GameObject.Find("HeadstoneSpot");
 				
 				// The headstone marker goes beyond targets[0], away from targets[1]; if that
-				// square cannot hold items, it goes beyond targets[1] instead.
+				// square is off the grid or cannot hold items, it goes beyond targets[1] instead.
 				Square headSquare = Grid.GetSquare(targets[0].location + (targets[0].location - targets[1].location));
-				if( headSquare.type.canContainItems ) {
+				if( headSquare && headSquare.type.canContainItems ) {
 					headstonePlace.transform.position = new Vector3( headSquare.location.x, 0.1f, headSquare.location.y );
 				}
 				else {

@@ -85,6 +85,13 @@ public class ToolTests {
 		Assert.True(Engine.StepUntil(() => !At(10, 8).HasGrave, 1000));
 		Assert.False(At(11, 8).HasGrave);
 		Assert.Equal(new[] { second }, Grave.graves);
+
+		// Against the map's edge, where the editor painted the fence as grass, the headstone spot goes to the inner end
+		// and the mourners' squares are found.
+		Grid.ReplaceSquare(new IntVector2(23, 10), At(22, 10).type);
+		Grave edge = Dig(23, 10, 22, 10);
+		Assert.Equal(new Vector3(21, 0.1f, 10), GameObject.Find("HeadstoneSpot").transform.position);
+		Assert.NotEmpty(Funeral.ValidSquares(edge, new IntVector2(12, 2)));
 		Assert.Empty(Engine.Errors);
 	}
 
