@@ -188,7 +188,7 @@ public class EndgameManager : MonoBehaviour
         gameHasBeenScored = true;
 		if(TimeManager.instance)
 			TimeManager.instance.IncrementDay(); //this way, the closing of the graveyard on day 30 gets recorded
-        Leaderboards2.RecordScore(Profile.currentProfile, Profile.currentGraveyard, TimeManager.instance.day, Player.money, Difficulty.instance.difficulty);
+        Leaderboards2.RecordScore(Profile.currentProfile, Profile.currentGraveyard, TimeManager.instance ? TimeManager.instance.day : 0, Player.money, Difficulty.instance.difficulty);
         Debug.Log("Unlock Achievement!");
         // Update picks this up on the next frame and loads the closing scene.
         state = EndgameState.LOAD_CONCLUSION;

@@ -26,8 +26,8 @@ public class InactiveUpdate:MonoBehaviour
 
         if (m != null)
         {
-            // Lazy creation lets Add run before this component's Awake; Awake then replaces the
-            // lists and drops anything queued earlier.
+            // Lazy creation lets Add run before this component's Awake, which keeps what is
+            // queued.
             if (behavioursToAdd == null)
                 behavioursToAdd = new List<MonoBehaviour>();
             // Queued rather than added directly so calls made inside an invoked Update don't
@@ -82,11 +82,15 @@ public class InactiveUpdate:MonoBehaviour
     private void Awake()
     {
         behaviours = new List<MonoBehaviour>();
-        behavioursToRemove = new List<MonoBehaviour>();
-        behavioursToAdd = new List<MonoBehaviour>();
+        if (behavioursToRemove == null)
+            behavioursToRemove = new List<MonoBehaviour>();
+        if (behavioursToAdd == null)
+            behavioursToAdd = new List<MonoBehaviour>();
         lateBehaviours = new List<MonoBehaviour>();
-        lateBehavioursToRemove = new List<MonoBehaviour>();
-        lateBehavioursToAdd = new List<MonoBehaviour>();
+        if (lateBehavioursToRemove == null)
+            lateBehavioursToRemove = new List<MonoBehaviour>();
+        if (lateBehavioursToAdd == null)
+            lateBehavioursToAdd = new List<MonoBehaviour>();
     }
 
     private void Update()

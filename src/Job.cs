@@ -416,6 +416,8 @@ public class Job
 		scrollPosition = GUILayout.BeginScrollView( scrollPosition);
 		if( report==null )
 		{
+			GUILayout.EndScrollView();
+			GUILayout.EndVertical();
 			return;
 		}
 

@@ -88,7 +88,7 @@ public class JobScheduler : MonoBehaviour, IEvent
 	{
 		// On the tutorial day only the two scripted job ids and the final -1 call get through;
 		// other scheduled times do nothing.
-		if (TimeManager.instance.day == 1 && Tutorials.instance.ShowTutorials() && id != -1 && id != firstDayFirstJob && id != firstDaySecondJob)
+		if (TimeManager.instance.day == 1 && Tutorials.instance && Tutorials.instance.ShowTutorials() && id != -1 && id != firstDayFirstJob && id != firstDaySecondJob)
 			return;
 
 		// A car still on the road is forced off before a new one may spawn, so at most one job car
@@ -133,7 +133,7 @@ public class JobScheduler : MonoBehaviour, IEvent
         CarController type = Car.RandomCar (job.type);
         // During tutorials the first NPC in the list is always used so the scripted visitor looks
         // the same each time.
-        curCar = Car.SpawnCar (type, carPath, jobNPCs [Tutorials.instance.ShowTutorials () ? 0 : Randomx.Index (jobNPCs)], (IntVector2)jobNPCLocation);
+        curCar = Car.SpawnCar (type, carPath, jobNPCs [Tutorials.instance && Tutorials.instance.ShowTutorials () ? 0 : Randomx.Index (jobNPCs)], (IntVector2)jobNPCLocation);
         curCar.job = job;
 
         roadInUse = true;
@@ -145,9 +145,10 @@ public class JobScheduler : MonoBehaviour, IEvent
         bossRoadInUse = true;
       }
 
-      // The endgame visitor reuses the boss car type, so it depends on bJob from the lines above.
+      // The endgame visitor reuses the current boss's car type, or a super rich visitor's car when
+      // no boss is current.
       if (JobManager.instance.reputation == 1f && DayEndScreen.LastGiftBought && !bossRoadInUse && !EndgameManager.AbleToOfferEndgame()) {
-        bossCar = Car.SpawnCar (bJob.carType, bossCarPath, endGameNPC, (IntVector2)bossJobNPCLocation);
+        bossCar = Car.SpawnCar (bJob != null ? bJob.carType : Car.RandomCar (3), bossCarPath, endGameNPC, (IntVector2)bossJobNPCLocation);
         bossRoadInUse = true;
       }
     }

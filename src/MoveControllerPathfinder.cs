@@ -43,10 +43,10 @@ public class MoveControllerPathfinder : MonoBehaviour {
 			// Ends the path once and fires tutorial actions for the destination square.
 			if((path.Finished || stuck || path.Failed)) {
 				Square s = Grid.WorldToGridSquare(path.Destination);
-				if(Tutorials.instance.walkArea.Contains(new Vector2(s.location.x, s.location.y))) {
+				if(Tutorials.instance && Tutorials.instance.walkArea.Contains(new Vector2(s.location.x, s.location.y))) {
 					Tutorials.Action(Tutorials.instance.moveAroundIndex);
 				}
-				if(Tutorials.instance.walkIntoYardArea.Contains(new Vector2(s.location.x, s.location.y))) {
+				if(Tutorials.instance && Tutorials.instance.walkIntoYardArea.Contains(new Vector2(s.location.x, s.location.y))) {
 					Tutorials.Action(Tutorials.instance.walkIntoYardIndex);
 				}
 				
