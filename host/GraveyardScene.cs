@@ -14,7 +14,6 @@ public static class GraveyardScene {
 		// Unity keeps one set of prefab assets for a whole run; this builder makes new item types at each
 		// load, so the stock kept for the last load's types is dropped before the grid registers the new ones.
 		Stock.ClearStock();
-		Stock.pickingList.Clear();
 		GameObject managers = new GameObject("Managers");
 		Strings(managers);
 		Interface(managers);

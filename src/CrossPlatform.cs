@@ -14,7 +14,7 @@ public class CrossPlatform {
 	public static string DataPrefix {
 		get {
 			if(dataPrefix == "") {
-				if(Application.platform == RuntimePlatform.WindowsPlayer) {
+				if(Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor) {
 					dataPrefix = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
 				} else {
 					dataPrefix = System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile) + "/Library/Application Support";

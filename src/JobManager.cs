@@ -71,9 +71,8 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
         {
             foreach (SquareItemType sit in preferencePossibilities) {
                 if (!sit) {
-                    // A null entry ends the whole loop, so every entry after it is never added to
-                    // any level.
-                    return;
+                    // A null entry is skipped; the entries after it are still added.
+                    continue;
                 }
                 // Negative wealth means the preference is always available, but more likely at lower levels
                 if (sit.Wealth <= -1) {

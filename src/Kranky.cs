@@ -40,13 +40,13 @@ public class Kranky : MonoBehaviour
 
     void Start()
     {
+        Physics.IgnoreCollision(GetComponent(typeof(CharacterController)) as CharacterController, Player.moveController.controller);
+
         if (!neckBone)
             return;
 
         rotationOffset = Quaternion.FromToRotation(transform.forward, neckBone.forward);
         oldRotation = neckBone.localRotation;
-
-        Physics.IgnoreCollision(GetComponent(typeof(CharacterController)) as CharacterController, Player.moveController.controller);
     }
 
     void Update()
@@ -125,8 +125,9 @@ public class Kranky : MonoBehaviour
         }
 
         // Runs even when the dig state skipped head control, so turning resumes from the animated
-        // pose; needs neckBone set.
-        oldRotation = neckBone.localRotation;
+        // pose.
+        if (neckBone)
+            oldRotation = neckBone.localRotation;
     }
 
     private IEnumerator RunState(int state)

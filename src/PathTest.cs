@@ -21,10 +21,12 @@ public class PathTest : MonoBehaviour {
 		
 		path = Grid.GetPath(startSquare, endSquare);
 		
+		// A copy is emptied while colouring, so path still holds the squares for the next reset.
+		LinkedList<Square> colouring = new LinkedList<Square>(path);
 		Color c = Color.green;
-		while (path.Count > 0) {
-			path.First.Value.renderer.material.color = c;
-			path.RemoveFirst();
+		while (colouring.Count > 0) {
+			colouring.First.Value.renderer.material.color = c;
+			colouring.RemoveFirst();
 			// Each step adds red, so after a hundred squares the colour has reached full yellow.
 			c.r += 0.01f;
 		}

@@ -170,9 +170,10 @@ public class SaveLoad : MonoBehaviour {
         XmlReaderSettings settings = new XmlReaderSettings();
         settings.IgnoreWhitespace = true;
         settings.CloseInput = true;
+        XmlReader reader = null;
         try
         {
-            XmlReader reader = XmlReader.Create(Profile.saveDirectoryPrefix + filename, settings);
+            reader = XmlReader.Create(Profile.saveDirectoryPrefix + filename, settings);
             // goes to the first element/tag (the graveyard)
             while(reader.Read())
             {
@@ -189,6 +190,7 @@ public class SaveLoad : MonoBehaviour {
                         if (version != instance.version)
                         {
                             Debug.LogError("Could not load, save file is version " + version + ". This loads version " + instance.version);
+                            reader.Close();
                             return;
                         }
 
@@ -227,6 +229,7 @@ public class SaveLoad : MonoBehaviour {
         catch (System.Exception e)
         {
 			Debug.LogError("Could not load savefile: " + e.ToString());
+            if (reader != null) reader.Close();
             // On failure the path rebuild, level update and unpause below do not run.
             return;
         }

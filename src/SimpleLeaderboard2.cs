@@ -126,7 +126,7 @@ public class Leaderboards2 : MonoBehaviour {
 				string playerName = reader.GetAttribute("playerName");
 				string graveyardName = reader.GetAttribute("graveyardName");
 				// Convert.ToInt32 of a missing attribute gives 0, while non-numeric text throws
-				// FormatException, which is not caught.
+				// FormatException, which is not caught, though the file is still closed.
 				int days = Convert.ToInt32(reader.GetAttribute("days"));
 				int cash = Convert.ToInt32(reader.GetAttribute("cash"));
 				int difficulty = Convert.ToInt32(reader.GetAttribute("difficulty"));
@@ -139,8 +139,9 @@ public class Leaderboards2 : MonoBehaviour {
 		catch (XmlException e) {
 			Debug.LogError("Could not load leaderboard file: " + e);
 		}
-		
-		reader.Close();
+		finally {
+			reader.Close();
+		}
 		return retval;
 	}
 

@@ -137,6 +137,7 @@ public class Stock {
 		if (stock != null) {
 			stock.Clear();
 		}
+		pickingList.Clear();
 	}
 	
 	/// <summary>
