@@ -41,6 +41,7 @@ public class CursorManager : MonoBehaviour
         else
             instance = this;
         Screen.showCursor = false;
+        currentCursor = defaultCursor;
     }
  
     void OnGUI()

@@ -146,6 +146,12 @@ public class FeedbackTests {
 		Engine.HoldKey("DownArrow");
 		Assert.True(Engine.StepUntil(() => !town.activeSelf, 400));
 		Engine.ReleaseKey("DownArrow");
+
+		// The system pointer is hidden, so the default cursor is drawn from the scene's first frame, the mouse off the grid too.
+		Engine.SetMouse(0, 0);
+		Application.LoadLevel(1);
+		Engine.Step(2);
+		CursorAt("Cursor");
 		Assert.Empty(Engine.Errors);
 	}
 }
