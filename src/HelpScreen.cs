@@ -191,7 +191,7 @@ public class HelpScreen : MonoBehaviour, ICursorOccluding, ICleanup
 		   GUILayout.FlexibleSpace();
 		    GUILayout.BeginVertical();
 			GUILayout.Space(20);
-			if(GUILayout.Button("", GUI.skin.GetStyle("help_return")))
+			if(GUILayout.Button("", GUI.skin.GetStyle("help_return")) && !animating)
 			{
 				StopShowing();
 			}

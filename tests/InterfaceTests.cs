@@ -222,6 +222,12 @@ public class InterfaceTests {
 		Assert.False(help.showingHelp);
 		Assert.Equal(InterfaceState.NORMAL, InterfaceStates.instance.state);
 		Assert.False(TimeManager.Paused);
+
+		// Opened over the game menu, a second click on return while the window shrinks closes it only once.
+		Run("key Escape", "frames 1", "click helporb", "frames 30", "click help_return", "frames 1", "click help_return", "frames 30");
+		Assert.False(help.showingHelp);
+		Assert.True(Shows("Return to Game"));
+		Assert.Equal(InterfaceState.MENU, InterfaceStates.instance.state);
 		Assert.Empty(Engine.Errors);
 	}
 
