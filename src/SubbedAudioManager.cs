@@ -67,7 +67,7 @@ public class SubbedAudioManager : MonoBehaviour
 			SubbedAudioManager.instance.StartCoroutine( ShowText( sac.subtitles[i].textToShow ) );
 		}
 		
-		// The last line stays up until the clip ends or PrematureStop clears the flag.
+		// The last line stays up until the clip ends; PrematureStop ends this loop with the sound.
 		while(playing)
 			yield return 1;
 		
@@ -108,6 +108,8 @@ public class SubbedAudioManager : MonoBehaviour
 	
 	public static void	PrematureStop()
 	{
+		instance.StopAllCoroutines();
+		instance.source.Stop();
 		instance.playing = false;
 		instance.textAlpha = 0.0f;
 	}

@@ -116,6 +116,10 @@ public class DayTests {
 		Run("click Start Next Day");
 		Assert.True(Engine.StepUntil(() => Shows("MimiUnhappy"), 400));
 		Assert.True(Shows("Don't forget my gift list!") || Shows("A girl likes a present now and then."));
+		// Skipped while she speaks, her message stops with the screen.
+		Run("key Escape");
+		Assert.True(Engine.StepUntil(() => !screen.houseInterior.activeSelf, 300));
+		Assert.False(GameObject.Find("Subtitles").audio.isPlaying);
 		UntilMorning();
 		Assert.Equal(4, TimeManager.instance.day);
 		Assert.Empty(Engine.Errors);
