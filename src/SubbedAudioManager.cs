@@ -77,10 +77,10 @@ public class SubbedAudioManager : MonoBehaviour
 	IEnumerator ShowText(string text)
 	{
 		// The current line fades out before the text changes. Min stops alpha going below zero.
-		// With 0.5 s and a 0.02 step, that is 0.04 per frame over 25 frames.
+		// With 0.5 s and 0.02 s frames, that is 0.04 per frame over 25 frames.
 		while(textAlpha>0)
 		{
-			textAlpha -= Mathf.Min( Time.fixedDeltaTime / fadeOutOverSeconds, textAlpha );
+			textAlpha -= Mathf.Min( Time.deltaTime / fadeOutOverSeconds, textAlpha );
 			yield return 1;
 		}
 		
@@ -93,7 +93,7 @@ public class SubbedAudioManager : MonoBehaviour
 		
 		while(textAlpha < 1)
 		{
-			textAlpha += Mathf.Min( Time.fixedDeltaTime / fadeInOverSeconds, 1.0f - textAlpha );
+			textAlpha += Mathf.Min( Time.deltaTime / fadeInOverSeconds, 1.0f - textAlpha );
 			yield return 1;
 		}
 	}
