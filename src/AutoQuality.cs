@@ -47,8 +47,9 @@ public class AutoQuality : MonoBehaviour {
 			StartCoroutine( FadeInShadows() );
 		} else {
 			FinalizeShadows();
-			int quality = PlayerPrefs.GetInt("QualityLevel");
-			// Any stored value other than 0 or 1 falls back to the best setting.
+			int quality = PlayerPrefs.GetInt("QualityLevel", 2);
+			// Any stored value other than 0 or 1, or none (a first run quit while sampling), falls
+			// back to the best setting.
 			switch( quality ) {
 				case 0:
 					QualitySettings.currentLevel = QualityLevel.Fastest;
