@@ -49,8 +49,11 @@ public class GraveInfo : MonoBehaviour, ITooltipped {
 
 		Grave grave = Grid.WorldToGridSquare(transform.position).grave;
 		
-		// Returning here leaves the area opened above unclosed.
-		if (grave == null) return;
+		// Returning here closes the area opened above first.
+		if (grave == null) {
+			GUILayout.EndArea();
+			return;
+		}
 
 		if (!grave.finished && !grave.assigned) {
 			GUILayout.BeginHorizontal();
@@ -103,6 +106,7 @@ public class GraveInfo : MonoBehaviour, ITooltipped {
 						
 						GUILayout.FlexibleSpace();
 						GUILayout.Label("$" + GraveyardGUI.Cash(graveValue), "Grave Tooltip Line");
+						GUI.contentColor = Color.white;
 						i++;
 						GUILayout.EndHorizontal();
 					}
@@ -206,15 +210,16 @@ public class GraveInfo : MonoBehaviour, ITooltipped {
 				GUILayout.EndHorizontal();
 			} else if (grave.zombie) {
 				GUILayout.BeginHorizontal();
-				// GUI.color is left light red after this warning and is not reset before the area
-				// ends.
+				// Only the warning is tinted; GUI.color is reset to white after it, as for the value.
 				GUI.color = LightRed;
 				GUILayout.Label(Localization.Translate(restoreWarningString), "Grave Tooltip Section");
+				GUI.color = Color.white;
 				GUILayout.EndHorizontal();
 			} else if (endScore < grave.job.scoreAtFuneral && Tutorials.ZombiesAllowed()) {
 				GUILayout.BeginHorizontal();
 				GUI.color = LightRed;
 				GUILayout.Label(Localization.Translate(restorePrewarningString), "Grave Tooltip Section");
+				GUI.color = Color.white;
 				GUILayout.EndHorizontal();
 			}
 		}
