@@ -102,7 +102,7 @@ public class Map : MonoBehaviour
 
     IEnumerator ShowMap()
     {
-        populationOverlay.text = string.Format(populationString, JobManager.GraveyardPopulation);
+        populationOverlay.text = string.Format(Localization.Translate(populationString), JobManager.GraveyardPopulation);
         // The save button is re-armed on every opening, so one snapshot can be saved each time the
         // map is shown.
         tookSnapshot = false;
