@@ -14,14 +14,14 @@ public class PeriodicSounds : MonoBehaviour {
 	
 	protected IEnumerator Start()
 	{		
-		if(sounds == null)
+		if(sounds == null || sounds.Length == 0)
 		{
 			yield break;
 		}
 		
 		while(true)
 		{
-			// The array is assumed non-empty; only a null array stops the loop.
+			// A null or empty array has already ended the coroutine above.
 			AudioClip clip = sounds[Randomx.Index(sounds)];
 			
 			if(audio && clip)
