@@ -102,7 +102,7 @@ public class Tutorials : MonoBehaviour, ICursorOccluding {
     [ContextMenu("Fix Array")]
     public void FixArray() {
         // Moves stages after index 16 two places later and leaves empty TutorialStage entries at
-        // 17 and 18; the result is never assigned back to stages.
+        // 17 and 18; the result replaces stages.
         int positionToFix = 16;
         int numberOfIndicesToAdd = 2;
         TutorialStage[] newArray = new TutorialStage[stages.Length + numberOfIndicesToAdd];
@@ -125,6 +125,7 @@ public class Tutorials : MonoBehaviour, ICursorOccluding {
 
         }
 
+        stages = newArray;
     }
 
     void Awake() {
@@ -164,7 +165,7 @@ public class Tutorials : MonoBehaviour, ICursorOccluding {
 			TimeManager.Pause();
 			popupActive = true;
 
-            StartCoroutine(FadeIn(delay));
+            StartCoroutine("FadeIn", delay);
 		} 
 	}
 
@@ -175,6 +176,7 @@ public class Tutorials : MonoBehaviour, ICursorOccluding {
 			InterfaceStates.Pop();
 			TimeManager.UnPause();
 			popupActive = false;
+            StopCoroutine("FadeIn");
             popupAlpha = 0;
 		}
 	}
