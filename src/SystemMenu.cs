@@ -70,9 +70,9 @@ public class SystemMenu : MonoBehaviour, ICursorOccluding
 				validResolutions.Add(r);
 			}
 		}
-		// If the platform reports no modes at all, the current resolution is used so that the list
-		// is never empty. This check does not run when every reported mode was filtered out.
-		if (resolutions.Length == 0)
+		// If the platform reports no modes, or none large enough, the current resolution is used so
+		// that the list is never empty.
+		if (validResolutions.Count == 0)
 		{
 			Resolution r = Screen.currentResolution;
 			validResolutionStrings.Add(r.width+"x"+r.height + (r.refreshRate > 0 ? ", "+r.refreshRate+"Hz" : ""));
