@@ -54,17 +54,17 @@ public class CarController : MonoBehaviour, ICleanup
         }
         //move
         CarNode node = carPath.path[curNode];
-        Vector3 yourPos = (node.transform.position - transform.position);
-        Vector3 dir = yourPos.normalized;
-        float dist = yourPos.magnitude;
+        Vector3 toNode = (node.transform.position - transform.position);
+        Vector3 dir = toNode.normalized;
+        float dist = toNode.magnitude;
 
         //rotate towards destination
-        float angle = Vector3.Angle(transform.forward, yourPos);
+        float angle = Vector3.Angle(transform.forward, toNode);
         // Degrees allowed this frame; Lerp by moveAngle / angle turns roughly that far, e.g. 2 of
         // 40 degrees is a 0.05 step.
         float moveAngle = Time.deltaTime * turningRate;
         //Use Lerp to lessen turnininess
-        Quaternion finalRot = Quaternion.LookRotation(yourPos);
+        Quaternion finalRot = Quaternion.LookRotation(toNode);
         // Snap when the remaining angle is no larger than one frame's turn, so the car does not
         // wobble around the target (and a paused frame's zero turn stays a number).
         if (angle <= moveAngle)
@@ -79,12 +79,12 @@ public class CarController : MonoBehaviour, ICleanup
         transform.position += dir * speed * Time.deltaTime;
         
         //if we're there, then go next
-        Vector3 newYourPos = (node.transform.position - transform.position);
+        Vector3 newToNode = (node.transform.position - transform.position);
         // Beyond 0.1 units the node counts as passed once the car overshoots it, i.e. the
         // direction to it flips against the travel direction.
         if (dist >= 0.1f)
         {
-            if (Vector3.Dot(newYourPos.normalized,dir) < 0)
+            if (Vector3.Dot(newToNode.normalized,dir) < 0)
             {
                 curNode++;
             }

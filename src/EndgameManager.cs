@@ -128,8 +128,7 @@ public class EndgameManager : MonoBehaviour
 				GUI.Box(newspaperBodyRect, body, "newspaperText");
 				//here we print the date.
 				Rect dateRect = new Rect(newspaperRect.x + 254, newspaperRect.y + 135, 208, 18);
-				DateTime myDateTime = System.DateTime.Now;
-				GUI.Box(dateRect, myDateTime.ToString("D"), "newspaperTextCenter");
+				GUI.Box(dateRect, DateTime.Now.ToString("D"), "newspaperTextCenter");
 				//and here we print the statistics.
 				//the days:
 				Rect daysPlayedRect = new Rect(newspaperRect.x + 552, newspaperRect.y + 174, 101, 28);

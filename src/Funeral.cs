@@ -215,8 +215,7 @@ public class Funeral : MonoBehaviour,ICleanup{
 	}
 	
 	public IEnumerator WaitForSecondsSkippable(float length){
-		float waitTime;
-		waitTime = Time.time + length;
+		float waitTime = Time.time + length;
 		// Time spent paused is added back, so pauses stretch the wait instead of eating it.
 		while(Time.time < waitTime){
 			if(TimeManager.Paused){

@@ -21,7 +21,7 @@ public class Funeralgoer : MonoBehaviour {
 	public static GameObject generalDustPuff;
 	public GameObject dustPuff;
 	Vector3 lookTarget;
-	private NPCPath n_path;
+	private NPCPath path;
 	private Vector3 oldPosition;
 	
 	void Awake(){
@@ -36,7 +36,7 @@ public class Funeralgoer : MonoBehaviour {
 	}
 	
 	void Update(){
-		if(!controller || n_path == null){
+		if(!controller || path == null){
 			return;
 		}
 		
@@ -54,7 +54,7 @@ public class Funeralgoer : MonoBehaviour {
 			lastCheckedStuck = Time.time;
 			if(!pausing){
 				if(Vector3.Distance(lastCheckedPosition,transform.position) < stuckDistance){
-					transform.position = n_path.Destination + Vector3.up*spawnHeight;
+					transform.position = path.Destination + Vector3.up*spawnHeight;
 					Arrive ();
 				}
 				lastCheckedPosition = transform.position;
@@ -67,12 +67,12 @@ public class Funeralgoer : MonoBehaviour {
 			//handle waypoints
 			Vector3 moveDirection = transform.position-oldPosition;
 			moveDirection = moveDirection.normalized;
-			Vector3 squareDirection = n_path.Current() - transform.position;
+			Vector3 squareDirection = path.Current() - transform.position;
 			squareDirection = squareDirection.normalized;
 			// A negative dot product means the waypoint is already behind the mourner, so it
 			// advances instead of turning back.
-			if( Vector3.Dot (squareDirection,moveDirection) < 0 || WaypointDistance(n_path.Current()) < waypointDistance){
-				donePath = !n_path.Advance();
+			if( Vector3.Dot (squareDirection,moveDirection) < 0 || WaypointDistance(path.Current()) < waypointDistance){
+				donePath = !path.Advance();
 				if(donePath){
 					Arrive ();
 				}
@@ -82,7 +82,7 @@ public class Funeralgoer : MonoBehaviour {
 		
 		//movement
 		if(!donePath){
-			Vector3 destination = n_path.Current();
+			Vector3 destination = path.Current();
 			destination.y = transform.position.y;
 			Vector3 moveDirection = destination - transform.position;
 			oldPosition = transform.position;
@@ -126,10 +126,10 @@ public class Funeralgoer : MonoBehaviour {
 	
 	void GetNewPath(Vector3 goal){
 		// The random offset of up to .45 keeps mourners from walking identical lines.
-		n_path = new NPCPath(transform.position, goal, Random.onUnitSphere*.45f, .5f);
+		path = new NPCPath(transform.position, goal, Random.onUnitSphere*.45f, .5f);
 		// A failed path counts as done, so the mourner only reaches Arrive through the stuck
 		// check.
-		donePath = n_path.Failed;
+		donePath = path.Failed;
 	}
 	
 	float WaypointDistance(Vector3 location){

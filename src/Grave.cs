@@ -57,7 +57,7 @@ public class Grave{
 	//Graves and Job Requirements
 	public static int ClipScore(int score, Job j) {
 		// Without a JobManager the score is 0, not the unclipped value.
-		if (!(bool)JobManager.instance) return 0;
+		if (!JobManager.instance) return 0;
 		if (score > JobManager.instance.jobTypeDef[j.type].upperPrice) {
 			return JobManager.instance.jobTypeDef[j.type].upperPrice;
 		}
@@ -148,9 +148,8 @@ public class Grave{
 
 		// The rect reaches two squares past the grave on each side: for a 2x1 grave at (4,7) to
 		// (5,7) it is x 2, y 5, width 6, height 5.
-		Rect surrRect = new Rect(min.location.x - 2, min.location.y - 2, 5 + max.location.x - min.location.x, 
+		return new Rect(min.location.x - 2, min.location.y - 2, 5 + max.location.x - min.location.x, 
 			5 + max.location.y - min.location.y);
-		return surrRect;
 	}
 	
 	//Grave Headstone
@@ -552,8 +551,7 @@ public class Grave{
 	
 	public void AdjustHappiness(float amount) {
 		// Clamped here and again in SetHappiness, so happiness always stays within 0 to 1.
-		float happiness = Mathf.Clamp01(this.happiness + amount) ;
-		SetHappiness(happiness);
+		SetHappiness(Mathf.Clamp01(happiness + amount));
 	}
 	
 	public void SetHappiness(float amount) {
