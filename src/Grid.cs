@@ -193,10 +193,9 @@ public partial class Grid : MonoBehaviour {
 	{
 		// Squares are centred on multiples of squareSize, so the coordinate is divided first and
 		// then rounded; with squareSize 1 a world x of 2.6 gives 3.1, floored to 3.
-		IntVector2 location = new IntVector2(
+		return new IntVector2(
 			Mathf.FloorToInt(worldPosition.x / squareSize.x + 0.5f),
 			Mathf.FloorToInt(worldPosition.z / squareSize.y + 0.5f));
-		return location;
 	}
 
 	public static Square WorldToGridSquare(Vector3 worldPosition)
@@ -213,11 +212,11 @@ public partial class Grid : MonoBehaviour {
 	/// The old item is kept and re-initialised on the new square so replacing a tile does not lose
 	/// what sits on it.
 	/// </summary>
-	public static void ReplaceSquare(IntVector2 location, SquareType newSquare) {
+	public static void ReplaceSquare(IntVector2 location, SquareType newType) {
 		Square oldSquare = squares[location.x, location.y];
 		SquareItem item = oldSquare.item;
 		GameObject.Destroy(oldSquare.gameObject);
-		Square square = newSquare.CreateInstance(new Vector3(location.x * Grid.squareSize.x, 0, location.y * Grid.squareSize.y), Quaternion.identity);
+		Square square = newType.CreateInstance(new Vector3(location.x * Grid.squareSize.x, 0, location.y * Grid.squareSize.y), Quaternion.identity);
 		squares[location.x, location.y] = square;
 		square.Init(location);
 		if (item) {
@@ -305,7 +304,7 @@ public partial class Grid : MonoBehaviour {
 				float tentativeG = current.gScore + AdjacentDistance(neighborSquare, current);
 				// Squares with a non-zero tileType are made cheaper by pathModifier, steering
 				// paths onto them.
-				if (neighborSquare.tileType != 0) {
+				if (neighborSquare.tileType != TileType.None) {
 					tentativeG -= pathModifier;
 				}
 

@@ -75,7 +75,7 @@ public class GridEditor : MonoBehaviour {
 
 	void OnGUI() {
 		toolbarRect.height = Grid.inEditMode ? 400 : 50;
-		toolbarRect = GUILayout.Window(3, toolbarRect, Toolbar, "Tools");
+		toolbarRect = GUILayout.Window(WindowID.GridEditor, toolbarRect, Toolbar, "Tools");
 	}
 
 	void Toolbar(int id) {

@@ -196,7 +196,7 @@ public class Job
 		bool hasWrongGrave = false;
 
 		Dictionary<SquareItemType,int> nicelyFilled = new Dictionary<SquareItemType, int>();
-		List<SquareItemType> presentNullItems = new List<SquareItemType>();
+		List<SquareItemType> presentMagicItems = new List<SquareItemType>();
 		Dictionary<SquareItemType,int> badlyFilled = new Dictionary<SquareItemType, int>();
 
 		//Add score for headstone
@@ -262,7 +262,7 @@ public class Job
 				if( square.item.type.magic )
 				{
 					magicPoints += Value.ScoreItem( square.item.type, this );
-					presentNullItems.Add(square.item.type);
+					presentMagicItems.Add(square.item.type);
 				}
 				else
 				{
@@ -303,13 +303,13 @@ public class Job
 
 		//Create the report entries and add the bonuses and penalties.
 
-		foreach( SquareItemType nullItem in presentNullItems )
+		foreach( SquareItemType magicItem in presentMagicItems )
 		{
-			if( nullItem == null)
+			if( magicItem == null)
 			{
 				continue;
 			}
-			report.Add( new ReportEntry(EntryType.MagicItem, nullItem, Value.ScoreItem( nullItem, this) ) );
+			report.Add( new ReportEntry(EntryType.MagicItem, magicItem, Value.ScoreItem( magicItem, this) ) );
 		}
 
 		foreach( SquareItemType niceItem in nicelyFilled.Keys )
@@ -319,10 +319,10 @@ public class Job
 				continue;
 			}
 			ReportEntry entry = new ReportEntry(EntryType.LikeSatisfied, niceItem, Value.ScoreItem( niceItem, this) );
-			entry.num = nicelyFilled[niceItem];
+			entry.count = nicelyFilled[niceItem];
 			// Total is count times unit value; for example, three liked benches worth 20 each give
 			// 60.
-			entry.total = entry.num * entry.value;
+			entry.total = entry.count * entry.value;
 			report.Add( entry );
 		}
 
@@ -333,8 +333,8 @@ public class Job
 				continue;
 			}
 			ReportEntry entry = new ReportEntry(EntryType.DislikeUnsatisfied, badItem, Value.ScoreItem( badItem, this) );
-			entry.num = badlyFilled[badItem];
-			entry.total = entry.num * entry.value;
+			entry.count = badlyFilled[badItem];
+			entry.total = entry.count * entry.value;
 			report.Add( entry );
 		}
 
@@ -411,7 +411,7 @@ public class Job
 
 
 
-		int num = 0;
+		int entryNumber = 0;
 
 		scrollPosition = GUILayout.BeginScrollView( scrollPosition);
 		if( report==null )
@@ -427,21 +427,21 @@ public class Job
 			{
 				continue;
 			}
-			num++;
+			entryNumber++;
 			if( entry.subject == null )
 			{
 				continue;
 			}
 
 			// The last counted entry is drawn without the "lineItem" separator style.
-			GUILayout.BeginHorizontal( num >= report.Count? GUIStyle.none : "lineItem" );
+			GUILayout.BeginHorizontal( entryNumber >= report.Count? GUIStyle.none : "lineItem" );
 
 			switch( entry.type )
 			{
 			case EntryType.NoGrave:
 
 				GUILayout.Label( JobManager.instance.redX,GUILayout.Width(50), GUILayout.Height(50));
-				GUILayout.Label( (Texture) entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
+				GUILayout.Label( entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
 				GUILayout.Space(40);
 				GUILayout.Label( Localization.Translate(entry.subject.Description) );
 
@@ -451,7 +451,7 @@ public class Job
 			case EntryType.NotExpensiveEnough:
 
 				GUILayout.Label( JobManager.instance.redX,GUILayout.Width(50), GUILayout.Height(50));
-				GUILayout.Label( (Texture) entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
+				GUILayout.Label( entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
 				GUILayout.Space(40);
 				GUILayout.Label( Localization.Translate(entry.subject.Description) );
 
@@ -461,7 +461,7 @@ public class Job
 			case EntryType.CantReach:
 
 				GUILayout.Label( JobManager.instance.redX,GUILayout.Width(50), GUILayout.Height(50));
-				GUILayout.Label( (Texture) entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
+				GUILayout.Label( entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
 				GUILayout.Space(40);
 				GUILayout.Label( Localization.Translate(entry.subject.Description) );
 
@@ -472,9 +472,9 @@ public class Job
 			case EntryType.MagicItem:
 
 				GUILayout.Label( JobManager.instance.checkMark,GUILayout.Width(50), GUILayout.Height(50));
-				GUILayout.Label( (Texture) entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
+				GUILayout.Label( entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
 
-				GUILayout.Label( "x"+entry.num, "BonusMult", GUILayout.Width(40) );
+				GUILayout.Label( "x"+entry.count, "BonusMult", GUILayout.Width(40) );
 
 				GUILayout.Label( String.Format( Localization.Translate( magicLikeString), Localization.Translate( entry.subject.FullName )), GUILayout.Width(240) );
 
@@ -487,10 +487,10 @@ public class Job
 			case EntryType.LikeSatisfied:
 				
 				GUILayout.Label( JobManager.instance.checkMark,GUILayout.Width(50), GUILayout.Height(50));
-				GUILayout.Label( (Texture) entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
+				GUILayout.Label( entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
 				
 				
-				GUILayout.Label( "x"+entry.num, "BonusMult", GUILayout.Width(40) );
+				GUILayout.Label( "x"+entry.count, "BonusMult", GUILayout.Width(40) );
 				
 				GUILayout.Label( String.Format( Localization.Translate(thanksItemString), Localization.Translate( entry.subject.FullName)), GUILayout.Width(240) );
 
@@ -503,9 +503,9 @@ public class Job
 			case EntryType.DislikeUnsatisfied:
 				
 				GUILayout.Label( JobManager.instance.redX,GUILayout.Width(50), GUILayout.Height(50));
-				GUILayout.Label( (Texture) entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
+				GUILayout.Label( entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
 				
-				GUILayout.Label( "x"+entry.num, "BonusMult", GUILayout.Width(40) );
+				GUILayout.Label( "x"+entry.count, "BonusMult", GUILayout.Width(40) );
 				
 				GUILayout.Label( string.Format( Localization.Translate(unhappyString), Localization.Translate( entry.subject.FullName))  , GUILayout.Width(240) );
 				
@@ -520,7 +520,7 @@ public class Job
 			case EntryType.Zombies:
 
 				GUILayout.Label( JobManager.instance.redX,GUILayout.Width(50), GUILayout.Height(50));
-				GUILayout.Label( (Texture) entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
+				GUILayout.Label( entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
 				GUILayout.Space( 40 );
 
 				GUILayout.Label( Localization.Translate(entry.subject.Description), GUILayout.Width(240) );
@@ -535,7 +535,7 @@ public class Job
 			case EntryType.NiceThing:
 				
 				GUILayout.Label( JobManager.instance.checkMark,GUILayout.Width(50), GUILayout.Height(50));
-				GUILayout.Label( (Texture) entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
+				GUILayout.Label( entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
 				GUILayout.Space( 40 );
 
 				GUILayout.Label( Localization.Translate(entry.subject.Description), GUILayout.Width(240) );
@@ -549,7 +549,7 @@ public class Job
 			case EntryType.But:
 				
 				GUILayout.Label( JobManager.instance.redX,GUILayout.Width(50), GUILayout.Height(50));
-				GUILayout.Label( (Texture) entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
+				GUILayout.Label( entry.subject.Icon, "ResizableWell",GUILayout.Width(50), GUILayout.Height(50));
 				GUILayout.Space( 40 );
 
 				GUILayout.Label( Localization.Translate(entry.subject.Description), GUILayout.Width(240) );
@@ -784,7 +784,7 @@ public class ReportEntry
 
 	public EntryType type;
 	public INamed subject;
-	public int num;
+	public int count;
 	public int value;
 	public int total;
 	public ReportEntry( EntryType type, INamed subject, int value )
@@ -792,7 +792,7 @@ public class ReportEntry
 		this.type = type;
 		this.subject = subject;
 		this.value = value;
-		num = 1;
+		count = 1;
 		total = value;
 	}
 }

@@ -79,8 +79,8 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
                     // Worked numbers: wealth -1 gives start 0, so levels 0 to 3; wealth -2 gives
                     // start 1, so levels 1 to 3; wealth -4 gives start 3, so level 3 only. Wealth
                     // below -4 starts at 4 or more and is added to no level.
-                    int denominator = (3 - (4 + sit.Wealth));
-                    for (int i = denominator; i < 4; i++) {
+                    int firstLevel = (3 - (4 + sit.Wealth));
+                    for (int i = firstLevel; i < 4; i++) {
                         preferenceDictionary[i].Add(sit);
                     }
                 } else {
@@ -175,8 +175,8 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
                 return;
             }
             for (int i = 0; i < instance.bossJobs.Length; i++) {
-                BossJob item = GetBossJob(i);
-                if (item == null) {
+                BossJob bossJob = GetBossJob(i);
+                if (bossJob == null) {
                     Debug.LogError("boss job " + i + " was null");
                     return;
                 }
@@ -188,10 +188,10 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
                     writer.WriteValue(i);
                     writer.WriteEndAttribute();
                     writer.WriteStartAttribute("daysLeft");
-                    writer.WriteValue(item.daysLeft);
+                    writer.WriteValue(bossJob.daysLeft);
                     writer.WriteEndAttribute();
                     writer.WriteStartAttribute("state");
-                    writer.WriteValue(item.state.ToString());
+                    writer.WriteValue(bossJob.state.ToString());
                     writer.WriteEndAttribute();
                 }
                 writer.WriteEndElement();
@@ -345,8 +345,8 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
     public static Job GenerateSpecificJob(int wealth, SquareItemType[] likes, SquareItemType[] dislikes) {
         return instance.GenerateSpecificJobInternal(wealth, likes, dislikes);
     }
-    public static void InstantSetRep(float x) {
-        instance.reputation = x;
+    public static void InstantSetRep(float rep) {
+        instance.reputation = rep;
         instance.repLength = RepWithinRange();
     }
 
@@ -379,12 +379,12 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
     public static void IncreaseLevel() {
         if (ReadyToBuyLevel(instance.level + 1)) {
             instance.level++;
-            BossJob cBoss = CurrentBossJob();
+            BossJob currentBoss = CurrentBossJob();
             if (instance.bossJobs == null) {
                 return;
             }
-            if (cBoss == null ||
-                (cBoss.state != BossState.Unlocked && cBoss.state != BossState.Buried)) {
+            if (currentBoss == null ||
+                (currentBoss.state != BossState.Unlocked && currentBoss.state != BossState.Buried)) {
                 if (instance.bossJobIndex < instance.bossJobs.Length - 1) {
                     // Move on to next boss
                     instance.bossJobIndex++;
@@ -514,10 +514,10 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
         }
         List<SquareItemType> likes = new List<SquareItemType>();
         List<SquareItemType> dislikes = new List<SquareItemType>();
-        bool neededDislike = true;
+        bool neededLike = true;
         // There are exactly three draws, and duplicates are skipped rather than redrawn. A job
         // gets between one and three preferences in total.
-        for (int safeGuard = 0; safeGuard < 3; safeGuard++) {
+        for (int draw = 0; draw < 3; draw++) {
             // This needs j.type between 0 and 3 and a non-empty list for that level, or the lookup
             // or the index fails.
             SquareItemType entry = preferenceDictionary[j.type][Randomx.Index(preferenceDictionary[j.type].Count)];
@@ -525,9 +525,9 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
                 // The && binds tighter than ||. Each draw is a like with even odds, and the third
                 // draw is forced to be a like if none was made yet. If that third draw is a
                 // duplicate it is skipped, so a job can still end up with no likes.
-                if (UnityEngine.Random.value < 0.5 || safeGuard == 2 && neededDislike != false) {
+                if (UnityEngine.Random.value < 0.5 || draw == 2 && neededLike != false) {
                     likes.Add(entry);
-                    neededDislike = false;
+                    neededLike = false;
                 } else {
                     dislikes.Add(entry);
                 }
@@ -570,11 +570,11 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
             int cash = job.scoreAtFuneral + job.tip;
             Player.AddMoney(cash, true, false);
             if (instance) {
-                string velma = "$" 
+                string upNumberText = "$" 
                     + GraveyardGUI.Cash(cash) 
                     + (ReputationIsLocked() ? "" : ("\n" + Localization.Translate(instance.reputationString) + " +"));
-                Color yellowRed = new Color(0.1f, 0.6f, 0.1f, 1.0f);
-                UpNumber.Create(velma, yellowRed, Player.transform.position);
+                Color green = new Color(0.1f, 0.6f, 0.1f, 1.0f);
+                UpNumber.Create(upNumberText, green, Player.transform.position);
             }
             return;
         } else {
@@ -781,9 +781,9 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
             }
             string color = "Box";
             if (job.grave != null) {
-                int thisPrize = Value.ScoreGrave(job.grave, job);
-                bool upperPriceGood = thisPrize <= jobTypeDef[job.type].upperPrice;
-                bool lowerPriceGood = thisPrize >= jobTypeDef[job.type].lowerPrice;
+                int score = Value.ScoreGrave(job.grave, job);
+                bool upperPriceGood = score <= jobTypeDef[job.type].upperPrice;
+                bool lowerPriceGood = score >= jobTypeDef[job.type].lowerPrice;
                 // Red is below the price range, yellow is above it, and green is inside it.
                 color = "JobBox_" + (!lowerPriceGood ? "Red" : (!upperPriceGood ? "Yellow" : "Green"));
             }
@@ -821,12 +821,11 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
                 }
                 GUILayout.EndHorizontal();
 
-                Rect area2 = new Rect(0, 0, jobListWidth, 80);
-                Rect area3 = area2;
+                Rect rowRect = new Rect(0, 0, jobListWidth, 80);
                 // Each row is treated as 100 pixels high, pushed down by the boss box when it is
                 // shown. This must match the drawn layout or hover lands on the wrong job.
                 IntVector2 location = new IntVector2(Screen.width - jobListWidth - 10, 10 + 100 * counter + (!bossJobActive ? 0 : jobBossBoxHeight));
-                if (GraveyardGUI.MouseOver(area3, location)) {
+                if (GraveyardGUI.MouseOver(rowRect, location)) {
                     if (Tutorials.instance) {
                         Tutorials.Action(Tutorials.instance.mouseOverJobPaneIndex);
                     }
@@ -844,10 +843,9 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
     public bool OccludesPosition(Vector2 position) {
         // Each job row is tested with the same 100-pixel spacing used when drawing.
         for (int i = 0; i < jobQueue.Count; i++) {
-            Rect area2 = new Rect(0, 0, 250, 80);
-            Rect area3 = area2;
+            Rect rowRect = new Rect(0, 0, 250, 80);
             IntVector2 location = new IntVector2(Screen.width - jobListWidth - 10, 10 + 100 * i);
-            if (GraveyardGUI.MouseOver(area3, location)) {
+            if (GraveyardGUI.MouseOver(rowRect, location)) {
                 return true;
             }
         }

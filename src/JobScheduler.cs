@@ -130,25 +130,25 @@ public class JobScheduler : MonoBehaviour, IEvent
         job = JobManager.GenerateJob ();
 
       if (job != null) {
-        CarController type = Car.RandomCar (job.type);
+        CarController car = Car.RandomCar (job.type);
         // During tutorials the first NPC in the list is always used so the scripted visitor looks
         // the same each time.
-        curCar = Car.SpawnCar (type, carPath, jobNPCs [Tutorials.instance && Tutorials.instance.ShowTutorials () ? 0 : Randomx.Index (jobNPCs)], (IntVector2)jobNPCLocation);
+        curCar = Car.SpawnCar (car, carPath, jobNPCs [Tutorials.instance && Tutorials.instance.ShowTutorials () ? 0 : Randomx.Index (jobNPCs)], (IntVector2)jobNPCLocation);
         curCar.job = job;
 
         roadInUse = true;
       }
 
-      BossJob bJob = JobManager.CurrentBossJob ();
-      if (bJob != null && bJob.state == BossState.Available && !bossRoadInUse) {
-        bossCar = Car.SpawnCar (bJob.carType, bossCarPath, bossJobNPC, (IntVector2)bossJobNPCLocation);
+      BossJob bossJob = JobManager.CurrentBossJob ();
+      if (bossJob != null && bossJob.state == BossState.Available && !bossRoadInUse) {
+        bossCar = Car.SpawnCar (bossJob.carType, bossCarPath, bossJobNPC, (IntVector2)bossJobNPCLocation);
         bossRoadInUse = true;
       }
 
       // The endgame visitor reuses the current boss's car type, or a super rich visitor's car when
       // no boss is current.
       if (JobManager.instance.reputation == 1f && DayEndScreen.LastGiftBought && !bossRoadInUse && !EndgameManager.AbleToOfferEndgame()) {
-        bossCar = Car.SpawnCar (bJob != null ? bJob.carType : Car.RandomCar (3), bossCarPath, endGameNPC, (IntVector2)bossJobNPCLocation);
+        bossCar = Car.SpawnCar (bossJob != null ? bossJob.carType : Car.RandomCar (3), bossCarPath, endGameNPC, (IntVector2)bossJobNPCLocation);
         bossRoadInUse = true;
       }
     }

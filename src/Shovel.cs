@@ -462,7 +462,7 @@ public class Shovel : Tool, IMouseMover
 			return false;
 		}
 		// Only empty, passable, base-tile squares with no grave that accept items can be dug.
-		return square.item == null && square.tileType == 0 && square.Passable && !square.HasGrave && square.type.canContainItems;
+		return square.item == null && square.tileType == TileType.None && square.Passable && !square.HasGrave && square.type.canContainItems;
 	}
 	
 	public override bool CanUseOn( Square selection ) {

@@ -316,7 +316,7 @@ public class TimeManager : MonoBehaviour {
 	public void OnGUI()
 	{
 		if( debug ) {
-			windowRect = GUILayout.Window( 1, windowRect, DebugWindow, "Time" );
+			windowRect = GUILayout.Window( WindowID.TimeManagerDebug, windowRect, DebugWindow, "Time" );
 		}
 
 		if( fading ) {
