@@ -32,7 +32,7 @@ public class LithodeRewards : MonoBehaviour
 		
 		
 		// Example: lower 100, upper 300, score 250, maxBonus 20 gives 0.75 * 20 = 15.
-		int bonus = (int) (instance.maxBonus * Mathf.Clamp01(Mathf.InverseLerp((float)def.lowerPrice, (float)def.upperPrice, (float)j.scoreAtFuneral)));
+		int bonus = (int) (instance.maxBonus * Mathf.Clamp01(Mathf.InverseLerp(def.lowerPrice, def.upperPrice, j.scoreAtFuneral)));
 
 		// The array needs an entry for every level GetLevel can return.
 		return instance.lithodesPerGraveForLevel[JobManager.GetLevel()] + bonus;

@@ -49,12 +49,12 @@ public class MoveController : MonoBehaviour {
 
 		// Velocity changes by at most acceleration times deltaTime per call; at 10 and 0.02 s,
 		// that is 0.2 per frame.
-		Vector3 target = input.normalized * speed - velocity;
+		Vector3 velocityChange = input.normalized * speed - velocity;
 		float maxDelta = Time.deltaTime * acceleration;
-		if (target.magnitude > maxDelta) {
-			target *= maxDelta / target.magnitude;
+		if (velocityChange.magnitude > maxDelta) {
+			velocityChange *= maxDelta / velocityChange.magnitude;
 		}
-		velocity += target;
+		velocity += velocityChange;
 		Vector3 movement = velocity * Time.deltaTime;
 		if(movement.magnitude > maxDistance) {
 			movement = movement.normalized * maxDistance;

@@ -160,11 +160,11 @@ public class MoveControllerPathfinder : MonoBehaviour {
 		foreach(IntVector2 neighbor in neighbors) {
 			Square neighborSquare = Grid.GetSquare(goal.location + neighbor);
 			if(neighborSquare) {
-				NPCPath path2 = new NPCPath(transform.position, neighborSquare.transform.position, 0f);
-				int length = path2.Length;
-				if(!path2.Failed && length < min) {
+				NPCPath candidate = new NPCPath(transform.position, neighborSquare.transform.position, 0f);
+				int length = candidate.Length;
+				if(!candidate.Failed && length < min) {
 					min = length;
-					path = path2;
+					path = candidate;
 				}
 			}
 		}
@@ -206,11 +206,11 @@ public class MoveControllerPathfinder : MonoBehaviour {
 			foreach(IntVector2 neighbor in neighbors) {
 				Square neighborSquare = Grid.GetSquare(goal.location + neighbor);
 				if(neighborSquare && System.Array.IndexOf(goals, neighborSquare) < 0) {
-					NPCPath path2 = new NPCPath(transform.position, neighborSquare.transform.position, 0f);
-					int length = path2.Length;
-					if(!path2.Failed && length < min) {
+					NPCPath candidate = new NPCPath(transform.position, neighborSquare.transform.position, 0f);
+					int length = candidate.Length;
+					if(!candidate.Failed && length < min) {
 						min = length;
-						path = path2;
+						path = candidate;
 						finalSquare = goal;
 					}
 				}
@@ -231,9 +231,8 @@ public class MoveControllerPathfinder : MonoBehaviour {
 
 	public void MoveAwayFromCar() {
 		IntVector2 playerLocation = Grid.WorldToGridSquare(this.transform.position).location;
-		Square targetSquare;
 		IntVector2 offset = new IntVector2(-2, 0);
-		targetSquare = Grid.GetSquare(playerLocation + offset);
+		Square targetSquare = Grid.GetSquare(playerLocation + offset);
 		this.MoveToSquare(targetSquare);
 	}
 

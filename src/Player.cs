@@ -28,14 +28,14 @@ public class Player {
 	/// Starts as the person representation with empty hands and zero money and lithodes; the
 	/// current position becomes the spot ResetPosition returns to.
 	/// </summary>
-	public static void InitializeStatics (GameObject player, Representation personRep, Representation tractorRep, Tools toolsettings, AudioClip moneyUpSound, AudioClip moneyDownSound, LithodeCollectorEffect lithodeCollector, AnimationClip mountClip) {
+	public static void InitializeStatics (GameObject player, Representation personRep, Representation tractorRep, Tools tools, AudioClip moneyUpSound, AudioClip moneyDownSound, LithodeCollectorEffect lithodeCollector, AnimationClip mountClip) {
 		Player.gameObject = player;
 		Player.personRep = personRep;
 		Player.tractorRep = tractorRep;
 		Player.representation = Player.personRep;
 		Player.transform = player.transform;
 		Player.audioSource = player.audio;
-		Player.tools = toolsettings;
+		Player.tools = tools;
 		Player.moveController = player.GetComponent(typeof(MoveController)) as MoveController;
 		Player.holding = null;
 		Player.startPosition = player.transform.position;

@@ -186,8 +186,8 @@ public class Profile
         else
         {
             // A new graveyard is a copy of the template SavedMap.xml in the data folder.
-            FileInfo newFi = new FileInfo(Application.dataPath + "/SavedMap.xml");
-            newFi.CopyTo(saveDirectoryPrefix + name + ".xml", true);
+            FileInfo template = new FileInfo(Application.dataPath + "/SavedMap.xml");
+            template.CopyTo(saveDirectoryPrefix + name + ".xml", true);
         }
         UpdateGraveyardListing();
         return true;

@@ -83,10 +83,10 @@ public class ProgressReward : ITooltipped
 				break;
 			case PrizeType.MAGICSET:
 				Debug.Log("Giving player magic set :" + rewardName);
-				foreach(SquareItemType stock in MagicItemSet)
+				foreach(SquareItemType itemType in MagicItemSet)
 				{
 					// Each magic set item adds one owned copy to stock.
-					StockCount sc = Stock.stock[stock];
+					StockCount sc = Stock.stock[itemType];
         			++sc.owned;
 				}
 
@@ -183,9 +183,7 @@ public class ProgressReward : ITooltipped
 	public
 	Vector2 TooltipSize()
 	{
-		Vector2 r = new Vector2(300, 150);
-		
-		return r;
+		return new Vector2(300, 150);
 	}
 	
 	public

@@ -118,10 +118,10 @@ public class ProgressRewardManager : MonoBehaviour
 	}
 
 	public static
-	void RevealNextPrizes(int num)
+	void RevealNextPrizes(int count)
 	{
 
-		for(;num > 0;num--)
+		for(;count > 0;count--)
 		{
 			// The index advances even past the end of the array; RevealPrize ignores those values.
 			RevealPrize(instance.nextPrizeIndex++);

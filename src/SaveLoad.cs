@@ -281,9 +281,7 @@ public class SaveLoad : MonoBehaviour {
         
         reader.ReadStartElement("location");
         
-        IntVector2 location = new IntVector2(xpos, ypos);
-		
-		return location;
+        return new IntVector2(xpos, ypos);
     }
     
     public void Update()

@@ -223,14 +223,14 @@ public class Shovel : Tool, IMouseMover
 		
 		//We found a grave so fill it in
 		if( graves.Length == 1 ) {
-			bool diging = false;
+			bool playerNear = false;
 			
 			for( int i = 0; i < squares.Length; i++ ) {
 				if( squares[i].HasGrave && Player.transform ) {
-					float extDist = IntVector2.Distance(squares[i].location, Grid.WorldToGridPosition(Player.transform.position));
+					float distance = IntVector2.Distance(squares[i].location, Grid.WorldToGridPosition(Player.transform.position));
 					
-					if( extDist <= 1 ) {
-						diging = true;
+					if( distance <= 1 ) {
+						playerNear = true;
 						break;
 					}
 				}
@@ -239,7 +239,7 @@ public class Shovel : Tool, IMouseMover
 			
 			// Fill is called once per animation and returns true when the grave is full; if the
 			// player is not adjacent, nothing is filled.
-			while( diging && !graves[0].Fill() ) {
+			while( playerNear && !graves[0].Fill() ) {
 				if( Player.representation && Player.representation.charAnim ) {
 					yield return StartCoroutine( Player.representation.charAnim.Play( digAnimation ) );
 				}
@@ -323,13 +323,13 @@ public class Shovel : Tool, IMouseMover
 			return rect;
 		}
 
-		var selectionChecker = GetGravesFromSquares( squares );
+		var graves = GetGravesFromSquares( squares );
 
-		if( selectionChecker == null ) {
+		if( graves == null ) {
 			return rect;
 		}
 		
-		if( selectionChecker.Length != 1 ) {
+		if( graves.Length != 1 ) {
 			return rect;
 		}
 		
@@ -338,8 +338,8 @@ public class Shovel : Tool, IMouseMover
 		bool playerConnected = false;
 		for( int i = 0; i < squares.Length; ++i ) {
 			if( squares[i].HasGrave && Player.transform ) {
-				float extDist = IntVector2.Distance(squares[i].location, Grid.WorldToGridPosition(Player.transform.position));
-				if( extDist <= 1 ) {
+				float distance = IntVector2.Distance(squares[i].location, Grid.WorldToGridPosition(Player.transform.position));
+				if( distance <= 1 ) {
 					playerConnected = true;
 					break;
 				}
@@ -347,38 +347,38 @@ public class Shovel : Tool, IMouseMover
 		}
 		
 		if( playerConnected ) {
-			if( selectionChecker[0] == null ) {
+			if( graves[0] == null ) {
 				return rect;
 			}
 
-			Square[] selectionGraves = selectionChecker[0].graveSquares;
+			Square[] graveSquares = graves[0].graveSquares;
 
-			if( selectionGraves == null ) {
+			if( graveSquares == null ) {
 				return rect;
 			}
 			
-			Square small = selectionGraves[0];
-			Square big = selectionGraves[0];
+			Square small = graveSquares[0];
+			Square big = graveSquares[0];
 			
 			if( small == null || big == null ) {
 				return rect;
 			}
 
-			for( int i = 0; i < selectionGraves.Length; ++i ) {
-				if( selectionGraves[i] == null ) {
+			for( int i = 0; i < graveSquares.Length; ++i ) {
+				if( graveSquares[i] == null ) {
 					continue;
 				}
 
 				// A square replaces small only when it is no greater on one axis and strictly
 				// smaller on the other, so ties on both axes keep the first square; big mirrors
 				// this.
-				if( selectionGraves[i].location.x <= small.location.x && selectionGraves[i].location.y < small.location.y ||
-			   		selectionGraves[i].location.x < small.location.x && selectionGraves[i].location.y <= small.location.y ) {
-					small = selectionGraves[i];
+				if( graveSquares[i].location.x <= small.location.x && graveSquares[i].location.y < small.location.y ||
+			   		graveSquares[i].location.x < small.location.x && graveSquares[i].location.y <= small.location.y ) {
+					small = graveSquares[i];
 				}
-				if( selectionGraves[i].location.x >= big.location.x && selectionGraves[i].location.y > big.location.y ||
-			   		selectionGraves[i].location.x > big.location.x && selectionGraves[i].location.y >= big.location.y ) {
-					big = selectionGraves[i];
+				if( graveSquares[i].location.x >= big.location.x && graveSquares[i].location.y > big.location.y ||
+			   		graveSquares[i].location.x > big.location.x && graveSquares[i].location.y >= big.location.y ) {
+					big = graveSquares[i];
 				}
 			}
 
@@ -388,9 +388,7 @@ public class Shovel : Tool, IMouseMover
 
 			// Width and height are inclusive counts; e.g. small (2,3) and big (2,4) give a rect at
 			// (2,3) of size 1 by 2.
-			Rect properPos = new Rect( small.location.x, small.location.y, 1 + (big.location.x - small.location.x), 1 + (big.location.y - small.location.y) );
-			
-			return properPos;
+			return new Rect( small.location.x, small.location.y, 1 + (big.location.x - small.location.x), 1 + (big.location.y - small.location.y) );
 		}
 		
 		return rect;
