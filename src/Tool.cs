@@ -48,8 +48,7 @@ public abstract class Tool : MonoBehaviour, IStockable, INamed, ITooltipped
 	}
 	public Vector2 TooltipSize()    // Method of ITooltiped: indicates the size of the tooltip 
 	{
-		Vector2 size = new Vector2(250, 200);
-		return size;
+		return new Vector2(250, 200);
 	}
 	public int Order { get { return 1; } }
 	public Color TipColor { get { return Color.white; } }
@@ -136,9 +135,9 @@ public abstract class Tool : MonoBehaviour, IStockable, INamed, ITooltipped
 		
 		// Special squares are always yellow, whatever the tool's own colour.
 		Color color = square.Special ? Color.yellow : HighlightColor(square);
-		GridSelection.Layer index = GridSelection.Layer.Third;
+		GridSelection.Layer layer = GridSelection.Layer.Third;
 		Rect spot = new Rect(square.location.x, square.location.y, 1, 1);
-		GridSelection.ShowSelection(index, spot, color);
+		GridSelection.ShowSelection(layer, spot, color);
 
 		// When tool actions are not allowed, a special square falls through to the normal CanUseOn
 		// check.

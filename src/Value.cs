@@ -9,8 +9,8 @@ public class Value : MonoBehaviour {
 	/// </summary>
 	public static int ScoreGrave( Grave grave, Job j )
 	{
-		// for pathCount, '0' is no path, '1' is dirt path, '2' is...cobble path
-		int pathCount = 0;
+		// for bestNearPathType, '0' is no path, '1' is dirt path, '2' is...cobble path
+		int bestNearPathType = 0;
 		bool graveNear = false;
 		int retVal = 0;
 
@@ -30,12 +30,12 @@ public class Value : MonoBehaviour {
 
 			// Cobble outranks dirt: dirt only sets 1 if nothing was found yet, while cobble always
 			// sets 2.
-			if( square.tileType == TileType.DirtPath && square.ConnectedPath && pathCount == 0 ) {
-				pathCount = 1;
+			if( square.tileType == TileType.DirtPath && square.ConnectedPath && bestNearPathType == 0 ) {
+				bestNearPathType = 1;
 			}
 
 			if( square.tileType == TileType.CobblePath && square.ConnectedPath ) {
-				pathCount = 2;
+				bestNearPathType = 2;
 			}
 
 			if( square.HasGrave && square.grave != grave ) {
@@ -52,12 +52,12 @@ public class Value : MonoBehaviour {
 		}
 
 		retVal += ScoreGraveNearby( graveNear, j );
-		retVal += ScorePathNearby( pathCount, j );
+		retVal += ScorePathNearby( bestNearPathType, j );
 
 		// if they saw the zombie, reduce their score.
 		if( j != null && j.sawZombie ) {
 			// Penalty is at least 1. Example: score 40 with a percentage of 0.25 loses 10.
-			retVal -= Mathfx.Max( 1, (int)( (float)retVal * Difficulty.Get().sawZombiePercentage ) );
+			retVal -= Mathfx.Max( 1, (int)( retVal * Difficulty.Get().sawZombiePercentage ) );
 		}
 
 		// give them at least a 0.
@@ -81,9 +81,9 @@ public class Value : MonoBehaviour {
 		return 0;
 	}
 
-	public static int ScoreItem( SquareType item, Job j )
+	public static int ScoreItem( SquareType type, Job j )
 	{
-		return item.Value;
+		return type.Value;
 	}
 
 	public static int ScoreItem( SquareItemType type, Job j )

@@ -29,7 +29,7 @@ public class ZombieManager : MonoBehaviour, IEvent, ICleanup {
 	IEnumerator ZomBGoneLoop()
 	{
 		yield return new WaitForSeconds( explosionDelay );
-		if( (bool)Player.audioSource ) {
+		if( Player.audioSource ) {
 			Player.audioSource.PlayOneShot( zombieExplosionSound, explosionVolume );
 		}
 		if( Grave.graves != null ) {
@@ -37,7 +37,7 @@ public class ZombieManager : MonoBehaviour, IEvent, ICleanup {
 				if( grave == null ) {
 					continue;
 				}
-				if( (bool)grave.zombie ) {
+				if( grave.zombie ) {
 					Instantiate( instance.zombieExplosion, grave.zombie.transform.position, Quaternion.identity );
 					grave.zombie.Cleanup();
 					grave.zombie = null;
@@ -112,7 +112,7 @@ public class ZombieManager : MonoBehaviour, IEvent, ICleanup {
 		}
 
 		// every day, account for the hours left on the clock up to dayStart
-		ReduceHappiness( (float)( 24f + TimeManager.instance.dayStarts - lastUpdate ) / 24f );
+		ReduceHappiness( ( 24f + TimeManager.instance.dayStarts - lastUpdate ) / 24f );
 
 		lastUpdate = (int)TimeManager.instance.dayStarts;
 
