@@ -12,7 +12,7 @@ public class AutoQuality : MonoBehaviour {
 		// Detection runs only on the first launch; the key is set before sampling so an
 		// interrupted run is not repeated.
 		if(!PlayerPrefs.HasKey("autodetected quality settings")) {
-			int result = Time.frameCount;
+			int startFrame = Time.frameCount;
 			PlayerPrefs.SetInt("autodetected quality settings", 1);
 			
 			// set to best looking setting
@@ -23,14 +23,14 @@ public class AutoQuality : MonoBehaviour {
 			yield return new WaitForSeconds(sampleLength);
 			
 			// we hit the minimum framerate, fall back to medium
-			if((Time.frameCount-result)/sampleLength < minimumFramerate) {
-				result = Time.frameCount;
+			if((Time.frameCount-startFrame)/sampleLength < minimumFramerate) {
+				startFrame = Time.frameCount;
 				QualitySettings.currentLevel = QualityLevel.Simple;
 				quality = 1;
 				
 				yield return new WaitForSeconds(sampleLength);
 				
-				if((Time.frameCount-result)/sampleLength < minimumFramerate) {
+				if((Time.frameCount-startFrame)/sampleLength < minimumFramerate) {
 					// hit the minimum framerate, fall back to the worst setting
 					QualitySettings.currentLevel = QualityLevel.Fastest;
 					quality = 0;
@@ -70,7 +70,6 @@ public class AutoQuality : MonoBehaviour {
 	protected IEnumerator FadeInShadows() {
 		float startTime = Time.time;
 		while( Time.time < startTime + 1.0f ) {
-			Light[] lights = this.lights;
 			foreach( Light l in lights) {
 				if(l)
 					l.shadowStrength = (Time.time-startTime)*finalShadowStrength;

@@ -15,16 +15,16 @@ public class ClockHands : MonoBehaviour {
 		if (!hourHand || !sunMat || !moonMat || !clockface)
 			return;
 
-		float timeRelativeToController = TimeManager.TimeOfDay;
+		float timeOfDay = TimeManager.TimeOfDay;
 		
 		// TimeOfDay is in seconds; dividing by 86400 gives the day fraction, and 720 degrees makes
 		// the hand turn twice a day, e.g. 43200 s (noon) gives 360 degrees.
-		var angle = timeRelativeToController / 86400f; 
+		var angle = timeOfDay / 86400f; 
 		angle *= 720;
 
 		// The sun face shows only strictly between 21600 s and 64800 s, so 06:00 and 18:00 exactly
 		// show the moon.
-		if (timeRelativeToController > 21600f && timeRelativeToController < 64800f)
+		if (timeOfDay > 21600f && timeOfDay < 64800f)
 			clockface.material = sunMat;
 		else
 			clockface.material = moonMat;

@@ -572,8 +572,8 @@ public class DayEndScreen : MonoBehaviour
 			Vector2 scale = new Vector2(Mathf.Cos(Time.frameCount * 0.1f) * 0.05f + 1, Mathf.Sin(Time.frameCount * 0.1f) * 0.05f + 1);
 			GUIUtility.ScaleAroundPivot(scale, new Vector2(Screen.width / 2, Screen.height / 2));
 			
-            Rect viewRect2 = new Rect((Screen.width - 500) / 2, (Screen.height - 300) / 2 - height / 3, 500, 300);
-			if (GUI.Button(viewRect2, "", buyButton))
+            Rect buyButtonRect = new Rect((Screen.width - 500) / 2, (Screen.height - 300) / 2 - height / 3, 500, 300);
+			if (GUI.Button(buyButtonRect, "", buyButton))
 			{
 				AudioSource.PlayClipAtPoint(buyButtonPressed, Vector3.zero);
                 BuyNextItem();

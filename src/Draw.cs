@@ -13,7 +13,7 @@ public class Draw {
 		Gizmos.color = color;
 		Vector3 previous = center + new Vector3(radius, 0, 0);
 		for (int i = 1; i <= circleSegments; i++) {
-			float angle = 2 * (float)System.Math.PI * i / circleSegments;
+			float angle = 2 * Mathf.PI * i / circleSegments;
 			Vector3 next = center + new Vector3(radius * Mathf.Cos(angle), 0, radius * Mathf.Sin(angle));
 			Gizmos.DrawLine(previous, next);
 			previous = next;

@@ -20,17 +20,17 @@ public class EmitParticlesMouseOver : MonoBehaviour {
 
 	protected void OnMouseEnter () {
 		if (emitter) {
-			var min = mouseOverEmission;
-			emitter.maxEmission = min;
-			emitter.minEmission = min;
+			var emission = mouseOverEmission;
+			emitter.maxEmission = emission;
+			emitter.minEmission = emission;
 		}
 	}
 
 	protected void OnMouseExit () {
 		if (emitter) {
-			var min = mouseOffEmission;
-			emitter.maxEmission = min;
-			emitter.minEmission = min;
+			var emission = mouseOffEmission;
+			emitter.maxEmission = emission;
+			emitter.minEmission = emission;
 		}
 	}
 

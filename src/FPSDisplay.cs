@@ -6,22 +6,22 @@ public class FPSDisplay : MonoBehaviour {
 	public Rect displayRect;
 	
 	private float[] sample;
-	private int i;
+	private int sampleIndex;
 	
 	private void Start() {
 		sample = new float[sampleSize];
 	}
 	
 	private void Update() {
-		sample[i++ % sampleSize] = 1 / Time.deltaTime;
+		sample[sampleIndex++ % sampleSize] = 1 / Time.deltaTime;
 	}
 	
 	private void OnGUI() {
 		float average = 0;
 		// Each sample is cut to an integer before being added, so the shown average drops
 		// fractions.
-		foreach (int i in sample) {
-			average += i;
+		foreach (int fps in sample) {
+			average += fps;
 		}
 		average /= sampleSize;
 		

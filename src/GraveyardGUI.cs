@@ -80,38 +80,38 @@ public class GraveyardGUI : MonoBehaviour
 			GUILayout.EndHorizontal();
         }
     }
-    public static string Cash(float x)
+    public static string Cash(float amount)
     {
         // Rounds to whole units first; zero is returned as "0" because the "#,###" format prints
         // nothing for zero.
-        int y = Mathf.RoundToInt(x);
-        if (y == 0)
+        int rounded = Mathf.RoundToInt(amount);
+        if (rounded == 0)
         {
             return "0";
         }
         // Only exact multiples of 1000 are shortened, e.g. 25000 gives "25K" but 25500 gives
         // "25,500". Negative values never take the K form.
-        if (y >= 1000 && y % 1000 == 0)
+        if (rounded >= 1000 && rounded % 1000 == 0)
         {
-            y = y / 1000;
-            return String.Format("{0:#,###}K", y);
+            rounded = rounded / 1000;
+            return String.Format("{0:#,###}K", rounded);
         }
         else
         {
-            return String.Format("{0:#,###}", y);
+            return String.Format("{0:#,###}", rounded);
         }
     }
     /// <summary>
     /// Same as Cash but never shortened, e.g. 25000 gives "25,000".
     /// </summary>
-    public static string CashNoK(float x)
+    public static string CashNoK(float amount)
     {
-        int y = Mathf.RoundToInt(x);
-        if (y == 0)
+        int rounded = Mathf.RoundToInt(amount);
+        if (rounded == 0)
         {
             return "0";
         }
-        return String.Format("{0:#,###}", y);
+        return String.Format("{0:#,###}", rounded);
     }
     public static void EverythingElse(bool verbose)
     {

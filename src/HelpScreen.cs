@@ -100,7 +100,7 @@ public class HelpScreen : MonoBehaviour, ICursorOccluding, ICleanup
         // dayStarts is in hours, so the wait timer starts at the start of the day in seconds, e.g.
         // 8 gives 28800.
         if (TimeManager.instance)
-            lastCompletedTime = ((float)TimeManager.instance.dayStarts) * 3600.0f;
+            lastCompletedTime = TimeManager.instance.dayStarts * 3600.0f;
     }
 
     protected void OnGUI()
@@ -168,8 +168,8 @@ public class HelpScreen : MonoBehaviour, ICursorOccluding, ICleanup
 
 			// The nav bar sits 520 pixels below the window top, which assumes the page images fit
 			// in that height.
-			Rect rect2 = new Rect(windowRect.x, windowRect.y + 520, windowRect.width, windowRect.height);
-            GUILayout.BeginArea(rect2);
+			Rect navRect = new Rect(windowRect.x, windowRect.y + 520, windowRect.width, windowRect.height);
+            GUILayout.BeginArea(navRect);
             GUILayout.BeginHorizontal();
 			
             if(currentPage > 0)

@@ -97,11 +97,11 @@ public class InterfaceStates : MonoBehaviour
         CursorManager.UseDefault();
     }
 
-    public static bool AllowedAction(InterfaceAction layer)
+    public static bool AllowedAction(InterfaceAction action)
     {
         // The states array is indexed by enum value, so its order must match InterfaceState; mask
         // has 10 entries, one per InterfaceAction value.
-        return instance.states[(int)instance.state].mask[(int)layer];
+        return instance.states[(int)instance.state].mask[(int)action];
     }
 
     public static void RegisterCursorOcclusion(ICursorOccluding occluder)

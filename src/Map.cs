@@ -128,11 +128,11 @@ public class Map : MonoBehaviour
 		if (mapRotation < fullyHiddenRotation)
 		{
             float rotationAngle = -mapRotation;
-            Vector2 center = new Vector2((Screen.width - width) / 2, (Screen.height - height) / 2);
+            Vector2 mapTopLeft = new Vector2((Screen.width - width) / 2, (Screen.height - height) / 2);
 
             // The rotation applies to every GUI call after it in this OnGUI pass, so the map,
-            // hand, fog and buttons all swing together around center + rotationPivot.
-            GUIUtility.RotateAroundPivot(rotationAngle, center + rotationPivot);
+            // hand, fog and buttons all swing together around mapTopLeft + rotationPivot.
+            GUIUtility.RotateAroundPivot(rotationAngle, mapTopLeft + rotationPivot);
 
             Rect r = new Rect((Screen.width - width) / 2, (Screen.height - height) / 2, width, height);
             Rect hR = new Rect(r.x - handPositionX, r.y - handPositionY, handGraphic.width, handGraphic.height);

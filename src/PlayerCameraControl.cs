@@ -60,18 +60,18 @@ public class PlayerCameraControl : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Pans to t, holds for s seconds once near it, then returns; the 0.05 step and 0.1 threshold
-	/// are fixed here.
+	/// Pans to target, holds for holdSeconds once near it, then returns; the 0.05 step and 0.1
+	/// threshold are fixed here.
 	/// </summary>
-	public static void BossGraveCameraPan( Transform t, float s, Texture tex, Vector2 offset ) {
+	public static void BossGraveCameraPan( Transform target, float holdSeconds, Texture tex, Vector2 offset ) {
 		if (TimeManager.Paused) {
 			Debug.LogWarning("Doing ShowStructure when game was paused.");
 		}
-		instance.StartCoroutine( instance.GoPointAt( t, s, 0.05f, 0.1f, tex, offset, true) );
+		instance.StartCoroutine( instance.GoPointAt( target, holdSeconds, 0.05f, 0.1f, tex, offset, true) );
 	}
 	
-	public IEnumerator GoPointAt( Transform t, float s, float m, float threshold, Texture imageToShow, Vector2 offset, bool indicateLithodes ) {
-		if( !t || !imageToShow ) {
+	public IEnumerator GoPointAt( Transform target, float holdSeconds, float step, float threshold, Texture imageToShow, Vector2 offset, bool indicateLithodes ) {
+		if( !target || !imageToShow ) {
 			yield break;
 		}
 		
@@ -94,20 +94,20 @@ public class PlayerCameraControl : MonoBehaviour {
 			// Pause is called every frame of the pan so the game stays paused while the camera
 			// moves.
 			TimeManager.Pause();
-			// Moves a fraction m of the remaining distance each frame, so the approach slows down
-			// and never overshoots.
-			gameCamera.Translate( (t.position - gameCamera.position) * m, Space.World );
-			gameCamera.rotation = Quaternion.Slerp(gameCamera.rotation, t.rotation, m);
-			if( (t.position - gameCamera.position).sqrMagnitude < threshold )
+			// Moves a fraction step of the remaining distance each frame, so the approach slows
+			// down and never overshoots.
+			gameCamera.Translate( (target.position - gameCamera.position) * step, Space.World );
+			gameCamera.rotation = Quaternion.Slerp(gameCamera.rotation, target.rotation, step);
+			if( (target.position - gameCamera.position).sqrMagnitude < threshold )
 			{
 				showImage = true;
 				if(indicateLithodes) Tools.indicateLithodes = true;
-				// The hold timer runs only while within the threshold, so s counts time spent at
-				// the target.
+				// The hold timer runs only while within the threshold, so holdSeconds counts time
+				// spent at the target.
 				timer += Time.deltaTime;
 			}
 			
-			if( timer > s ) {
+			if( timer > holdSeconds ) {
 				done = true;	
 			}
 			
@@ -121,8 +121,8 @@ public class PlayerCameraControl : MonoBehaviour {
 		// restored.
 		while( (originalPosition - gameCamera.position).sqrMagnitude > 0.1F )
 		{
-			gameCamera.Translate( (originalPosition - gameCamera.position) * m, Space.World );
-			gameCamera.rotation = Quaternion.Slerp(gameCamera.rotation, originalRotation, m);
+			gameCamera.Translate( (originalPosition - gameCamera.position) * step, Space.World );
+			gameCamera.rotation = Quaternion.Slerp(gameCamera.rotation, originalRotation, step);
 			yield return 1;
 		}
 		

@@ -9,8 +9,8 @@ public class RecursiveHide : MonoBehaviour {
     [ContextMenu("Hide")]
     public void Hide()
     {
-        Renderer[] stuff = GetRenderers();
-        foreach (Renderer renderer in stuff)
+        Renderer[] renderers = GetRenderers();
+        foreach (Renderer renderer in renderers)
         {
             renderer.enabled = false;
         }
@@ -19,8 +19,8 @@ public class RecursiveHide : MonoBehaviour {
     [ContextMenu("Show")]
     public void Show()
     {
-        Renderer[] stuff = GetRenderers();
-        foreach (Renderer renderer in stuff)
+        Renderer[] renderers = GetRenderers();
+        foreach (Renderer renderer in renderers)
         {
             renderer.enabled = true;
         }
@@ -29,8 +29,8 @@ public class RecursiveHide : MonoBehaviour {
     private Renderer[] GetRenderers()
     {
         // The true argument includes inactive children so Show restores them too.
-        Component[] stuff = GetComponentsInChildren(typeof (Renderer),true);
-        return(System.Array.ConvertAll<Component,Renderer> (  stuff  ,   (c => (Renderer)c) ));
+        Component[] components = GetComponentsInChildren(typeof (Renderer),true);
+        return(System.Array.ConvertAll<Component,Renderer> (  components  ,   (c => (Renderer)c) ));
     }
 	
 }

@@ -10,9 +10,9 @@ public class SplashParade : MonoBehaviour {
 	public bool skip = false;
 	void Awake () 
 	{
-		// i counts the images found. Missing files are skipped and later images move down to fill
-		// the slots.
-		int i = 0;
+		// loadedCount counts the images found. Missing files are skipped and later images move
+		// down to fill the slots.
+		int loadedCount = 0;
 		loadedTextures = new Texture2D[splashGUITex.Length];
 		for (int x = 0; x < splashGUITex.Length; x++)
 		{
@@ -23,10 +23,9 @@ public class SplashParade : MonoBehaviour {
 			{
 				Debug.Log("Loaded: " + filepath);
 				Texture2D tex = www.texture;
-				loadedTextures[i] = tex;
-				Texture t = tex;
-				splashGUITex[i].texture = t;
-				i++;
+				loadedTextures[loadedCount] = tex;
+				splashGUITex[loadedCount].texture = tex;
+				loadedCount++;
 			}
 			else
 			{
@@ -35,7 +34,7 @@ public class SplashParade : MonoBehaviour {
 		}
 		// The fade starts after every loaded splash. For example, two images at 3 seconds each
 		// fade from 7 to 10 seconds.
-		blackScreenFader.alphaTimes[0].startTime = 1f + i*secondsPerSplash;
+		blackScreenFader.alphaTimes[0].startTime = 1f + loadedCount*secondsPerSplash;
 		blackScreenFader.alphaTimes[0].endTime = blackScreenFader.alphaTimes[0].startTime + 3f;
 		if (!skip)
 		{

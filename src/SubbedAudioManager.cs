@@ -119,8 +119,7 @@ public class SubbedAudioManager : MonoBehaviour
 		// A low depth draws the subtitles over other OnGUI output.
 		GUI.depth = -9999;
 		
-		Color	col = new Color(1,1,1,textAlpha);
-		GUI.color = col;
+		GUI.color = new Color(1,1,1,textAlpha);
 		
 		// The box is centred horizontally and sits on the bottom edge of the screen.
 		Rect r = new Rect((Screen.width - width)/2,Screen.height-height,width,height);

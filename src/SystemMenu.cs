@@ -86,10 +86,9 @@ public class SystemMenu : MonoBehaviour, ICursorOccluding
 	protected void Start ()
 	{
 		InterfaceStates.RegisterCursorOcclusion(this);
-		// This local hides the static oldFullscreen, so the static field is not set here.
-		bool oldFullscreen = Screen.fullScreen;
-		prevFullscreen = oldFullscreen;
-		fullscreen = oldFullscreen;
+		bool currentFullscreen = Screen.fullScreen;
+		prevFullscreen = currentFullscreen;
+		fullscreen = currentFullscreen;
 		Difficulty.ApplyLoadScreenDifficulty();
 	}
 	public static void CheckFullScreen()
@@ -320,7 +319,7 @@ public class SystemMenu : MonoBehaviour, ICursorOccluding
 		GUILayout.Label(Localization.Translate(OptionsStrings.I.graphicsString), "Header");
 		// This is the resolution index from before the grid is drawn. Comparing against it detects
 		// a new pick made in this frame.
-		int oldOutline = selectedRes;
+		int oldSelectedRes = selectedRes;
 		fullscreen = GUILayout.Toggle(fullscreen,Localization.Translate(OptionsStrings.I.fullscreenString),"WideChunkySelector",GUILayout.Width (200));
 		GUILayout.BeginHorizontal();
 		GUILayout.BeginVertical();
@@ -329,11 +328,11 @@ public class SystemMenu : MonoBehaviour, ICursorOccluding
 		scrollPosition = GUILayout.BeginScrollView(scrollPosition);
 		
 		selectedRes = GUILayout.SelectionGrid(selectedRes,ValidResolutionStrings.ToArray(),1,"WideChunkySelector");
-		if (oldOutline != selectedRes)
+		if (oldSelectedRes != selectedRes)
 		{
 			// The old index and mode are stored before SetResolution so that the revert prompt can
 			// restore them.
-			oldResolution = oldOutline;
+			oldResolution = oldSelectedRes;
 			oldFullscreen = fullscreen;
 			Screen.SetResolution(ValidResolutions[selectedRes].width,ValidResolutions[selectedRes].height,fullscreen,ValidResolutions[selectedRes].refreshRate);
 			switchingRes = true;

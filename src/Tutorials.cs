@@ -220,8 +220,7 @@ public class Tutorials : MonoBehaviour, ICursorOccluding {
 			if(instance.stages[instance.stage].toolToIndicate == "jobpane") {
 				// The job pane has no scene object, so its indicator uses a fixed screen point 175
 				// px from the right edge and 70 px from the top.
-				Vector2 donkey = new Vector2(Screen.width-175, 70);
-				ScreenspaceIndicatorManager.AddIndicator(donkey);
+				ScreenspaceIndicatorManager.AddIndicator(new Vector2(Screen.width-175, 70));
 			} else if(instance.stages[instance.stage].toolToIndicate != "") {
                 toolToIndicate = instance.stages[instance.stage].toolToIndicate;
                 // Other tools are indicated later by whoever reads toolToIndicate and
@@ -540,18 +539,10 @@ public class Tutorials : MonoBehaviour, ICursorOccluding {
         }
         // bool.Parse throws when an attribute is missing, so all four attributes must be present
         // in the save.
-        bool enabled = bool.Parse(reader.GetAttribute("enabled"));
-        instance.playerWantsTutorials = enabled;
-
-        bool didHelp = bool.Parse(reader.GetAttribute("displayStoreHelp"));
-        displayStoreHelp = didHelp;
-
-        bool didUseAxe = bool.Parse(reader.GetAttribute("usedAxe"));
-        usedAxe = didUseAxe;
-
-
-        bool declinedRich = bool.Parse(reader.GetAttribute("hasDeclinedRich"));
-        hasDeclinedRich = declinedRich;
+        instance.playerWantsTutorials = bool.Parse(reader.GetAttribute("enabled"));
+        displayStoreHelp = bool.Parse(reader.GetAttribute("displayStoreHelp"));
+        usedAxe = bool.Parse(reader.GetAttribute("usedAxe"));
+        hasDeclinedRich = bool.Parse(reader.GetAttribute("hasDeclinedRich"));
 
         // A save from past day 1 never resumes the main tutorial part way through, since stage is
         // not saved.
