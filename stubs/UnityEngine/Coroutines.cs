@@ -54,12 +54,12 @@ namespace UnityEngine {
 				more = false;
 			}
 			if (!more) { Finish(c); return; }
-			object y = c.routine.Current;
+			object yielded = c.routine.Current;
 			c.resumeFrame = Time.frameCount + 1;
-			if (y is WaitForSeconds) c.resumeTime = Time.time + ((WaitForSeconds)y).seconds;
-			else if (y is WaitForFixedUpdate) c.waitFixed = true;
-			else if (y is Coroutine) { if (!((Coroutine)y).done) c.waitingFor = (Coroutine)y; }
-			else if (y is IEnumerator) c.waitingFor = Start(c.owner, (IEnumerator)y, null);
+			if (yielded is WaitForSeconds) c.resumeTime = Time.time + ((WaitForSeconds)yielded).seconds;
+			else if (yielded is WaitForFixedUpdate) c.waitFixed = true;
+			else if (yielded is Coroutine) { if (!((Coroutine)yielded).done) c.waitingFor = (Coroutine)yielded; }
+			else if (yielded is IEnumerator) c.waitingFor = Start(c.owner, (IEnumerator)yielded, null);
 		}
 
 		static void Finish(Coroutine c) {

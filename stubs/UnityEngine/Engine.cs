@@ -312,7 +312,7 @@ namespace UnityEngine {
 			Time.Reset();
 			Input.Reset();
 			GUIPass.Reset();
-			AssetsState.Reset();
+			StaticState.Reset();
 			Random.seed = 0;
 			Application.loadedLevel = -1;
 			Application.loadedLevelName = "";

@@ -244,14 +244,14 @@ namespace UnityEngine {
 		public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) {
 			Vector2 p = GUIPass.Unclip(pivotPoint);
 			GUI.matrix = Matrix4x4.TRS(new Vector3(p.x, p.y, 0), Quaternion.identity, new Vector3(scale.x, scale.y, 1))
-				* Matrix4x4.TRS(new Vector3(-p.x, -p.y, 0), Quaternion.identity, new Vector3(1, 1, 1)) * GUI.matrix;
+				* Matrix4x4.TRS(new Vector3(-p.x, -p.y, 0), Quaternion.identity, Vector3.one) * GUI.matrix;
 		}
 
 		/// <summary>Rotates the GUI by angle degrees (clockwise on screen) around a point of the current group.</summary>
 		public static void RotateAroundPivot(float angle, Vector2 pivotPoint) {
 			Vector2 p = GUIPass.Unclip(pivotPoint);
-			GUI.matrix = Matrix4x4.TRS(new Vector3(p.x, p.y, 0), Quaternion.Euler(0, 0, angle), new Vector3(1, 1, 1))
-				* Matrix4x4.TRS(new Vector3(-p.x, -p.y, 0), Quaternion.identity, new Vector3(1, 1, 1)) * GUI.matrix;
+			GUI.matrix = Matrix4x4.TRS(new Vector3(p.x, p.y, 0), Quaternion.Euler(0, 0, angle), Vector3.one)
+				* Matrix4x4.TRS(new Vector3(-p.x, -p.y, 0), Quaternion.identity, Vector3.one) * GUI.matrix;
 		}
 	}
 }

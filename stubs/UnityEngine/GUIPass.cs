@@ -366,14 +366,14 @@ namespace UnityEngine {
 			ClipState c = Clip;
 			float x0 = c.x + r.x, y0 = c.y + r.y, x1 = x0 + r.width, y1 = y0 + r.height;
 			Matrix4x4 m = GUI.matrix;
-			Vector3 a = m.MultiplyPoint3x4(new Vector3(x0, y0, 0));
-			Vector3 b = m.MultiplyPoint3x4(new Vector3(x1, y0, 0));
-			Vector3 d = m.MultiplyPoint3x4(new Vector3(x0, y1, 0));
-			Vector3 e = m.MultiplyPoint3x4(new Vector3(x1, y1, 0));
-			float minX = Math.Min(Math.Min(a.x, b.x), Math.Min(d.x, e.x));
-			float maxX = Math.Max(Math.Max(a.x, b.x), Math.Max(d.x, e.x));
-			float minY = Math.Min(Math.Min(a.y, b.y), Math.Min(d.y, e.y));
-			float maxY = Math.Max(Math.Max(a.y, b.y), Math.Max(d.y, e.y));
+			Vector3 topLeft = m.MultiplyPoint3x4(new Vector3(x0, y0, 0));
+			Vector3 topRight = m.MultiplyPoint3x4(new Vector3(x1, y0, 0));
+			Vector3 bottomLeft = m.MultiplyPoint3x4(new Vector3(x0, y1, 0));
+			Vector3 bottomRight = m.MultiplyPoint3x4(new Vector3(x1, y1, 0));
+			float minX = Math.Min(Math.Min(topLeft.x, topRight.x), Math.Min(bottomLeft.x, bottomRight.x));
+			float maxX = Math.Max(Math.Max(topLeft.x, topRight.x), Math.Max(bottomLeft.x, bottomRight.x));
+			float minY = Math.Min(Math.Min(topLeft.y, topRight.y), Math.Min(bottomLeft.y, bottomRight.y));
+			float maxY = Math.Max(Math.Max(topLeft.y, topRight.y), Math.Max(bottomLeft.y, bottomRight.y));
 			return new Rect(minX, minY, maxX - minX, maxY - minY);
 		}
 

@@ -121,8 +121,6 @@ namespace UnityEngine {
 			return m;
 		}
 
-		// OpenGL-style projection (camera looks down -z, depth to [-1, 1]), as Unity's.
-
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
 			Matrix4x4 m = new Matrix4x4();
 			m.m00 = a.m00 * b.m00 + a.m01 * b.m10 + a.m02 * b.m20 + a.m03 * b.m30;

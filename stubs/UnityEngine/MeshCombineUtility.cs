@@ -39,7 +39,7 @@ public class MeshCombineUtility
 			for (int i = 0; i < v.Length; i++) {
 				vertices.Add(combine.transform.MultiplyPoint(v[i]));
 				normals.Add(n.Length == v.Length ? combine.transform.MultiplyVector(n[i]).normalized : Vector3.zero);
-				uv.Add(t.Length == v.Length ? t[i] : new Vector2(0f, 0f));
+				uv.Add(t.Length == v.Length ? t[i] : Vector2.zero);
 			}
 			foreach (int index in mesh.GetTriangles(combine.subMeshIndex))
 				triangles.Add(index + offset);

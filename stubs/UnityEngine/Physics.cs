@@ -369,7 +369,7 @@ namespace UnityEngine
 			public long key;
 		}
 
-		private const int IgnoreRaycastLayer = 2;
+		private const int IgnoreRaycastLayerIndex = 2;
 
 		private static readonly HashSet<long> ignored = new HashSet<long>();
 		private static List<Pair> touching = new List<Pair>();
@@ -447,17 +447,17 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++) {
 				if (!trigger[i])
 					continue;
-				ref WorldShape sa = ref shapes[i];
+				ref WorldShape shapeA = ref shapes[i];
 				for (int j = 0; j < n; j++) {
-					ref WorldShape sb = ref shapes[j];
-					if (sb.min.x >= sa.max.x || sb.max.x <= sa.min.x || sb.min.z >= sa.max.z || sb.max.z <= sa.min.z || sb.min.y >= sa.max.y || sb.max.y <= sa.min.y)
+					ref WorldShape shapeB = ref shapes[j];
+					if (shapeB.min.x >= shapeA.max.x || shapeB.max.x <= shapeA.min.x || shapeB.min.z >= shapeA.max.z || shapeB.max.z <= shapeA.min.z || shapeB.min.y >= shapeA.max.y || shapeB.max.y <= shapeA.min.y)
 						continue;
 					// Two triggers are paired once, from the earlier one.
 					if (j == i || (j < i && trigger[j]))
 						continue;
 					Collider a = live[i], b = live[j];
 					long key = Key(serials[i], serials[j]);
-					if (ReferenceEquals(a.gameObject, b.gameObject) || !WorldShape.Overlap(sa, sb) || (ignored.Count > 0 && ignored.Contains(key)))
+					if (ReferenceEquals(a.gameObject, b.gameObject) || !WorldShape.Overlap(shapeA, shapeB) || (ignored.Count > 0 && ignored.Contains(key)))
 						continue;
 					if (serials[i] < serials[j])
 						now.Add(new Pair { a = a, b = b, sa = serials[i], sb = serials[j], key = key });
@@ -548,7 +548,7 @@ namespace UnityEngine
 					if (near < 0f || near > reach || near >= best)
 						continue;
 					Collider c = snapColliders[i];
-					if (!c.Participates || c.gameObject.layer == IgnoreRaycastLayer)
+					if (!c.Participates || c.gameObject.layer == IgnoreRaycastLayerIndex)
 						continue;
 					float t = c.Raycast(ray);
 					if (t >= 0f && t <= reach && t < best) {

@@ -125,7 +125,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>For the harness: puts the static state of screen, quality, audio and physics back as at start.</summary>
-	internal static class AssetsState
+	internal static class StaticState
 	{
 		internal static void Reset()
 		{

@@ -64,7 +64,7 @@ namespace UnityEngine
 				tex.Resize(8, 8);
 				Color[] red = new Color[64];
 				for (int i = 0; i < red.Length; i++)
-					red[i] = new Color(1f, 0f, 0f, 1f);
+					red[i] = Color.red;
 				tex.SetPixels(red);
 			}
 		}
