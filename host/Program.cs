@@ -106,7 +106,7 @@ public static class Program {
 			output.Write(GUIPass.Dump());
 			break;
 		case "objects":
-			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)).Cast<GameObject>()) {
+			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) {
 				if (rest.Length > 0 && !go.name.Contains(rest)) continue;
 				output.WriteLine(go.name + " " + go.transform.position + " "
 					+ string.Join(", ", go.GetComponents(typeof(Component)).Select(c => c.GetType().Name)));

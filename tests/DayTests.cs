@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The day cycle (G2), the day's end (G13), the map (G22) and the saves (G24), played through the start's commands.</summary>
+/// <summary>The day cycle, the day's end, the map and the saves, played through the start's commands.</summary>
 public class DayTests {
 	static void Run(params string[] commands) {
 		foreach (string command in commands) Program.Run(command, TextWriter.Null);
@@ -32,7 +32,7 @@ public class DayTests {
 	}
 
 	[Fact]
-	public void G2_TheClockRunsFastWhileIdleInTheFirstDaysTimedEventsFireAndPPausesIt() {
+	public void TheClockRunsFastWhileIdleInTheFirstDaysTimedEventsFireAndPPausesIt() {
 		Arrive();
 		TimeManager time = TimeManager.instance;
 		ClockHands clock = Object.FindObjectOfType<ClockHands>();
@@ -66,7 +66,7 @@ public class DayTests {
 	}
 
 	[Fact]
-	public void G13_SleepingEndsTheDayDepositBuysMimisGiftsWithHerMessageAndTheNextDayIsSaved() {
+	public void SleepingEndsTheDayDepositBuysMimisGiftsWithHerMessageAndTheNextDayIsSaved() {
 		Arrive();
 		Player.money = 1000;
 		Sleep();
@@ -126,7 +126,7 @@ public class DayTests {
 	}
 
 	[Fact]
-	public void G22_TheMapOpensFromTheToolbarWithPopulationAndFogByLevelAndSavesItsImage() {
+	public void TheMapOpensFromTheToolbarWithPopulationAndFogByLevelAndSavesItsImage() {
 		Arrive();
 		JobManager.GraveyardPopulation = 3;
 		Run("click Map", "frames 30");
@@ -176,7 +176,7 @@ public class DayTests {
 	}
 
 	[Fact]
-	public void G24_EachDayIsSavedAndAFreshStartLoadsItButNotASaveOfAnotherVersion() {
+	public void EachDayIsSavedAndAFreshStartLoadsItButNotASaveOfAnotherVersion() {
 		ForgetStatics();
 		Arrive();
 		Player.money = 800;

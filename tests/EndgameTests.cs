@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Boss jobs (G18) and the end of the game (G19), from day 12 of a saved graveyard.</summary>
+/// <summary>Boss jobs and the end of the game, from day 12 of a saved graveyard.</summary>
 public class EndgameTests {
 	/// <summary>
 	/// A player's graveyard on day 12 (tutorials done, tips seen, $5000, 15 lithodes, the Zomb-B-Gone won), at land
@@ -55,7 +55,7 @@ public class EndgameTests {
 	}
 
 	[Fact]
-	public void G18_ABossComesIsAcceptedUnlockedWithLithodesBuriedAndCompletedOrFailsWhenItsDaysRunOut() {
+	public void ABossComesIsAcceptedUnlockedWithLithodesBuriedAndCompletedOrFailsWhenItsDaysRunOut() {
 		Load();
 		BossJob boss = JobManager.CurrentBossJob();
 		BossStructure tomb = boss.structure;
@@ -104,7 +104,7 @@ public class EndgameTests {
 	}
 
 	[Fact]
-	public void G19_AtFullReputationWithTheLastGiftTheEndgameVisitorEndsTheGameRecordsItAndShowsTheNewspaper() {
+	public void AtFullReputationWithTheLastGiftTheEndgameVisitorEndsTheGameRecordsItAndShowsTheNewspaper() {
 		Load(new[] { "<level>1</level>", "<level>3</level>", "<reputation>0.3</reputation>", "<reputation>1</reputation>",
 			"currentReward=\"1\"", "currentReward=\"5\"" });
 		Assert.True(Engine.StepUntil(() => Visitor(4, 2, "Endgame Visitor"), 1000));

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Setup;
 
-/// <summary>The grid editor (G26) and the game's feedback (G29): mouse on squares, clicks in the editor's window.</summary>
+/// <summary>The grid editor and the game's feedback: mouse on squares, clicks in the editor's window.</summary>
 public class FeedbackTests {
 	/// <summary>Arrives in a new graveyard and answers the day-1 intro as a veteran (tutorials off).</summary>
 	static void Start() {
@@ -37,7 +37,7 @@ public class FeedbackTests {
 	}
 
 	[Fact]
-	public void G26_InEditModeClickingSquaresPaintsSquareAndItemTypes() {
+	public void InEditModeClickingSquaresPaintsSquareAndItemTypes() {
 		Start();
 		Pick("Start Editing");
 		Assert.True(Grid.inEditMode);
@@ -89,7 +89,7 @@ public class FeedbackTests {
 	}
 
 	[Fact]
-	public void G29_MoneyFloatsUpTheCursorFollowsTheMouseTooltipsShowOnHoverAndFarSceneryIsCulled() {
+	public void MoneyFloatsUpTheCursorFollowsTheMouseTooltipsShowOnHoverAndFarSceneryIsCulled() {
 		Start();
 		// The cursor: the tool's over a square, the default one over the toolbar.
 		MouseOn(10, 8);
@@ -123,9 +123,9 @@ public class FeedbackTests {
 		// In edit mode a square's tooltip shows beside the mouse while it is over the square.
 		Pick("Start Editing");
 		MouseOn(11, 8);
-		GUIControl name = Drawn("Label", "Grass: (11, 8)");
+		GUIControl tooltip = Drawn("Label", "Grass: (11, 8)");
 		Vector3 mouse = Input.mousePosition;
-		Assert.Equal(new Vector2(mouse.x + 40, Screen.height - mouse.y + 40), new Vector2(name.rect.x, name.rect.y));
+		Assert.Equal(new Vector2(mouse.x + 40, Screen.height - mouse.y + 40), new Vector2(tooltip.rect.x, tooltip.rect.y));
 		Engine.SetMouse(512, 760);
 		Engine.Step(2);
 		Assert.Null(Drawn("Label", "Grass: (11, 8)"));

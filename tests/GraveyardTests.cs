@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The graveyard scene (scene 1): arriving (G1), walking (G3) and picking tools (G4), played through the start's commands.</summary>
+/// <summary>The graveyard scene (scene 1): arriving, walking and picking tools, played through the start's commands.</summary>
 public class GraveyardTests {
 	/// <summary>Arrives in a new graveyard as the title menu sends the player there: profile, graveyard, difficulty, level 1.</summary>
 	static void Arrive() {
@@ -27,7 +27,7 @@ public class GraveyardTests {
 	}
 
 	[Fact]
-	public void G1_ArrivingShowsTheSavedMapThePlayerTheToolbarAndTheDay1Tutorial() {
+	public void ArrivingShowsTheSavedMapThePlayerTheToolbarAndTheDay1Tutorial() {
 		Arrive();
 		Assert.Equal(1, Application.loadedLevel);
 		// The map of data/SavedMap.xml: road, fence with its gate, depots listed as depots, trees.
@@ -61,7 +61,7 @@ public class GraveyardTests {
 	}
 
 	[Fact]
-	public void G3_ArrowKeysAndAClickWalkThePlayerTheCameraFollowsAndTheWheelZooms() {
+	public void ArrowKeysAndAClickWalkThePlayerTheCameraFollowsAndTheWheelZooms() {
 		Arrive();
 		Run("click I'm a seasoned graveyard veteran");
 		Transform camera = Camera.main.transform;
@@ -86,7 +86,7 @@ public class GraveyardTests {
 	}
 
 	[Fact]
-	public void G4_ToolsArePickedFromTheToolbarAndByHotKeyWithinTheTutorialsLimits() {
+	public void ToolsArePickedFromTheToolbarAndByHotKeyWithinTheTutorialsLimits() {
 		Arrive();
 		// Before the intro is answered no tool may be picked; at the shovel step only the shovel.
 		Run("key 2");

@@ -6,7 +6,7 @@ using System.Xml;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The graveyard's interface: the tutorial (G20), the help orb (G21), the game menu (G23), the cheats (G27) and the strings (G28).</summary>
+/// <summary>The graveyard's interface: the tutorial, the help orb, the game menu, the cheats and the strings.</summary>
 public class InterfaceTests {
 	static void Run(params string[] commands) {
 		foreach (string command in commands) Program.Run(command, TextWriter.Null);
@@ -34,7 +34,7 @@ public class InterfaceTests {
 	}
 
 	[Fact]
-	public void G20_TheTutorialsStepsFollowThePlayerAndItsPopupsAndTipsHoldTheClock() {
+	public void TheTutorialsStepsFollowThePlayerAndItsPopupsAndTipsHoldTheClock() {
 		Setup.Arrive();
 		Tutorials t = Tutorials.instance;
 		// Funerals are counted for the whole session, whose earlier tests held some; this day's start from none.
@@ -195,7 +195,7 @@ public class InterfaceTests {
 	}
 
 	[Fact]
-	public void G21_TheHelpOrbPagesAndPromptsAfterAnHourWithoutProgress() {
+	public void TheHelpOrbPagesAndPromptsAfterAnHourWithoutProgress() {
 		Setup.Arrive();
 		// A player past the day-1 tutorial (as its last step would leave it) who still wants help, early jobs ahead.
 		Run("click This is my first time playing", "frames 2", "click Okay", "frames 1");
@@ -232,7 +232,7 @@ public class InterfaceTests {
 	}
 
 	[Fact]
-	public void G23_EscapeOpensTheGameMenuWithOptionsAndQuitToTheTitle() {
+	public void EscapeOpensTheGameMenuWithOptionsAndQuitToTheTitle() {
 		Veteran();
 		Run("key Escape", "frames 1");
 		Assert.True(Shows("Return to Game"));
@@ -255,7 +255,7 @@ public class InterfaceTests {
 	}
 
 	[Fact]
-	public void G27_TheCheatCodeTurnsOnMoneyLithodesABurstAndReputation() {
+	public void TheCheatCodeTurnsOnMoneyLithodesABurstAndReputation() {
 		Veteran();
 		try {
 			// A wrong key in the sequence starts it over.
@@ -302,7 +302,7 @@ public class InterfaceTests {
 	}
 
 	[Fact]
-	public void G28_StringsGoThroughTheKeysAndTheChosenTranslation() {
+	public void StringsGoThroughTheKeysAndTheChosenTranslation() {
 		try {
 			// Every key has its line in the English file; a second language pairs with the keys line by line.
 			Setup.Fresh();

@@ -4,8 +4,8 @@ using UnityEngine;
 using Xunit;
 using static Setup;
 
-/// <summary>The job cycle with tutorials off: visitors (G5), the delivery man (G7), funerals (G9's scheduling, G10) and the
-/// land levels (G14), played through the start's commands.</summary>
+/// <summary>The job cycle with tutorials off: visitors, the delivery man, funerals from their scheduling to
+/// the pay, and the land levels, played through the start's commands.</summary>
 public class JobCycleTests {
 	static void Run(params string[] commands) {
 		foreach (string command in commands) Program.Run(command, TextWriter.Null);
@@ -73,7 +73,7 @@ public class JobCycleTests {
 	}
 
 	[Fact]
-	public void G5_AVisitorOffersAJobAcceptPutsItInTheJobPaneDeclineSendsTheCarAwayAndJobsWithoutAGraveExpire() {
+	public void AVisitorOffersAJobAcceptPutsItInTheJobPaneDeclineSendsTheCarAwayAndJobsWithoutAGraveExpire() {
 		Arrive();
 		JobNPC visitor = Talk<JobNPC>(10, 2);
 		CarController car = visitor.car;
@@ -125,7 +125,7 @@ public class JobCycleTests {
 	}
 
 	[Fact]
-	public void G7_TheVanComesInTheMorningTheShopSellsTodaysStockIntoTheDepotsAndTheVanLeavesInTheEvening() {
+	public void TheVanComesInTheMorningTheShopSellsTodaysStockIntoTheDepotsAndTheVanLeavesInTheEvening() {
 		Arrive();
 		Player.AddMoney(100, false, false);
 		SquareItemType stone = Grid.GetSquareItemTypeFromName("Stone Headstone");
@@ -161,14 +161,14 @@ public class JobCycleTests {
 	}
 
 	[Fact]
-	public void G10_TheHearseBringsMournersTheBurialCreditsLithodesTheFamilyPaysAndATooCheapGraveIsRefused() {
+	public void TheHearseBringsMournersTheBurialCreditsLithodesTheFamilyPaysAndATooCheapGraveIsRefused() {
 		Arrive();
 		SquareItemType[] none = new SquareItemType[0];
 		Job job = JobManager.GenerateSpecificJob(0, new[] { Grid.GetSquareItemTypeFromName("Wooden Cross") }, none);
-		Job rich = JobManager.GenerateSpecificJob(1, none, none);
+		Job average = JobManager.GenerateSpecificJob(1, none, none);
 		job.Accept();
 		Engine.Step(1);
-		rich.Accept();
+		average.Accept();
 		Engine.Step(1);
 
 		// Engraving schedules the funeral: the hearse is on its way.
@@ -190,13 +190,13 @@ public class JobCycleTests {
 		Run("click Okay", "frames 2");
 		Assert.Equal(pay, Player.money);
 		Assert.Equal(JobState.Finished, job.state);
-		Assert.Equal(new[] { rich }, JobManager.instance.jobQueue);
+		Assert.Equal(new[] { average }, JobManager.instance.jobQueue);
 		float reputation = JobManager.instance.reputation;
 		Assert.True(reputation > 0);
 		Assert.True(Engine.StepUntil(() => !hearse, 1000));
 
-		// A wooden cross is below the rich family's price: no funeral, no pay, less reputation, and the grave is free again.
-		Grave cheap = Engrave(14, 8, rich);
+		// A wooden cross is below the average family's price: no funeral, no pay, less reputation, and the grave is free again.
+		Grave cheap = Engrave(14, 8, average);
 		Talk<FuneralNPC>(13, 2);
 		Assert.True(Shows("We're not paying for this funeral.") && Shows("The grave was too cheap."));
 		Run("click Okay", "frames 2");
@@ -227,7 +227,7 @@ public class JobCycleTests {
 	}
 
 	[Fact]
-	public void G14_AReputationLevelLetsBingoSellTheNextLandLevelWhichOpensTheFenceRebuildsTheShedAndRevealsPrizes() {
+	public void AReputationLevelLetsBingoSellTheNextLandLevelWhichOpensTheFenceRebuildsTheShedAndRevealsPrizes() {
 		Arrive();
 		Fence fence = (Fence)Object.FindObjectOfType(typeof(Fence));
 		LevelChangingStructure shed = (LevelChangingStructure)Object.FindObjectOfType(typeof(LevelChangingStructure));

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Prizes (G15), zombies (G16), ghosts (G17) and Kranky (G25), on day 5 of a saved graveyard.</summary>
+/// <summary>Prizes, zombies, ghosts and Kranky, on day 5 of a saved graveyard.</summary>
 public class NightTests {
 	/// <summary>
 	/// A player's graveyard on day 5, its tips all seen, at the reputation that buys the next land, the Zomb-B-Gone won:
@@ -47,7 +47,7 @@ public class NightTests {
 	}
 
 	[Fact]
-	public void G15_BuyingLandOffersTwoPrizesAndThePickedTractorDrivesTheShovel() {
+	public void BuyingLandOffersTwoPrizesAndThePickedTractorDrivesTheShovel() {
 		Load();
 		// Bingo comes at 8:30; his shop offers the land that the reputation has earned.
 		Assert.True(Engine.StepUntil(() => At(20, 2).item && At(20, 2).item.type.FullName == "Delivery Man", 2000));
@@ -78,7 +78,7 @@ public class NightTests {
 	}
 
 	[Fact]
-	public void G16_ANeglectedGraveLetsOutAZombieThatWandersGoesHomeWhenMendedAndTheZombBGoneDestroys() {
+	public void ANeglectedGraveLetsOutAZombieThatWandersGoesHomeWhenMendedAndTheZombBGoneDestroys() {
 		Load();
 		Grave grave = At(5, 12).grave;
 		Assert.Equal(0.01f, grave.happiness, 3);
@@ -171,7 +171,7 @@ public class NightTests {
 	}
 
 	[Fact]
-	public void G17_GhostsRiseAtSixTheMotherGhostCatchesThePlayerSpinsTheCameraAndEndsTheDay() {
+	public void GhostsRiseAtSixTheMotherGhostCatchesThePlayerSpinsTheCameraAndEndsTheDay() {
 		Load();
 		// The clock set as the debug window's slider does.
 		TimeManager.instance.timeOfDay = TimeManager.ConvertTime(17.95f);
@@ -197,7 +197,7 @@ public class NightTests {
 	}
 
 	[Fact]
-	public void G25_KrankyWandersIdlesAndDigsLeavingDirtAndALithodeShard() {
+	public void KrankyWandersIdlesAndDigsLeavingDirtAndALithodeShard() {
 		Load();
 		Kranky kranky = (Kranky)Object.FindObjectOfType(typeof(Kranky));
 		Vector3 start = kranky.transform.position;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The title scene (scene 0), jobs T1-T7, played from the start with the mouse and the menu's texts.</summary>
+/// <summary>The title scene (scene 0) and its menus, played from the start with the mouse and the menu's texts.</summary>
 public class TitleTests {
 	/// <summary>Starts the game on a fresh player (no profiles, no stored options).</summary>
 	static void Start() {
@@ -52,7 +52,7 @@ public class TitleTests {
 	}
 
 	[Fact]
-	public void T1_SplashFadeThenAClickOpensNameEntryOrTheProfileList() {
+	public void SplashFadeThenAClickOpensNameEntryOrTheProfileList() {
 		Start();
 		Engine.Step(1);
 		SplashParade parade = Object.FindObjectOfType<SplashParade>();
@@ -88,7 +88,7 @@ public class TitleTests {
 	}
 
 	[Fact]
-	public void T2_ProfileNamesAreTypedChosenAndDeletedAfterConfirming() {
+	public void ProfileNamesAreTypedChosenAndDeletedAfterConfirming() {
 		Start();
 		ClickPast();
 		Click("OK");
@@ -129,7 +129,7 @@ public class TitleTests {
 	}
 
 	[Fact]
-	public void T3_NewGraveyardOnADifficultyLoadsScene1AndSavedOnesAreListedPickedAndDeleted() {
+	public void NewGraveyardOnADifficultyLoadsScene1AndSavedOnesAreListedPickedAndDeleted() {
 		Start();
 		ClickPast();
 		Type("ann");
@@ -190,7 +190,7 @@ public class TitleTests {
 	}
 
 	[Fact]
-	public void T4_LeaderboardsSortedByDaysOrByCash() {
+	public void LeaderboardsSortedByDaysOrByCash() {
 		Start();
 		// Results as the endgame records them.
 		Leaderboards2.RecordScore("ann", "hill", 30, 500, 0);
@@ -210,7 +210,7 @@ public class TitleTests {
 	}
 
 	[Fact]
-	public void T5_TitleOptionsAreAppliedStoredOnBackAndAppliedAtTheNextStart() {
+	public void TitleOptionsAreAppliedStoredOnBackAndAppliedAtTheNextStart() {
 		Start();
 		ClickPast();
 		Click("Cancel");
@@ -254,7 +254,7 @@ public class TitleTests {
 	}
 
 	[Fact]
-	public void T6_CreditsAndBack() {
+	public void CreditsAndBack() {
 		Start();
 		ClickPast();
 		Click("Cancel");
@@ -267,7 +267,7 @@ public class TitleTests {
 	}
 
 	[Fact]
-	public void T7_FirstStartDetectsQualityLaterStartsApplyIt() {
+	public void FirstStartDetectsQualityLaterStartsApplyIt() {
 		Start();
 		Light light = GameObject.Find("Light").light;
 		Engine.Wait(2.1f, 1000);

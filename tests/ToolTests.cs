@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The graveyard's tools (jobs G6, G8, G9's engraving, G11, G12), played with hot keys and the mouse on squares.</summary>
+/// <summary>The graveyard's tools (the Shovel, the Hand, the Chisel's engraving, the Path and the Axe), played with hot keys and the mouse on squares.</summary>
 public class ToolTests {
 	/// <summary>A new graveyard as the title menu makes it, with the tutorial done.</summary>
 	static void Start() {
@@ -58,7 +58,7 @@ public class ToolTests {
 	}
 
 	[Fact]
-	public void G6_ShovelDragDigsATwoSquareGraveWithARewardAndFillingRemovesIt() {
+	public void ShovelDragDigsATwoSquareGraveWithARewardAndFillingRemovesIt() {
 		Start();
 		Shovel shovel = Player.tools.GetComponent<Shovel>();
 		// Every dig earns a reward, and the reward is ten in cash.
@@ -96,7 +96,7 @@ public class ToolTests {
 	}
 
 	[Fact]
-	public void G8_HandPlacesAHeldItemAHeadstoneJoinsItsGraveAndAnItemIsPickedUp() {
+	public void HandPlacesAHeldItemAHeadstoneJoinsItsGraveAndAnItemIsPickedUp() {
 		Start();
 		Grave grave = Dig(10, 8, 10, 9);
 		SquareItem cross = HoldHeadstone();
@@ -122,7 +122,7 @@ public class ToolTests {
 	}
 
 	[Fact]
-	public void G9_ChiselEngravesAGraveWithAnAcceptedJob() {
+	public void ChiselEngravesAGraveWithAnAcceptedJob() {
 		Start();
 		Job taken = JobManager.GenerateJob();
 		taken.Accept();
@@ -181,7 +181,7 @@ public class ToolTests {
 	}
 
 	[Fact]
-	public void G11_PathDragQueuesTilesShowsTheCostAndOkLaysThemCancelClears() {
+	public void PathDragQueuesTilesShowsTheCostAndOkLaysThemCancelClears() {
 		Start();
 		Player.AddMoney(100, false, false);
 		Pick("3", "Path");
@@ -211,7 +211,7 @@ public class ToolTests {
 	}
 
 	[Fact]
-	public void G12_AxeCutsATreeInThreeChopsAndFreesItsSquare() {
+	public void AxeCutsATreeInThreeChopsAndFreesItsSquare() {
 		Start();
 		SquareItem tree = At(12, 17).item;
 		Assert.Equal("Tree", tree.type.FullName);
