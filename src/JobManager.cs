@@ -365,7 +365,7 @@ public class JobManager : MonoBehaviour, ICursorOccluding {
     public static float RepWithinRange() {
         // This gives progress inside the current level from 0 to 1. With 4 types, level 2 and
         // reputation 0.6: (0.6 - 0.5) * 4 = 0.4.
-        return (instance.reputation - ((float) instance.level / (float) instance.jobTypeDef.Length)) * instance.jobTypeDef.Length;
+        return (instance.reputation - ((float) instance.level / instance.jobTypeDef.Length)) * instance.jobTypeDef.Length;
     }
     public static bool ReadyToBuyLevel(int level) {
         // Approximately is used because reputation is pinned to the boundary by multiplication,
